@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+[Serializable]
+public class ConveyorBuildInfo : MultiBuildInfo
+{
+	/// <summary>
+	/// One straight run of belts. A placement is stored as a list of these runs, not as individual
+	/// cells.
+	/// </summary>
+	[Serializable]
+	public struct ChainData
+	{
+		public int rotation;
+
+		public ConveyorInstance.BeltShape shape;
+
+		public Vector3Int start;
+
+		/// <summary>
+		/// Number of belts in the run. For vertical shapes, height gives the vertical size.
+		/// </summary>
+		public int count;
+
+		public int height;
+
+		public int topYawRot;
+
+		public bool inputBottom;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ToString()
+		{
+			return null;
+		}
+	}
+
+	public override BuilderInfo.BuilderType builderType
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return default(BuilderInfo.BuilderType);
+		}
+	}
+
+	public bool isReversed;
+
+	/// <summary>
+	/// Runs are kept in placement order, and the build counters carry over from one run to the
+	/// next.
+	/// </summary>
+	public List<ChainData> chainData;
+
+	public string ownerID;
+
+	/// <summary>
+	/// Travels with the build info, so every client that builds from it uses the same hub setting.
+	/// </summary>
+	public bool autoHubsEnabled;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkBuildInfo Clone()
+	{
+		return null;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override int GetQuantityToBuild()
+	{
+		return default(int);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string ToString()
+	{
+		return null;
+	}
+}
