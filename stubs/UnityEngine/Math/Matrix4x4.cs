@@ -30,7 +30,7 @@ namespace UnityEngine
         }
 
         // Column-major index: row + column * 4.
-        public float this[int index]
+        private float this[int index]
         {
             get
             {
@@ -61,16 +61,6 @@ namespace UnityEngine
             return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
         }
 
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
         // Translation, then rotation, then scale: M = T * R * S.
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -84,26 +74,6 @@ namespace UnityEngine
 
         // The rotation part, with any scale divided out of the axes.
         public Quaternion rotation => Quaternion.LookRotation(GetColumn(2), GetColumn(1));
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                float sx = ((Vector3)GetColumn(0)).magnitude, sy = ((Vector3)GetColumn(1)).magnitude, sz = ((Vector3)GetColumn(2)).magnitude;
-                if (determinant < 0f)
-                    sx = -sx;
-                return new Vector3(sx, sy, sz);
-            }
-        }
-
-        public float determinant
-        {
-            get
-            {
-                float[] m = ToArray();
-                return m[0] * Cof(m, 0, 0) + m[4] * Cof(m, 0, 1) + m[8] * Cof(m, 0, 2) + m[12] * Cof(m, 0, 3);
-            }
-        }
 
         // General inverse by cofactors; a singular matrix gives the zero matrix.
         public Matrix4x4 inverse
@@ -120,18 +90,6 @@ namespace UnityEngine
                 for (int r = 0; r < 4; r++)
                     for (int c = 0; c < 4; c++)
                         res[c, r] = Cof(m, r, c) / det;
-                return res;
-            }
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 res = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        res[c, r] = this[r, c];
                 return res;
             }
         }
@@ -200,22 +158,6 @@ namespace UnityEngine
                     res[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
             return res;
         }
-
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-        {
-            return new Vector4(
-                m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-                m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-                m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-                m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-        {
-            return a.GetColumn(0) == b.GetColumn(0) && a.GetColumn(1) == b.GetColumn(1) && a.GetColumn(2) == b.GetColumn(2) && a.GetColumn(3) == b.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !(a == b); }
 
         public bool Equals(Matrix4x4 other)
         {
