@@ -1,5 +1,6 @@
 // Stand-in for Rewired (input): players whose button and axis states a caller sets; no devices.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -26,7 +27,8 @@ namespace Rewired
     {
         struct ButtonState
         {
-            public bool held, down, up;
+            public bool held;
+            public int changedFrame;
         }
 
         readonly Dictionary<int, ButtonState> buttons = new Dictionary<int, ButtonState>();
@@ -40,10 +42,13 @@ namespace Rewired
         public int id { get; }
         public ControllerHelper controllers { get; } = new ControllerHelper();
 
-        // Stand-in only: a state stays as set until the caller changes it (down/up are this frame's edges).
-        public void SetButton(int actionId, bool held, bool down = false, bool up = false)
+        // Stand-in only: as UnityEngine.Input.SetKey, a press or release is seen by GetButtonDown/Up from
+        // then until the end of the next EngineLoop.Step.
+        public void SetButton(int actionId, bool held)
         {
-            buttons[actionId] = new ButtonState { held = held, down = down, up = up };
+            buttons.TryGetValue(actionId, out var state);
+            if (state.held != held)
+                buttons[actionId] = new ButtonState { held = held, changedFrame = Time.frameCount };
         }
 
         public void SetAxis(int actionId, float value)
@@ -52,14 +57,17 @@ namespace Rewired
         }
 
         // Disabled maps give no input.
-        ButtonState Button(int actionId)
+        bool Read(int actionId, out ButtonState state)
         {
-            return controllers.maps.enabled && buttons.TryGetValue(actionId, out var state) ? state : default;
+            state = default;
+            return controllers.maps.enabled && buttons.TryGetValue(actionId, out state);
         }
 
-        public bool GetButton(int actionId) => Button(actionId).held;
-        public bool GetButtonDown(int actionId) => Button(actionId).down;
-        public bool GetButtonUp(int actionId) => Button(actionId).up;
+        bool Changed(ButtonState state) => Time.frameCount == state.changedFrame || Time.frameCount == state.changedFrame + 1;
+
+        public bool GetButton(int actionId) => Read(actionId, out var s) && s.held;
+        public bool GetButtonDown(int actionId) => Read(actionId, out var s) && s.held && Changed(s);
+        public bool GetButtonUp(int actionId) => Read(actionId, out var s) && !s.held && Changed(s);
         public float GetAxis(int actionId) => controllers.maps.enabled && axes.TryGetValue(actionId, out var v) ? v : 0f;
 
         public class ControllerHelper
