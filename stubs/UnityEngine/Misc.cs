@@ -1,26 +1,5 @@
-// Stand-in for UnityEngine (Unity engine): event system and namespaces the scripts import.
+// Stand-in for UnityEngine (Unity engine): namespaces the scripts import with little or nothing used from them.
 using System;
-
-namespace UnityEngine.EventSystems
-{
-    public class EventTrigger : MonoBehaviour { }
-
-    // The most recently enabled event system is the current one, as in Unity.
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-
-        void OnEnable() { current = this; }
-
-        void OnDisable()
-        {
-            if (current == this) current = null;
-        }
-    }
-}
 
 namespace UnityEngine.SceneManagement
 {
