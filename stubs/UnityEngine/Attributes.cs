@@ -74,14 +74,6 @@ namespace UnityEngine
         public int order { get; private set; }
         public DefaultExecutionOrder(int order) { this.order = order; }
     }
-
-    // AddComponent adds the required components first (a RectTransform replaces the Transform).
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    }
 }
 
 namespace UnityEngine.Serialization

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -26,15 +26,8 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             foreach (var p in pairs) UnitySerializer.CopyFields(p.Key, p.Value, map);
             Transform rt = root.m_Transform;
-            if (parent != null)
-            {
-                rt.SetParentRaw(parent);
-                if (worldStays && position == null)
-                {
-                    rt.position = source.m_Transform.position;
-                    rt.rotation = source.m_Transform.rotation;
-                }
-            }
+            // Under a parent the copy keeps its local placement.
+            if (!(parent is null)) rt.SetParentRaw(parent);
             if (position != null) rt.position = position.Value;
             if (rotation != null) rt.rotation = rotation.Value;
             foreach (var p in pairs) EngineLoop.ComponentAdded(p.Value);

@@ -13,10 +13,9 @@ namespace UnityEngine
         public Transform transform { get { return m_GameObject?.m_Transform; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
-        internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
-        internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
+        internal override string GetName() { return !(m_GameObject is null) ? m_GameObject.name : base.GetName(); }
+        internal override void SetName(string value) { if (!(m_GameObject is null)) m_GameObject.name = value; else base.SetName(value); }
 
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
@@ -43,7 +42,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy && !m_Destroyed; } }
+        public bool isActiveAndEnabled { get { return m_Enabled && !(m_GameObject is null) && m_GameObject.activeInHierarchy && !m_Destroyed; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -53,7 +52,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (m_GameObject == null || !m_GameObject.activeInHierarchy || m_Destroyed)
+            if (m_GameObject is null || !m_GameObject.activeInHierarchy || m_Destroyed)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;

@@ -34,6 +34,7 @@ namespace UnityEngine
         internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         object m_Wait;
+        Coroutine m_Waiter;
         float m_ResumeAt;
         int m_YieldFrame;
 
@@ -77,6 +78,8 @@ namespace UnityEngine
             if (!more)
             {
                 Stop();
+                // A coroutine waiting on this one goes on at once, as in Unity.
+                if (m_Waiter != null && m_Waiter.m_Wait == this && !m_Waiter.m_Done) m_Waiter.Advance();
                 return;
             }
             m_YieldFrame = Time.frameCount;
@@ -84,6 +87,7 @@ namespace UnityEngine
             if (m_Wait is WaitForSeconds ws) m_ResumeAt = Time.time + ws.m_Seconds;
             // A yielded IEnumerator runs as a nested coroutine of the same behaviour (a custom yield instruction is polled instead).
             else if (m_Wait is IEnumerator nested && !(m_Wait is CustomYieldInstruction)) m_Wait = m_Owner.StartCoroutine(nested);
+            if (m_Wait is Coroutine c) c.m_Waiter = this;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in s_GameObjects.ToArray())
-                if (go.m_Transform == null || go.m_Transform.parent == null) Object.DestroyImmediate(go);
+                if (go.m_Transform is null || go.m_Transform.parent is null) Object.DestroyImmediate(go);
             foreach (ScriptableObject so in s_ScriptableObjects.ToArray()) Object.DestroyImmediate(so);
             s_GameObjects.Clear();
             s_ScriptableObjects.Clear();
@@ -181,7 +181,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour c)
         {
-            if (!(c is MonoBehaviour b) || b.m_GameObject == null || !b.m_GameObject.activeInHierarchy) return;
+            if (!(c is MonoBehaviour b) || b.m_GameObject is null || !b.m_GameObject.activeInHierarchy) return;
             if (b.enabled) Wake(b);
             else Sleep(b);
         }
@@ -210,6 +210,7 @@ namespace UnityEngine
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) Propagate(child.gameObject, active, false);
         }
 
+        // OnDisable, then OnDestroy for scripts that woke, then the objects count as destroyed.
         internal static void DestroyComponent(Component c)
         {
             if (c is Transform)
@@ -217,12 +218,12 @@ namespace UnityEngine
                 Debug.LogError("Destroying the Transform component is not permitted; destroy the game object instead.");
                 return;
             }
+            if (c.m_Dying) return;
+            c.m_Dying = true;
             if (c is MonoBehaviour b)
             {
                 Sleep(b);
-                b.StopAllCoroutines();
-                if (b.m_Awoken) Call(b, Get(b).OnDestroy);
-                s_Behaviours.Remove(b);
+                Forget(b);
             }
             c.m_Destroyed = true;
             c.m_GameObject?.m_Components.Remove(c);
@@ -230,31 +231,35 @@ namespace UnityEngine
 
         internal static void DestroyGameObject(GameObject go)
         {
-            if (go.m_Destroyed) return;
+            if (go.m_Dying) return;
+            go.m_Dying = true;
             if (go.activeInHierarchy) Propagate(go, false, true);
             go.m_Transform.SetParentRaw(null);
             Teardown(go);
         }
 
+        static void Forget(MonoBehaviour b)
+        {
+            b.StopAllCoroutines();
+            if (b.m_Awoken) Call(b, Get(b).OnDestroy);
+            s_Behaviours.Remove(b);
+        }
+
         static void Teardown(GameObject go)
         {
-            go.m_Destroyed = true;
+            go.m_Dying = true;
             s_GameObjects.Remove(go);
             foreach (Component c in go.m_Components.ToArray())
-            {
-                if (c is MonoBehaviour b)
-                {
-                    b.StopAllCoroutines();
-                    if (b.m_Awoken) Call(b, Get(b).OnDestroy);
-                    s_Behaviours.Remove(b);
-                }
-                c.m_Destroyed = true;
-            }
+                if (c is MonoBehaviour b) Forget(b);
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) Teardown(child.gameObject);
+            foreach (Component c in go.m_Components) c.m_Destroyed = true;
+            go.m_Destroyed = true;
         }
 
         internal static void DestroyScriptable(ScriptableObject so)
         {
+            if (so.m_Dying) return;
+            so.m_Dying = true;
             Call(so, Get(so).OnDisable);
             Call(so, Get(so).OnDestroy);
             so.m_Destroyed = true;

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine (Unity engine): GameObject, the holder of components and of the active state.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -46,13 +45,11 @@ namespace UnityEngine
             {
                 if (!m_Active) return false;
                 Transform p = m_Transform.parent;
-                return p == null || p.gameObject.activeInHierarchy;
+                return p is null || p.gameObject.activeInHierarchy;
             }
         }
 
         internal void SetActiveRaw(bool value) { m_Active = value; }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -66,8 +63,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (type == typeof(Transform)) return m_Transform;
             if (type == typeof(RectTransform))
             {
@@ -132,7 +127,7 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
-            for (Transform t = m_Transform; t != null; t = t.parent)
+            for (Transform t = m_Transform; !(t is null); t = t.parent)
             {
                 if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
                 T found = t.gameObject.GetComponent<T>();

@@ -10,7 +10,7 @@ namespace UnityEngine
         readonly int m_InstanceId = ++s_NextId;
         string m_Name = "";
         internal bool m_Destroyed;
-        internal bool m_DestroyQueued;
+        internal bool m_Dying;
 
         public string name
         {
@@ -54,48 +54,33 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
-        public static void DontDestroyOnLoad(Object target) { }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, null, null);
+            return (T)Cloner.Instantiate(original, null, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+            return (T)Cloner.Instantiate(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
+            return (T)Cloner.Instantiate(original, null, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        // Live objects only; without includeInactive only those in active hierarchies.
+        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
         {
-            return (T)Cloner.Instantiate(original, parent, true, position, rotation);
+            foreach (Object o in EngineLoop.FindAll(typeof(T), includeInactive)) return (T)o;
+            return null;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T), false); }
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
         {
             var list = new List<T>();
             foreach (Object o in EngineLoop.FindAll(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive = false)
-        {
-            foreach (Object o in EngineLoop.FindAll(type, includeInactive)) return o;
-            return null;
         }
     }
 }

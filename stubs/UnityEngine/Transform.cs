@@ -33,7 +33,7 @@ namespace UnityEngine
             {
                 position = pos;
                 rotation = rot;
-                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                Vector3 ps = !(p is null) ? p.lossyScale : Vector3.one;
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             EngineLoop.ActiveChanged(gameObject, wasActive);
@@ -52,7 +52,7 @@ namespace UnityEngine
             t.localPosition = localPosition;
             t.localRotation = localRotation;
             t.localScale = localScale;
-            if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
+            if (!(m_Parent is null)) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = t;
             t.m_Parent = m_Parent;
             foreach (Transform c in m_Children) c.m_Parent = t;
             t.m_Children.AddRange(m_Children);
@@ -65,19 +65,19 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
-            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+            get { return m_Parent is null ? localPosition : m_Parent.TransformPoint(localPosition); }
+            set { localPosition = m_Parent is null ? value : m_Parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
-            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            get { return m_Parent is null ? localRotation : m_Parent.rotation * localRotation; }
+            set { localRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
         public Vector3 lossyScale
         {
-            get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
+            get { return m_Parent is null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
         }
 
         public Vector3 forward
@@ -94,20 +94,20 @@ namespace UnityEngine
             get
             {
                 Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
-                return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
+                return m_Parent is null ? local : m_Parent.localToWorldMatrix * local;
             }
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            for (Transform t = this; t != null; t = t.m_Parent)
+            for (Transform t = this; !(t is null); t = t.m_Parent)
                 p = t.localRotation * Vector3.Scale(p, t.localScale) + t.localPosition;
             return p;
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
+            if (!(m_Parent is null)) p = m_Parent.InverseTransformPoint(p);
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
         }
