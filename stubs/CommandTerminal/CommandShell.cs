@@ -74,11 +74,6 @@ namespace CommandTerminal
         {
             return int.TryParse(String, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
         }
-
-        public override string ToString()
-        {
-            return String;
-        }
     }
 
     public class CommandHistory
