@@ -25,9 +25,9 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
 
-        // Set once Quit was called; the host ends its loop on it.
-        public static bool isQuitting { get; private set; }
-        public static void Quit() { isQuitting = true; }
+        // Nothing to close here: Quit raises quitting, which the host may listen to.
+        public static event Action quitting;
+        public static void Quit() { quitting?.Invoke(); }
     }
 
     public static class Debug

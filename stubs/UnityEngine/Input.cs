@@ -12,14 +12,13 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
     }
 
-    // No devices: a caller (host or test) sets keys with SetKey; a press or release is seen by
-    // GetKeyDown/GetKeyUp from then until the end of the next EngineLoop.Step.
+    // No devices: a caller (host or test) sets keys with SetKey; a press is seen by GetKeyDown
+    // from then until the end of the next EngineLoop.Step.
     // Mouse buttons are the keys Mouse0..Mouse2.
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
@@ -27,18 +26,16 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool held)
         {
             if (held && s_Held.Add(key)) s_Down.Add(key);
-            else if (!held && s_Held.Remove(key)) s_Up.Add(key);
+            else if (!held) s_Held.Remove(key);
         }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
         internal static void EndFrame()
         {
             s_Down.Clear();
-            s_Up.Clear();
         }
 
         internal static void Clear()

@@ -112,9 +112,9 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public float startSize = 1f;
-        internal bool useUnscaledTime;
-        internal float simulationSpeed = 1f;
-        internal bool emissionEnabled = true;
+        [SerializeField] internal bool useUnscaledTime;
+        [SerializeField] internal float simulationSpeed = 1f;
+        [SerializeField] internal bool emissionEnabled = true;
         internal readonly Dictionary<int, Transform> collisionPlanes = new Dictionary<int, Transform>();
 
         public void Play() { isPlaying = true; }
