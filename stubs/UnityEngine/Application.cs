@@ -84,6 +84,8 @@ namespace UnityEngine
             }
         }
 
+        internal static void Clear() { s_Values = null; }
+
         static void Set(string key, JToken value)
         {
             Values[key] = value;

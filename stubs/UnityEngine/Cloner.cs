@@ -38,10 +38,7 @@ namespace UnityEngine
         // so that references inside the hierarchy can point at the copies.
         static GameObject Build(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(src.name, true);
-            go.tag = src.tag;
-            go.layer = src.layer;
-            go.SetActiveRaw(src.activeSelf);
+            var go = new GameObject(src);
             map[src] = go;
             foreach (Component c in src.m_Components)
             {

@@ -54,7 +54,7 @@ namespace UnityEngine
         {
             if (m_GameObject is null || !m_GameObject.activeInHierarchy || m_Destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine(this, routine);

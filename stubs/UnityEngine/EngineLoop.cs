@@ -69,7 +69,8 @@ namespace UnityEngine
             }
         }
 
-        // Destroys every object, forgets loaded resources and restarts time, frames and input.
+        // Destroys every object, forgets loaded resources, re-reads PlayerPrefs on next use and
+        // restarts time, frames and input.
         public static void Reset()
         {
             foreach (GameObject go in s_GameObjects.ToArray())
@@ -80,9 +81,11 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();
             Resources.Clear();
+            PlayerPrefs.Clear();
             Input.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.fixedTime = 0f;
             Time.timeScale = 1f;
+            Time.fixedDeltaTime = 0.02f;
             Time.frameCount = 0;
         }
 

@@ -23,10 +23,14 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        internal GameObject(string name, bool register)
+        // An empty copy of source (its components are added by Instantiate).
+        internal GameObject(GameObject source)
         {
-            this.name = name;
-            if (register) EngineLoop.Register(this);
+            name = source.name;
+            tag = source.tag;
+            layer = source.layer;
+            m_Active = source.m_Active;
+            EngineLoop.Register(this);
         }
 
         internal void Attach(Component c)
@@ -48,8 +52,6 @@ namespace UnityEngine
                 return p is null || p.gameObject.activeInHierarchy;
             }
         }
-
-        internal void SetActiveRaw(bool value) { m_Active = value; }
 
         public void SetActive(bool value)
         {
