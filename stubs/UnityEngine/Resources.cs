@@ -128,7 +128,7 @@ namespace UnityEngine
                     if (value != null) f.SetValue(target, Read(value, f.FieldType, UnitySerializer.IsByRef(f)));
                 }
                 // Engine value types with properties over hidden fields (e.g. integer vectors).
-                if (type.IsValueType && type.Namespace != null && type.Namespace.StartsWith("Unity"))
+                if (UnitySerializer.IsUnityValue(type))
                 {
                     foreach (JProperty p in obj.Properties())
                     {

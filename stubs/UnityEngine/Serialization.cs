@@ -55,7 +55,7 @@ namespace UnityEngine
             Type e = ElementType(t);
             if (e != null) return ElementType(e) == null && CanStore(e);
             if (t.IsArray || t.IsPointer || IsSystem(t) || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-            if (t.IsValueType && t.Namespace != null && t.Namespace.StartsWith("Unity")) return true;
+            if (IsUnityValue(t)) return true;
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
@@ -119,7 +119,12 @@ namespace UnityEngine
             }
         }
 
-        static bool IsUnityValue(Type t) { return t.IsValueType && t.Namespace != null && t.Namespace.StartsWith("Unity"); }
+        // Engine and Unity.Mathematics structs (vectors, colours, curves' keys ...), stored by value.
+        internal static bool IsUnityValue(Type t)
+        {
+            string ns = t.Namespace ?? "";
+            return t.IsValueType && (ns == "UnityEngine" || ns.StartsWith("UnityEngine.") || ns == "Unity.Mathematics");
+        }
 
         // Copies the serialized fields of src into dst. References to engine objects found in map
         // (the parts of a cloned hierarchy) point at their copies; other values are copied deeply.
