@@ -39,7 +39,7 @@ namespace TMPro
         public SubmitEvent onSubmit = new SubmitEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        string m_Text = string.Empty;
+        [SerializeField] string m_Text = string.Empty;
 
         public string text
         {

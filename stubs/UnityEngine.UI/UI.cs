@@ -8,9 +8,10 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
 
+        // A UI object always sits on a RectTransform in Unity; the plain Transform is swapped for one on first use.
         public RectTransform rectTransform
         {
-            get { return GetComponent<RectTransform>(); }
+            get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); }
         }
     }
 
@@ -21,7 +22,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        float m_FillAmount = 1f;
+        [SerializeField] float m_FillAmount = 1f;
 
         public float fillAmount
         {
@@ -76,7 +77,7 @@ namespace UnityEngine.UI
 
         public Constraint constraint;
         public Vector2 cellSize = new Vector2(100f, 100f);
-        int m_ConstraintCount = 2;
+        [SerializeField] int m_ConstraintCount = 2;
 
         public int constraintCount
         {
