@@ -205,6 +205,15 @@ public partial struct BakedSnapBoxData
         normalDir = default;
         return false;
     }
+
+    /// <summary>
+    /// Casts the ray at the machine's full snap box.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool FaceCheckCastNew(Vector3 boxBottomCenter, Vector3 rayOrigin, Vector3 ray, out Vector3 hitPos, out Vector3 normalDir)
+    {
+        return CoreGeom.RayMeshIntersection(rayOrigin, ray.normalized, vertices, SnappingBoxBaker.trianglesCollection, boxBottomCenter, out hitPos, out normalDir);
+    }
 }
 [Serializable]
 public struct BakedFaceData

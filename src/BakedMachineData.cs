@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Unity.Mathematics;
 using System.Runtime.CompilerServices;
-using static MachineMatrices;
+using MachineMatrices;
 using static PrefabInstancingManager;
 using UnityEngine.UI;
 using NaughtyAttributes;

@@ -68,7 +68,9 @@ public abstract class BuilderInfo : ResourceInfo
 		WallCapCornerTop = 0x40000,
 		WallCapCornerBot = 0x80000,
 		WallCutawayTop = 0x100000,
-		WallCutawayBot = 0x200000
+		WallCutawayBot = 0x200000,
+		PerfectSquare = 0x800000,
+		All = ~0
 	}
 
 	[Serializable]
@@ -85,6 +87,39 @@ public abstract class BuilderInfo : ResourceInfo
 
 		public Unlock requiredUnlock;
 	}
+
+	/// <summary>
+	/// An id no builder has, e.g. for a machine with nothing to build.
+	/// </summary>
+	public const int TYPE_INVALID = -1;
+
+	/// <summary>
+	/// A variant as a built model: the builder info it is built from and the one it belongs to.
+	/// Variants share their builder info, so both are this one.
+	/// </summary>
+	public class VariantModel
+	{
+		public BuilderInfo type;
+
+		public BuilderInfo BaseType;
+
+		public int variationIndex;
+	}
+
+	/// <summary>
+	/// Index of this building among the building models (what inserters report they give to or
+	/// take from).
+	/// </summary>
+	public int modelIndex;
+
+	/// <summary>
+	/// The variant picked for the next build.
+	/// </summary>
+	[NonSerialized]
+	public int variantIndex;
+
+	[NonSerialized]
+	Transform _transform;
 
 	[NonSerialized]
 	public int indexAmongMyType;
@@ -185,6 +220,11 @@ public abstract class BuilderInfo : ResourceInfo
 
 	public SnapObjectType objectType;
 
+	/// <summary>
+	/// The object types counted as built of this kind; All counts every type.
+	/// </summary>
+	public SnapObjectType allowedObjectTypes;
+
 	public List<SnapObjectType> objectTypeVariations;
 
 	public float buildDurationLog;
@@ -258,6 +298,47 @@ public abstract class BuilderInfo : ResourceInfo
 			return name;
 		}
 		return variationData[variationIndex].name;
+	}
+
+	public MachineTypeEnum machineType => GetInstanceType();
+
+	/// <summary>
+	/// Where a machine of this kind was last built; made on first use.
+	/// </summary>
+	public Transform transform
+	{
+		get
+		{
+			if (_transform == null)
+				_transform = new GameObject(name).transform;
+			return _transform;
+		}
+	}
+
+	/// <summary>
+	/// The model of variant variationIndex, null for a variant this builder does not have.
+	/// </summary>
+	public VariantModel GetModelOfVariant(int variationIndex)
+	{
+		if (variationIndex < 0 || variationIndex >= numVariations)
+			return null;
+		return new VariantModel { type = this, BaseType = this, variationIndex = variationIndex };
+	}
+
+	/// <summary>
+	/// The first instance of this buildable item: the builder info itself, as its variants share it.
+	/// </summary>
+	public BuilderInfo GetFirstInstance()
+	{
+		return this;
+	}
+
+	/// <summary>
+	/// The variation index of the variant at position i, -1 for one out of range.
+	/// </summary>
+	public int GetVariationIndex(int i)
+	{
+		return i >= 0 && i < numVariations ? i : -1;
 	}
 
 	public abstract MachineTypeEnum GetInstanceType();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
 using Unity.Mathematics;
 using UnityEngine;
 
@@ -20,6 +22,141 @@ public struct CommonMachineInfo
     public int variationIndex;
     public bool isDamaged;
     public bool showAsOn;
+
+    public GridInfo myGrid;
+    public PowerInfo myPowerInfo;
+    public GenericMachineInstanceRef myGenericRef;
+    public BuilderInfo myBuilderInfo;
+    public BuilderInfo.SnapObjectType myBuilderType;
+    /// <summary>
+    /// Slot of this machine's record in its list's visualsList; -1 when it has none.
+    /// </summary>
+    public int indexForVisuals;
+    public float timeSinceLastPortTypeChange;
+    public float timeSinceLastSpecialRebuild;
+    public MachineGpuiUpdateType myGpuiState;
+    /// <summary>
+    /// Stored charge as a fraction of full (0 to 1), for machines that hold power.
+    /// </summary>
+    public float chargeState;
+    public PersistentStateData myPersistentState;
+    public ResourceVerifier verifier;
+    public bool isPowered;
+    /// <summary>
+    /// Fake instances (refs listed in GS.specificInstances) are small previews sharing visual slot 0.
+    /// </summary>
+    public bool isFake;
+    public bool isBlueprint;
+    public bool isRuinedVersion;
+    /// <summary>
+    /// Set when the instance is destroyed; its slot no longer holds a machine.
+    /// </summary>
+    public bool isFalse;
+
+    [UnscopedRef]
+    public ref uint ID => ref instanceId;
+
+    [UnscopedRef]
+    public ref Inventory[] resHolders => ref inventories;
+
+    [UnscopedRef]
+    public ref MachineInstancePersistentState persistentState => ref myPersistentState.flags;
+
+    /// <summary>
+    /// Persistent state flags, with the isActive flag also reachable as a bool.
+    /// </summary>
+    [System.Serializable]
+    public struct PersistentStateData
+    {
+        public MachineInstancePersistentState flags;
+
+        public bool isActive
+        {
+            get { return (flags & MachineInstancePersistentState.isActive) != 0; }
+            set { flags = value ? flags | MachineInstancePersistentState.isActive : flags & ~MachineInstancePersistentState.isActive; }
+        }
+
+        public static implicit operator MachineInstancePersistentState(PersistentStateData data)
+        {
+            return data.flags;
+        }
+    }
+
+    public bool GetIsHologram()
+    {
+        return isFake;
+    }
+
+    public bool GetIsBlueprint()
+    {
+        return isBlueprint;
+    }
+
+    public bool ValidInstance()
+    {
+        return instanceId != 0 && !isFalse;
+    }
+
+    public bool ValidPorts()
+    {
+        return ValidInstance() && myBuilderInfo != null && myBuilderInfo.ports != null && myBuilderInfo.ports.Count > 0;
+    }
+
+    public bool ValidCollider()
+    {
+        return ValidInstance() && myBuilderInfo != null && myBuilderInfo.bakedData != null && myBuilderInfo.bakedData.hasColliderData;
+    }
+
+    /// <summary>
+    /// A ruined machine still shows parts while it holds anything to salvage.
+    /// </summary>
+    public bool HasRuinedParts()
+    {
+        if (inventories == null)
+            return false;
+        foreach (var inv in inventories)
+            if (inv != null && !inv.isEmpty)
+                return true;
+        return false;
+    }
+
+    public bool ValidateAddResource(int resId, int inventoryIndex, out int slotNum, AddResourceValidationType validationType)
+    {
+        slotNum = -1;
+        if (inventories == null || inventoryIndex < 0 || inventoryIndex >= inventories.Length || inventories[inventoryIndex] == null)
+            return false;
+        return inventories[inventoryIndex].ValidateAddResource(out slotNum, resId, int.MaxValue);
+    }
+
+    /// <summary>
+    /// Frees the visual record of a live machine in list slot index.
+    /// </summary>
+    public void ClearVisuals<T, V>(MachineInstanceList<T, V> list, int index)
+        where T : struct, IMachineInstance<T, V>
+        where V : MachineDefinition<T, V>
+    {
+        if (!list.IsValidIndex(index) || indexForVisuals < 0)
+            return;
+        list.RemoveVisuals(index);
+        indexForVisuals = -1;
+    }
+
+    /// <summary>
+    /// Resets the runtime state a newly set up machine of type starts with; the build data (id,
+    /// grid, inventories) is kept. Which inventories show a resource is read from the inventories.
+    /// </summary>
+    public void ResetToDefault<V>(MachineTypeEnum type, List<V> resourceCarriers)
+    {
+        typeIndex = type;
+        myGpuiState = MachineGpuiUpdateType.None;
+        timeSinceLastPortTypeChange = 0f;
+        timeSinceLastSpecialRebuild = 0f;
+        verifier.invStatus = ResourceVerifier.InventoryStatus.None;
+        if (inventories != null && inventories.Length > 0 && inventories[0] != null && !inventories[0].isEmpty)
+            verifier.invStatus |= ResourceVerifier.InventoryStatus.First;
+        if (inventories != null && inventories.Length > 1 && inventories[1] != null && !inventories[1].isEmpty)
+            verifier.invStatus |= ResourceVerifier.InventoryStatus.Second;
+    }
     
     /// <summary>
     /// Water pumps are fixed in orientation; all other kinds may rotate.

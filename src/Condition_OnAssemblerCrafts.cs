@@ -79,6 +79,16 @@ public class AssemblerStats
     public ResourceInfo resource;
     public int amountAssembled;
 
+    // The quest system records crafts by resource id: amount is amountAssembled.
+    public int uniqueId;
+    public int amount { get => amountAssembled; set => amountAssembled = value; }
+
+    public AssemblerStats(int uniqueId, int amount)
+    {
+        this.uniqueId = uniqueId;
+        this.amountAssembled = amount;
+    }
+
     /// <summary>
     /// The default adds one; larger or negative increments are not checked.
     /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -14,6 +15,34 @@ public struct ConveyorInstance : IMachineInstance<ConveyorInstance, ConveyorDefi
     public PowerInfo powerInfo;
 
     public CommonMachineInfo commonInfo;
+
+    public MachineRotationState rotationState;
+
+    public MachineUpgradeState upgradeState;
+
+    [UnscopedRef]
+    public ref CommonMachineInfo myCommon => ref commonInfo;
+
+    [UnscopedRef]
+    public ref MachineRotationState rotation => ref rotationState;
+
+    public MachineUpgradeState upgrade => upgradeState;
+
+    /// <summary>
+    /// One simulation tick of the belt: its items move along it.
+    /// </summary>
+    public void UpdateMachine(ref StreamedMachineData<ConveyorInstance, ConveyorDefinition> visData, bool shouldElapseTime, out bool wasJustRebuilt) {
+        wasJustRebuilt = false;
+        if (shouldElapseTime)
+            SimUpdate(Time.deltaTime);
+    }
+
+    /// <summary>
+    /// Items on a removed belt are lost: there is no world to drop them into.
+    /// </summary>
+    public void DropResources() {
+        curResCount = 0;
+    }
 
     public ConveyorDefinition _myDef;
 

@@ -403,7 +403,8 @@ public partial class GameDefines : ScriptableObject
         var planterRecipeArray = new SchematicsRecipeData[resources.Count];
         var planterOutputRecipeArray = new SchematicsRecipeData[resources.Count];
 
-        var thresherSet = new HashSet<int>();
+        // Thresher recipes by output id.
+        var thresherSet = new Dictionary<int, SchematicsRecipeData>();
         
         powerConduitInfos = new List <BuilderInfo>();
         _craftMachinesByType = new Dictionary<CraftingMethod, List<BuilderInfo>>();
@@ -481,7 +482,7 @@ public partial class GameDefines : ScriptableObject
                                          $"This can result in infinite loop shenanigans!!");
                     }
                     
-                    thresherSet.Add(recipe.output.id);
+                    thresherSet[recipe.output.id] = recipe;
                     // Keyed by the thresher input, the first ingredient. A later thresher recipe
                     // with the same input replaces the earlier one.
                     thresherRecipeArray[recipe.ingredients[0].id] = recipe;
@@ -500,7 +501,7 @@ public partial class GameDefines : ScriptableObject
 
                     if (thresherRecipe != null)
                     {
-                        Debug.LogWarning($"Seed {resources[recipe.right.id].resourceName}:{recipe.right.id}" +
+                        Debug.LogWarning($"Seed {resources[recipe.ingredients[0].id].resourceName}:{recipe.ingredients[0].id}" +
                                          $"produces the same resource as the plant output" +
                                          $"{resources[recipe.output.id].resourceName}:{recipe.output.id}.", null);
                     }
@@ -575,15 +576,13 @@ public partial class GameDefines : ScriptableObject
             if(planterOutputRecipeArray[i] != null)
                 _cachedPlanterRecipesLookupByOutputId[i] = planterOutputRecipeArray[i].id;
 
-            // thresherSet holds output ids, but thresherRecipeArray is indexed by input id. This
-            // step therefore needs a thresher recipe stored under the same id, or it dereferences
-            // null.
-            if (thresherSet.Contains(i))
+            // thresherSet is keyed by output id, as this table is.
+            if (thresherSet.TryGetValue(i, out var thresherOutputRecipe))
             {
                 var threshableIdList = new List<SchematicsRecipeData>();
-                threshableIdList.Add(thresherRecipeArray[i]);
+                threshableIdList.Add(thresherOutputRecipe);
                 _threshableItemsLookupByOutputId[i] = threshableIdList;
-                thresherRecipeInputs.Add(thresherRecipeArray[i].ingredients[0].id);
+                thresherRecipeInputs.Add(thresherOutputRecipe.ingredients[0].id);
             }
         }
         
@@ -625,6 +624,27 @@ public partial class GameDefines : ScriptableObject
 
         // then sort by output
         return x.output.id.CompareTo(y.output.id);
+    }
+
+    /// <summary>
+    /// Orders recipes by crafting time per output item, fastest first. The sort is stable, so
+    /// recipes with equal times keep their earlier order.
+    /// </summary>
+    public static void SortRecipesByTimePerOutput(List<SchematicsRecipeData> recipes)
+    {
+        for (var i = 1; i < recipes.Count; i++)
+        {
+            var recipe = recipes[i];
+            var j = i - 1;
+
+            while (j >= 0 && recipes[j].timePerOutput > recipe.timePerOutput)
+            {
+                recipes[j + 1] = recipes[j];
+                j--;
+            }
+
+            recipes[j + 1] = recipe;
+        }
     }
     
     
@@ -696,6 +716,7 @@ public partial class GameDefines : ScriptableObject
     public void MarkRecipeForDisplayResource(int recipeId, int resId)
     {
         _displayResourceAssociatedWithRecipe[recipeId] = resId;
+        _recipeAssociatedWithDisplayResource[resId] = recipeId;
     }
 
     /// <summary>
@@ -736,7 +757,7 @@ public partial class GameDefines : ScriptableObject
     /// <summary>
     /// ingredients[0] selects the candidate list, so ingredients must hold at least one id. With
     /// more than one id, each recipe ingredient after the first must appear among the given ids
-    /// after the first. With exactly one id, only recipes with no ingredients match.
+    /// after the first. With exactly one id, only recipes with that single ingredient match.
     /// </summary>
     public List<SchematicsRecipeData> GetValidBlastSmelterRecipes(List<int> ingredients, int tier, int maxIngredients, bool knownResourcesOnly)
     {
@@ -784,7 +805,7 @@ public partial class GameDefines : ScriptableObject
                 }
                 else // single ingredient
                 {
-                    if (recipes[i].ingredients.Count != 0)
+                    if (recipes[i].ingredients.Count > 1)
                         continue;
                 }
 
@@ -858,7 +879,7 @@ public partial class GameDefines : ScriptableObject
                 }
                 else // single ingredient
                 {
-                    if (recipes[i].ingredients.Count != 0)
+                    if (recipes[i].ingredients.Count > 1)
                         continue;
                 }
 

@@ -2182,6 +2182,116 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         MarkHologramChange(machineRef);
     }
 
+    public int NumAllocated => myArray == null ? 0 : myArray.Length;
+
+    /// <summary>
+    /// The machine lists changed: the map, collider and occlusion index lists are rebuilt.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void UpdateListRefs()
+    {
+        mapIndicesRebuilt = false;
+        colIndicesRebuilt = false;
+        occlusionIndicesRebuilt = false;
+        hasUpdatedVisibility = true;
+    }
+
+    /// <summary>
+    /// Resets the derived per-frame state (map indices, rotation flag); the instances stay.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void PartialDataReset()
+    {
+        indicesOnMap.Clear();
+        mapIndicesRebuilt = false;
+        needsToRebuildMapMarkers = true;
+        hasRotated = false;
+        hasUpdatedVisibility = true;
+    }
+
+    /// <summary>
+    /// Builds the shared list of machine types that have a list and so may show on the map.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void CheckMachineListForRebuildOnMap(IMachineList[] typedMachineList)
+    {
+        sharedMapMachineTypes = new List<int>();
+        if (typedMachineList == null)
+            return;
+        foreach (var list in typedMachineList)
+        {
+            var def = list?.GetSourceDef();
+            if (def != null && !sharedMapMachineTypes.Contains((int)def.typeIndex))
+                sharedMapMachineTypes.Add((int)def.typeIndex);
+        }
+    }
+
+    /// <summary>
+    /// Takes a prefab visual from the type's pool, making one when the pool is empty. Types drawn
+    /// with GPU instancing, and inactive instances, get none.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool TryGetVisualsPrefab(MachineTypeEnum type, MachineInstancePersistentState state, out MachineVisuals<T, V> prefab)
+    {
+        prefab = null;
+        if (!usesPrefabInstances || (state & MachineInstancePersistentState.isActive) == 0)
+            return false;
+
+        ref var pool = ref visualsPools[(int)type];
+        pool ??= new Stack<MachineVisuals<T, V>>();
+        if (pool.Count == 0)
+            PrepoolVisuals((int)type, 1);
+        if (pool.Count == 0)
+            return false;
+
+        prefab = pool.Pop();
+        prefab.typeEnum = type;
+        return true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool IsInZone(T inst, BoundsInt zone)
+    {
+        var bounds = GridSpreadHelpers.CalculateCurrentCellBoundsInt(typeEnum, ref inst.myCommon);
+        Vector3Int aMin = bounds.position, aMax = bounds.position + bounds.size;
+        Vector3Int bMin = zone.position, bMax = zone.position + zone.size;
+        return aMin.x < bMax.x && bMin.x < aMax.x && aMin.y < bMax.y && bMin.y < aMax.y && aMin.z < bMax.z && bMin.z < aMax.z;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool GetVerifiedTyped(int index, out T inst)
+    {
+        if (IsValidIndex(index) && myArray[index].myCommon.ValidInstance())
+        {
+            inst = myArray[index];
+            return true;
+        }
+        inst = default;
+        return false;
+    }
+
+    /// <summary>
+    /// The power network as seen by this list's type: the refs of the powered machines, and the
+    /// events raised on a machine of type T gaining or losing power.
+    /// </summary>
+    public static class PowerGroup
+    {
+        public static class PowerManager
+        {
+            public delegate void PowerEvent(ref T inst);
+
+            public static event PowerEvent OnPowerChanged;
+            public static event PowerEvent OnPowerLost;
+
+            public static HashSet<GenericMachineInstanceRef> poweredMachines = new HashSet<GenericMachineInstanceRef>();
+
+            public static bool ContainsMachineRef(GenericMachineInstanceRef machineRef)
+            {
+                return poweredMachines.Contains(machineRef);
+            }
+        }
+    }
+
     public enum LookupType
     {
         MapLookup = 0,

@@ -37,6 +37,15 @@ public class ResourceAmountPair: IEqualityComparer<ResourceAmountPair>
     public int resourceId;
     public int amount;
 
+    // The quest system names the resource id uniqueId.
+    public int uniqueId => resourceId;
+
+    public ResourceAmountPair(int resourceId, int amount)
+    {
+        this.resourceId = resourceId;
+        this.amount = amount;
+    }
+
     /// <summary>
     /// Equality and hash use resourceId only, so two pairs with different amounts count as the same
     /// key.

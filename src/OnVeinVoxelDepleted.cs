@@ -10,6 +10,16 @@ public class DrillStats
     public ResourceInfo resource;
     public int amountDrilled;
 
+    // The quest system records drills by resource id: amount is amountDrilled.
+    public int uniqueId;
+    public int amount { get => amountDrilled; set => amountDrilled = value; }
+
+    public DrillStats(int uniqueId, int amount)
+    {
+        this.uniqueId = uniqueId;
+        this.amountDrilled = amount;
+    }
+
     /// <summary>
     /// Stops one short of int.MaxValue and logs, so the count never wraps to negative.
     /// </summary>

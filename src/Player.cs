@@ -110,4 +110,46 @@ public class Player : MonoBehaviour {
         // Clearing drops the destroyed references so a second call does nothing.
         toCleanupOnExit.Clear();
     }
+
+    // Rewired action ids of the tool buttons.
+    public const int ACTION_EQUIPMENT_ONE = 0;
+    public const int ACTION_EQUIPMENT_ONE_DUPLICATE = 1;
+    public const int ACTION_SPECIAL = 2;
+    public const int ACTION_MOLE_CHANGE_MODE = 3;
+    public const int ACTION_MOLE_DOWN_ALTERNATE = 4;
+
+    public static Player i => instance;
+
+    // The local player's position.
+    public static Vector3 WorldPosition => instance != null ? instance.transform.position : Vector3.zero;
+
+    public static void IterateOverPlayers(Action<Player, Vector3> callback) {
+        foreach (var player in FindObjectsOfType<Player>()) {
+            callback(player, player.transform.position);
+        }
+    }
+
+    public bool inputEnabled = true;
+    public bool IsCharacterMenuOpen;
+    public bool autoRotateThisFrame;
+    public bool godmode;
+    public Transform localEquipmentPose;
+    public LookDetector lookDetector;
+
+    public Rewired.Player input => Rewired.ReInput.players.GetPlayer(0);
+    public FirstPersonCameraController localCamController => camController;
+    // The first-person controller moves the player; the tools refresh it through these names.
+    public PlayerFirstPersonController motor => fpcontroller;
+    public PlayerFirstPersonController localController => fpcontroller;
+    public PlayerFirstPersonController activeController => fpcontroller;
+    public Vector3 velocity => fpcontroller != null ? fpcontroller.velocity : Vector3.zero;
+    public PlayerNetworked photonView => networkedPlayer;
+    public bool isLocalPlayer => networkedPlayer != null ? networkedPlayer.isLocalPlayer : this == _instance;
+    public GridManager voxelManager => GameLogic.instance != null ? GameLogic.instance.gridManager : null;
+    public GameSettings prefGlobal => GameSettings.Instance;
+
+    // Where hologram distances are measured from: the player's eye.
+    public Vector3 GetHologramOrigin() {
+        return cam != null ? cam.transform.position : transform.position;
+    }
 }

@@ -199,11 +199,12 @@ public class PlayerCheats : MonoBehaviour {
         // the shell when that succeeds.
         if(cheatsTerminal.IssueCommand("help").TryGetBuiltinCommands(out builtinCommands)) {
             // Initialize Command Shell
-            cheatsTerminal.Shell.AddCommands(builtinCommands);
+            Terminal.Shell.AddCommands(builtinCommands);
         }
 
         // Add custom commands
         cheatsTerminal.Terminal_OnSubmitText += HandleCustomCommand;
+        LoadTerminalHistoryFromPlayerPrefs();
     }
 
     public void OnDestroy() {
@@ -211,6 +212,29 @@ public class PlayerCheats : MonoBehaviour {
         // component after destroy.
         cheatsTerminal.OnOpenessChanged -= CheatsTerminal_OnOpenessChanged;
         cheatsTerminal.Terminal_OnSubmitText -= HandleCustomCommand;
+        SaveTerminalHistoryToPlayerPrefs();
+    }
+
+    /// <summary>
+    /// A submitted line that names a custom cheat bundle gives its resources and unlocks; any other
+    /// line is left to the shell.
+    /// </summary>
+    public bool HandleCustomCommand(string text) {
+        foreach (var bundle in customCheats) {
+            if (!string.Equals(bundle.name, text, StringComparison.InvariantCultureIgnoreCase))
+                continue;
+
+            foreach (var res in bundle.resources)
+                PlayerInventory.Instance.AddResourceToInventory(res.resourceInfo.uniqueID, res.numResources);
+
+            foreach (var unlock in bundle.unlocks)
+                TechTreeState.Instance.ActivateUnlock(unlock);
+
+            Terminal.Shell.Log("Gave cheat bundle {0}", bundle.name);
+            return true;
+        }
+
+        return false;
     }
 
     

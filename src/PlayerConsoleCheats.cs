@@ -114,7 +114,7 @@ public partial class PlayerConsoleCheats
 			string expansion = "", annotation = null;
 
 			// "help|h|?" becomes "(h|?)"
-			var expanded_command = string.Format("({0})", name.Substring(name.IndexOf('|') + 1));
+			var expanded_command = name.IndexOf('|') < 0 ? "()" : string.Format("({0})", name.Substring(name.IndexOf('|') + 1));
 			if (expanded_command != "()")
 				expansion = expanded_command;
 
@@ -528,10 +528,12 @@ public partial class PlayerConsoleCheats
 				builder.Append ("\n");
 			}
 		}
-		// A blank line is always appended, even when nothing matched, so output is never empty
-		// after a call; Search's "No matches found" check therefore never fires.
-		builder.AppendLine ();
-		output += builder.ToString ();
+		// Only matches add to the output, so Search can tell when nothing matched.
+		if (found)
+		{
+			builder.AppendLine ();
+			output += builder.ToString ();
+		}
 	}
 
 	////////////////////////////////////////////////////////////////
@@ -574,6 +576,8 @@ public partial class PlayerConsoleCheats
 			// First, attempt to use a numerical id
 			if (!dest.TryParseInt32 (out id))
 			{
+				// A failed parse leaves id at 0, a valid id; back to "not resolved".
+				id = -2;
 				// Then, by string comparison.
 				switch (dest.String)
 				{
@@ -964,8 +968,10 @@ public partial class PlayerConsoleCheats
 	public static void Add (CommandArg[] args)
 	{
 		var id = args[0].String;
-		var amt = (args.Length >= 2) ? args[1].Int : -1;
-		var create = (args.Length >= 3) ? args[2].Bool : false;
+		// "add X true" gives the toolbar flag in place of the amount, as the hint shows.
+		var flagOnly = args.Length == 2 && !args[1].TryParseInt32 (out _);
+		var amt = (args.Length >= 2 && !flagOnly) ? args[1].Int : -1;
+		var create = (args.Length >= 3) ? args[2].Bool : flagOnly && args[1].Bool;
 
 		// Get all tech trees.
 		var tts = TechTreeState.Instance.allTechTrees;
@@ -1238,7 +1244,7 @@ public partial class PlayerConsoleCheats
 
 	// Cleans all toolbar slots
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	[RegisterCommand("toolbars_clear|tc", Help = "Reset debug cores of every type")]
+	[RegisterCommand("toolbars_clear|tc", Help = "Clear every toolbar slot")]
 	public static void ClearToolbars (CommandArg[] a)
 	{
 		// Clears only held tool slots on the full player wheel.
@@ -1429,6 +1435,78 @@ public partial class PlayerConsoleCheats
 			yield return new WaitForSecondsRealtime (delay - 0.4f);
 			terminal.SetState (TerminalState.Close);
 		}
+	}
+
+	// Moves the local player to a teleport target resolved by the tp command, after delay seconds
+	// of real time. Run as a coroutine on the Terminal.
+	public static IEnumerator DoDelayedAction (RespawnLocation.RespawnType type, int id, float delay)
+	{
+		if (delay > 0f)
+			yield return new WaitForSecondsRealtime (delay);
+
+		var terminal = Terminal.Shell;
+		var player = WorldState.Instance.localPlayerInstance;
+		if (player == null)
+		{
+			terminal.LogError ("There is no local player to teleport.");
+			yield break;
+		}
+
+		switch (type)
+		{
+			case RespawnLocation.RespawnType.NewPlayer:
+				// A joining player appears beside the host.
+				foreach (var pn in Object.FindObjectsOfType<PlayerNetworked> ())
+				{
+					if (pn.isHost)
+					{
+						player.TeleportTo (pn.transform.position);
+						terminal.Log ("Teleported to player {0}", pn.username);
+						yield break;
+					}
+				}
+				terminal.Log ("Unable to find the host player");
+				break;
+			case RespawnLocation.RespawnType.NamedDebugLocation:
+			case RespawnLocation.RespawnType.ExistingWorldLocation:
+				var location = StartOfRoundState.Instance.FindRespawnLocation (id);
+				if (location != null)
+				{
+					player.TeleportTo (location.transform.position);
+					terminal.Log ("Teleported to {0} (id: {1})", location.resource.name, id);
+				}
+				// A world location without its own spot (the default, id -1) is the closest
+				// respawn point, as for tp without arguments.
+				else if (type == RespawnLocation.RespawnType.ExistingWorldLocation && player.TeleportToRespawnLocation ())
+					terminal.Log ("Teleported to the closest respawn location");
+				else
+					terminal.Log ("Unable to find a teleport location with id {0}", id);
+				break;
+			default:
+				terminal.Log ("Unable to resolve the teleport target");
+				break;
+		}
+	}
+
+	public static string TierToDescription (TechTreeState.ResearchTier tier)
+	{
+		return string.Format ("Tier {0}", (int)tier);
+	}
+
+	public static void SetCheatToggle (KeyItemToggleData keyItem, bool value)
+	{
+		keyItem.isOn = value;
+	}
+
+	// A key item that is neither a toggle nor a string item arrives here as null.
+	public static void SetCheatString (KeyItemStringData keyItem, string value)
+	{
+		if (keyItem == null)
+		{
+			Terminal.Shell.LogWarning ("This key item holds no value that can be set.");
+			return;
+		}
+		keyItem.value = value;
 	}
 }
 

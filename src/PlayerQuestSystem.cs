@@ -435,7 +435,7 @@ public class PlayerQuestSystem : MonoBehaviour
                 if(condition is QuestProgressionCondition)
                 {
                     QuestProgressionCondition progressingOnQuest = (QuestProgressionCondition)condition;
-                    QuestData dependencyQuest = progressingOnQuest.questData;
+                    QuestData dependencyQuest = progressingOnQuest.quest;
 
                     // A condition with no quest set is skipped with a warning and will never be
                     // notified.
@@ -467,6 +467,12 @@ public class PlayerQuestSystem : MonoBehaviour
 
     public void LateUpdate()
     {
+        // LateStart takes a few frames (each yield waits one); nothing is tracked before it ends.
+        if (questProgressionDependencies == null)
+        {
+            return;
+        }
+
         // questCheckIntervalInFrames is 1, so the counter stays at 0 and checks run every frame.
         // With a larger interval, the per-frame trackers would keep gathering events across the
         // skipped frames, because they are only cleared after an evaluation.
@@ -617,7 +623,7 @@ public class PlayerQuestSystem : MonoBehaviour
 
         quest.CompleteQuest();
 
-        UpdateQuestProgressionDependencies(quest, QuestProgressionCondition.QuestStatus.COMPLETED);
+        UpdateQuestProgressionDependencies(quest, QuestProgressionCondition.QuestStatus.Completed);
     }
 
     // When a quest status changes, the dependencies need to be told
@@ -627,7 +633,7 @@ public class PlayerQuestSystem : MonoBehaviour
         {
             foreach(QuestProgressionCondition condition in updateOnQuestStatusUpdates)
             {
-                condition.OnDependencyQuestStatusUpdated(currentStatus);
+                condition.ChangeLockBecauseOfQuest(currentStatus);
             }
         }
     }

@@ -50,6 +50,14 @@ public abstract class ProgressionCondition
         dormant = false;
         Init();
     }
+
+    /// <summary>
+    /// Called when the owning quest starts; sets the condition up without waking it.
+    /// </summary>
+    public void Setup()
+    {
+        Init();
+    }
 }
 
 /// <summary>
@@ -63,6 +71,14 @@ public abstract class SimpleIfCondition : ProgressionCondition
     public override float Progress(List<ProgressionCondition> otherConditions)
     {
         return Evaluate(otherConditions) ? 1 : 0;
+    }
+
+    /// <summary>
+    /// Whether this condition is about opening the given menu; menu conditions say so.
+    /// </summary>
+    public virtual bool CaresAboutMenu(QuestStatusAction.QuestMenus menu)
+    {
+        return false;
     }
 }
 

@@ -276,4 +276,114 @@ public class QuestData : UniqueIdScriptableObject
     public string GetDisplayText() {
         return displayText;
     }
+
+    /// <summary>
+    /// Quest ids are places in the quest database. A runtime copy made by QueryQuestData knows its
+    /// place; an asset has -1 and is looked up.
+    /// </summary>
+    [NonSerialized]
+    public int databaseId = -1;
+
+    [NonSerialized]
+    public int lastCheckpointId;
+
+    /// <summary>
+    /// Fills this quest from entry id of the quest database; the promise resolves with this quest.
+    /// </summary>
+    public RSG.IPromise<QuestData> QueryQuestData(int id) {
+        var promise = new RSG.Promise<QuestData>();
+        Database<QuestData>.Query(id).Then(data => {
+            CopyFrom(data, id);
+            promise.Resolve(this);
+        }).Catch(e => promise.Reject(e));
+        return promise;
+    }
+
+    /// <summary>
+    /// Copies every field of the database entry (its own and its base classes') and its name.
+    /// </summary>
+    public void CopyFrom(QuestData data, int id) {
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+            | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+        for (Type type = typeof(QuestData); type != typeof(ScriptableObject); type = type.BaseType) {
+            foreach (var field in type.GetFields(flags)) {
+                field.SetValue(this, field.GetValue(data));
+            }
+        }
+        name = data.name;
+        databaseId = id;
+    }
+
+    /// <summary>
+    /// Back to the database entry's state.
+    /// </summary>
+    public void ResetData(int id) {
+        CopyFrom(Database<QuestData>.Load()[id], id);
+    }
+
+    public new int GetId() {
+        return PlayerQuestDatabase.instance.GetQuestDataIndex(this);
+    }
+
+    public string GetQuestName() {
+        return title;
+    }
+
+    public IEnumerable<ProgressionCondition> objectives {
+        get {
+            return startConditions.Concat(endConditions);
+        }
+    }
+
+    public void SetLastCheckpoint(int checkpointId) {
+        lastCheckpointId = checkpointId;
+    }
+
+    public void StartQuest() {
+        Init();
+    }
+
+    /// <summary>
+    /// A quest that was already active (from a save) is set up again.
+    /// </summary>
+    public void RestartQuest() {
+        Init();
+    }
+
+    public void CompleteQuest() {
+        Debug.Log("Quest completed: " + title);
+    }
+
+    public bool ChecksHaveBeenCompleted() {
+        return EvaluateEndCondition();
+    }
+
+    /// <summary>
+    /// The status the quest system holds for this quest; Unstarted when there is no quest system.
+    /// </summary>
+    public QuestProgressionCondition.QuestStatus GetQuestStatus() {
+        var questSystem = PlayerQuestSystem.instance;
+        if (questSystem == null) {
+            return QuestProgressionCondition.QuestStatus.Unstarted;
+        }
+        if (questSystem.IsQuestCompleted(this)) {
+            return QuestProgressionCondition.QuestStatus.Completed;
+        }
+        if (questSystem.IsQuestActive(this)) {
+            return QuestProgressionCondition.QuestStatus.Active;
+        }
+        return QuestProgressionCondition.QuestStatus.Unstarted;
+    }
+
+    public bool isCurrent {
+        get {
+            return GetQuestStatus() == QuestProgressionCondition.QuestStatus.Active;
+        }
+    }
+
+    public bool isCompleted {
+        get {
+            return GetQuestStatus() == QuestProgressionCondition.QuestStatus.Completed;
+        }
+    }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using System.Runtime.CompilerServices;
 
@@ -6,6 +7,98 @@ using System.Runtime.CompilerServices;
 /// </summary>
 public abstract class ReplaceGroup : ScriptableObject {
     public abstract ReplaceOption[] Options { get; }
+
+    // Belts all share this group id rather than a group of their own.
+    public const int BELT_REPLACE_GROUP = 1;
+
+    // "No group", as BuilderInfo.replaceGroup holds it.
+    public static readonly ReplaceGroup None = null;
+
+    static readonly Dictionary<int, ReplaceGroup> s_groupsById = new Dictionary<int, ReplaceGroup>();
+
+    // Machines name their group by this id (GenericMachineInstanceRef.replaceableGroupId).
+    public int id;
+
+    // The option the player picked last in this group, -1 before any pick.
+    [System.NonSerialized] public int chosenIndex = -1;
+
+    [System.NonSerialized] List<int> _eligibleIndices;
+
+    public ReplaceOption[] replaceOptions => Options;
+
+    // Indices of the options the player can pick now (their item is discovered).
+    public List<int> EligibleIndices {
+        get {
+            if (_eligibleIndices == null)
+                RefreshIndicesCache();
+            return _eligibleIndices;
+        }
+    }
+
+    public ReplaceOption FirstOption => EligibleIndices.Count > 0 ? Options[EligibleIndices[0]] : null;
+
+    public void OnEnable() {
+        s_groupsById[id] = this;
+    }
+
+    public static ReplaceGroup GetReplacementGroup(int groupId) {
+        return s_groupsById.TryGetValue(groupId, out var group) && group != null ? group : null;
+    }
+
+    public ReplaceOption GetOption(int index) {
+        return index >= 0 && index < Options.Length ? Options[index] : null;
+    }
+
+    // The option picked in this group, or else the option the machine already is; -1 when neither.
+    public int GetGroupIndex(GenericMachineInstanceRef machine) {
+        if (chosenIndex >= 0 && chosenIndex < Options.Length)
+            return chosenIndex;
+
+        for (int i = 0; i < Options.Length; i++)
+            if (GetSwapInfoForMachine(machine, i, out SwapInfo swapInfo) && swapInfo.DoesMatchMachine(machine.id, machine.instance))
+                return i;
+
+        return -1;
+    }
+
+    // The eligible index after current, wrapping round; -1 when none is eligible.
+    public int GetNextGroupIndex(int current) {
+        var eligible = EligibleIndices;
+        if (eligible.Count == 0)
+            return -1;
+
+        foreach (var index in eligible)
+            if (index > current)
+                return index;
+
+        return eligible[0];
+    }
+
+    public bool IsValidSelection(int index, GenericMachineInstanceRef machine, out SwapInfo swapInfo) {
+        swapInfo = default;
+        return EligibleIndices.Contains(index) && GetSwapInfoForMachine(machine, index, out swapInfo) && swapInfo.IsAvailableToPlayer();
+    }
+
+    public void RefreshIndicesCache() {
+        _eligibleIndices = new List<int>();
+
+        for (int i = 0; i < Options.Length; i++) {
+            var item = Options[i].requiredItem;
+            if (item != null && item.discovered)
+                _eligibleIndices.Add(i);
+        }
+
+        if (!_eligibleIndices.Contains(chosenIndex))
+            chosenIndex = -1;
+    }
+
+    // Builds option index's machine in place of machine; NULL when the option has no machine.
+    public GenericMachineInstanceRef CreateReplacingInstance(int index, GenericMachineInstanceRef machine) {
+        if (!GetSwapInfoForMachine(machine, index, out SwapInfo swapInfo) || swapInfo.ResourceInfo == null)
+            return GenericMachineInstanceRef.NULL;
+
+        return swapInfo.ResourceInfo.BuildReplace(machine, swapInfo.ResourceInfo, GenericMachinePlopper.GetNextIDForInstance(), swapInfo.VariationIndex);
+    }
     public abstract bool GetSwapInfoForMachine(GenericMachineInstanceRef machine, int optionIndex, out SwapInfo swapInfo);
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -68,6 +161,8 @@ public abstract class ReplaceGroup : ScriptableObject {
         public string DisplayName;
         [Tooltip("Displayed in the UI.\nCan be left empty for Simple replace groups which will use the swap info machine and variant.")]
         public Sprite DisplayIcon;
+        // The item this option turns a machine into.
+        public ResourceInfo requiredItem;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual string GetDisplayName() {

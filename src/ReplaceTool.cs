@@ -137,6 +137,70 @@ public class ReplaceTool : Equipment
 
     public static ReplaceTool SelectedInstance => ActiveEquipment.GetEquipment<ReplaceTool>();
 
+    /// <summary>
+    /// Options of the current group the player can pick now.
+    /// </summary>
+    public IEnumerable<int> EligibleIndices => CurrentReplaceGroup != null ? CurrentReplaceGroup.EligibleIndices : Enumerable.Empty<int>();
+
+    /// <summary>
+    /// Entering box mode anchors the box at the machine under the crosshair.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnStateChanged(EState old)
+    {
+        if (State == EState.Active && old != EState.Active && Machine != GenericMachineInstanceRef.NULL)
+        {
+            _startingMachine = Machine;
+            _eraseBoxStartingVoxel = Machine.mrInstance.machine.transform.position;
+            _boxBounds = new Bounds(_eraseBoxStartingVoxel, Vector3.zero);
+        }
+    }
+
+    /// <summary>
+    /// Highlights a machine until the next ClearLastFrameSelectionHighlights; the colours are for
+    /// the highlight shader.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void TempHighlightSpecificPreplaced(GenericMachineInstanceRef machineRef, ColorValueHDR outline, Color tint)
+    {
+        if (machineRef == GenericMachineInstanceRef.NULL)
+            return;
+
+        _highlightedMachines ??= new List<IStreamedMachineInstance>();
+
+        if (!_highlightedMachines.Exists(m => m.GenericInstance == machineRef))
+            _highlightedMachines.Add(machineRef.mrInstance);
+    }
+
+    /// <summary>
+    /// A machine can join the replace set when it is in the same replace group as the current one.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool IsValidReplaceMachine(GenericMachineInstanceRef current, GenericMachineInstanceRef other)
+    {
+        if (current == GenericMachineInstanceRef.NULL || other == GenericMachineInstanceRef.NULL || !other.IsReplaceable)
+            return false;
+
+        var currentGroup = current.isBelt ? ReplaceGroup.BELT_REPLACE_GROUP : current.replaceableGroupId;
+        var otherGroup = other.isBelt ? ReplaceGroup.BELT_REPLACE_GROUP : other.replaceableGroupId;
+        return currentGroup == otherGroup;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void ReplacementChosen(int replacementIndex)
+    {
+        CurrentReplaceGroup.chosenIndex = replacementIndex;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetMachineToReplace(GenericMachineInstanceRef machineRef, bool toReplace)
+    {
+        if (toReplace)
+            (_machinesToReplace ??= new HashSet<GenericMachineInstanceRef>()).Add(machineRef);
+        else
+            _machinesToReplace?.Remove(machineRef);
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void CancelReplaceMode ()
     {

@@ -837,6 +837,152 @@ public partial class TerrainManipulator : Equipment
         }
     }
 
+    #region Members used by the modes
+
+    /// <summary>
+    /// The modes in Mode order, each pointed back at this manipulator.
+    /// </summary>
+    public TerrainManipulatorMode[] _modes
+    {
+        get
+        {
+            if (_modesInOrder == null)
+            {
+                _modesInOrder = new TerrainManipulatorMode[] { addMode, subtractMode, flattenMode, tunnelMode, fillMode, slopedTunnelMode };
+
+                foreach (var mode in _modesInOrder)
+                    mode._terrainManipulator = this;
+            }
+
+            return _modesInOrder;
+        }
+    }
+
+    [System.NonSerialized] public TerrainManipulatorMode[] _modesInOrder;
+
+    public Mode CurrentModeType => _currentMode;
+
+    public PlayerEquipment equipment => _player.equipment;
+
+    /// <summary>
+    /// The player's view: the tunnel mode aims along it.
+    /// </summary>
+    public Transform _look;
+
+    public Vector3 _lastAimTarget;
+
+    public float maxRange => currentManipulatorMode.range;
+
+    public enum AimLockMode { None, Lock }
+
+    public AimLockMode currentLockMode;
+
+    public bool lockInput;
+
+    /// <summary>
+    /// Size of the tunnel mode's box in terrain units.
+    /// </summary>
+    public int currentShapeSize = 1;
+
+    public TerrainMap terrainMap = new TerrainMap();
+
+    /// <summary>
+    /// The machine the dug material is recorded for; data holds its use records by index.
+    /// </summary>
+    public class TargetMachine
+    {
+        public MonoBehaviour machine;
+
+        public Dictionary<int, GeneralMachineData> data = new Dictionary<int, GeneralMachineData>();
+    }
+
+    public TargetMachine currentMachine;
+
+    public int generalMachineDataIndex;
+
+    public float miningEnergyPerRightClickFrame;
+
+    public float miningSpeedPerSecond;
+
+    public float miningSuccessTimer;
+
+    public float miningEnergyTimer;
+
+    public float shakeStrength;
+
+    public float shakeDuration;
+
+    public float shakeFrequency;
+
+    public float shakeStartTime;
+
+    /// <summary>
+    /// Starts a camera shake; the camera reads these values.
+    /// </summary>
+    public void ShakeCamera(float strength, float duration, float frequency)
+    {
+        shakeStrength = strength;
+        shakeDuration = duration;
+        shakeFrequency = frequency;
+        shakeStartTime = Time.time;
+    }
+
+    public class ActionMapSet
+    {
+        public List<string> maps = new List<string> { "FirstPerson" };
+
+        public string GetActionMap(string name) => maps.Contains(name) ? name : null;
+    }
+
+    /// <summary>
+    /// The player's input action maps: the active one and the ones there are.
+    /// </summary>
+    public class PlayerInputState
+    {
+        public ActionMapSet actions = new ActionMapSet();
+
+        public string CurrentActionMap = "FirstPerson";
+    }
+
+    public PlayerInputState playerInput = new PlayerInputState();
+
+    public class SaveData
+    {
+        public Dictionary<string, bool> unlocks = new Dictionary<string, bool>();
+    }
+
+    public SaveData saveData = new SaveData();
+
+    public class MaterialAppearance
+    {
+        public Material blueHologramMaterial;
+    }
+
+    public MaterialAppearance materialAppearance = new MaterialAppearance();
+
+    public static class Easing
+    {
+        /// <summary>
+        /// Smooth-steps value within [min, max]: slow near both ends, fast in the middle.
+        /// </summary>
+        public static float Ease(float value, float min, float max)
+        {
+            var t = max > min ? Mathf.Clamp((value - min) / (max - min), 0f, 1f) : 0f;
+            return Mathf.Lerp(min, max, t * t * (3f - 2f * t));
+        }
+    }
+
+    /// <summary>
+    /// Overheats the gun once the heat used reaches the capacity.
+    /// </summary>
+    public void HandleOverheat()
+    {
+        if (!_isOverheated && maxHeatCapacity > 0 && _heatUsed >= maxHeatCapacity)
+            Overheat();
+    }
+
+    #endregion
+
     [System.Serializable]
     public class Gear
     {
@@ -863,6 +1009,9 @@ public partial class TerrainManipulator : Equipment
         public Vector3Int coord;
 
         public Direction dir;
+
+        // Axis of the face (0 x, 1 y, 2 z), as TerrainMap.GetVoxelCoordFacePosition takes it.
+        public int faceIndex;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CoordDir(Vector3Int coord, Direction dir)

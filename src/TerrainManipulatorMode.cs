@@ -26,7 +26,79 @@ public abstract class TerrainManipulatorMode
         public Vector3 up;
 
         public bool exists;
+
+        public bool updateFocusPoint;
+
+        public bool usePointForLockPlaneOrigin;
+
+        public bool separateEnergyUsageFromSuccesses;
     }
+
+    /// <summary>
+    /// The size options seen as an option menu: CurrentOption is the option of the current size,
+    /// null when the size is not one of them.
+    /// </summary>
+    public class SizeOptions
+    {
+        public TerrainManipulatorMode mode;
+
+        public Option<NamedSprite> CurrentOption
+        {
+            get
+            {
+                var option = mode.dimensionsOptions?.Find(o => o.dimensions == mode.currentDimensions);
+                return option != null ? new Option<NamedSprite> { value = option.namedSprite } : null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The action UI's running animation; Kill ends it.
+    /// </summary>
+    public class UITween
+    {
+        public bool isKilled;
+
+        public bool completed;
+
+        public void Kill(bool complete)
+        {
+            isKilled = true;
+            completed = complete;
+        }
+    }
+
+    public static UITween s_LastUITween;
+
+    [System.NonSerialized] public TerrainManipulator _terrainManipulator;
+
+    public SizeOptions options => new SizeOptions { mode = this };
+
+    public Vector3 _lastAimTarget;
+
+    /// <summary>
+    /// The mode's base box in blocks.
+    /// </summary>
+    public Vector3Int _baseMin;
+
+    public Vector3Int _baseMax;
+
+    /// <summary>
+    /// The action UI: alignment, main text and extra text, and where it is shown.
+    /// </summary>
+    public TextAlign textA;
+
+    public string textB;
+
+    public string textC;
+
+    public string actionUIText;
+
+    public Vector3 actionUIPosition;
+
+    public Quaternion actionUIRotation;
+
+    public Vector3 actionUIUp;
 
     public float _currentProgress;
 
@@ -159,6 +231,22 @@ public abstract class TerrainManipulatorMode
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public List<DimensionOption> GetValidSizeOptions() => dimensionsOptions;
+
+    public void UpdateActionUI()
+    {
+        actionUIText = textB + textC;
+    }
+
+    public void UpdateActionUITransform(Vector3 position, Quaternion rotation, Vector3 up)
+    {
+        actionUIPosition = position;
+        actionUIRotation = rotation;
+        actionUIUp = up;
+    }
+
+    public Vector3 GetModePosition() => _aimTarget != null ? _aimTarget.position : _lastAimTarget;
+
+    public Quaternion GetModeRotation() => _aimingTransform != null ? _aimingTransform.rotation : Quaternion.identity;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool Voxelcast(Vector3 originalPos, Vector3 ray, out Vector3 hitPos, out Vector3 normalDir)

@@ -155,7 +155,7 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return TerrainManipulator.Mode.MoleTool;
+            return TerrainManipulator.Mode.Tunnel;
         }
     }
 
@@ -1002,6 +1002,70 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
         {
             blackHoleOnDestroy.Stop();
         }
+    }
+
+    public void StartBlackHoleBuildUpLoop()
+    {
+        if (playingBuildUpBlackHoleLoop)
+            return;
+
+        if (blackHoleBuildUpLoop)
+            blackHoleBuildUpLoop.Play();
+        playingBuildUpBlackHoleLoop = true;
+    }
+
+    public void StopBlackHoleBuildUpLoop()
+    {
+        if (!playingBuildUpBlackHoleLoop)
+            return;
+
+        if (blackHoleBuildUpLoop)
+            blackHoleBuildUpLoop.Stop();
+        playingBuildUpBlackHoleLoop = false;
+    }
+
+    public void StopSoundLoops()
+    {
+        if (blackHoleAudio)
+            blackHoleAudio.SetParameter("Status", (float)FMODMoleStatus.Idle);
+    }
+
+    /// <summary>
+    /// Leaves a running build-up effect in the world, where it plays out on its own.
+    /// </summary>
+    public void PersistFXInWorld()
+    {
+        if (!playingBuildUpBlackHoleLoop || !blackHoleBuildUpLoopInWorldPrefab || !blackHoleBuildUpLoop)
+            return;
+
+        blackHoleBuildUpLoopInWorld = UnityEngine.Object.Instantiate(blackHoleBuildUpLoopInWorldPrefab, blackHoleBuildUpLoop.transform.position, blackHoleBuildUpLoop.transform.rotation);
+        blackHoleBuildUpLoopInWorld.Play();
+    }
+
+    public void StopParticles(RFX1_ParticleGravityBezierLine[] lines)
+    {
+        if (lines == null)
+            return;
+
+        foreach (var line in lines)
+        {
+            if (!line)
+                continue;
+
+            foreach (var ps in line.GetComponentsInChildren<ParticleSystem>())
+                ps.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Moves the lock plane to a world point.
+    /// </summary>
+    public void SetToWorldPoint(Vector3 point)
+    {
+        lockedPt = point;
+
+        if (gridLockPlane)
+            gridLockPlane.transform.position = point;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,6 +14,16 @@ public partial class TriggerZone : MonoBehaviour
 
     public virtual bool processLocally { get; } = true;
 
+    // The zone's box: two opposite corners in whole world cells.
+    [System.Serializable]
+    public class BoxColliderCoords {
+        public Vector3Int frontTopRight;
+        public Vector3Int backBottomLeft;
+    }
+
+    public BoxColliderCoords boxColliderCoords = new BoxColliderCoords();
+    public Direction triggerDirection = Direction.All;
+
     public virtual void Start() {
         StartCoroutine(WaitForPlayerInstance());
     }

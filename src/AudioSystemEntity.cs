@@ -1,0 +1,7 @@
+// FMOD event paths of the HUD's touch buttons.
+public static class AudioSystemEntity
+{
+    public const string EMPTY_BUTTON = "event:/UI/Button/Empty";
+
+    public const string UNPRESS_BUTTON = "event:/UI/Button/Unpress";
+}

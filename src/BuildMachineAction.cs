@@ -1,0 +1,7 @@
+using System;
+
+// A build sent over the network by a builder.
+[Serializable]
+public class BuildMachineAction
+{
+}

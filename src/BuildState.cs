@@ -1,0 +1,27 @@
+/// <summary>
+/// Facts about this build; the changelist comes from GameDefines.sourceControlData.
+/// </summary>
+public class BuildState
+{
+    static BuildState _instance;
+
+    public static BuildState Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new BuildState();
+            return _instance;
+        }
+    }
+
+    // 0 when the game data has no source-control version.
+    public int changelistNumber
+    {
+        get
+        {
+            var data = GameDefines.instance.sourceControlData;
+            return data != null ? data.changelistNumber : 0;
+        }
+    }
+}

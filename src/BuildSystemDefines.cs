@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BuildSystemDefines : ScriptableObject
+{
+    public List<ResearchCoreDefinition> researchCores = new List<ResearchCoreDefinition>();
+}

@@ -1,0 +1,4 @@
+public enum CommonCallableError
+{
+    Requested_Option_Not_Valid
+}

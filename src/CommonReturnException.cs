@@ -1,0 +1,8 @@
+using System;
+
+public class CommonReturnException : Exception
+{
+    public CommonReturnException(string message) : base(message)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The belt prefab: its shape visuals live on child objects.
+public class ConveyorVisuals : MonoBehaviour
+{
+}

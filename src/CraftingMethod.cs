@@ -1,0 +1,8 @@
+public enum CraftingMethod
+{
+    Assembler,
+    Smelter,
+    BlastSmelter,
+    Thresher,
+    Planter
+}

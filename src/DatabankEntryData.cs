@@ -1,0 +1,4 @@
+public class DatabankEntryData : UniqueIdScriptableObject
+{
+    public bool useOldStyleDiscovery;
+}

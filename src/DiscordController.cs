@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Game invites received through the store overlay, waiting to be joined.
+/// </summary>
+public class DiscordController
+{
+    static DiscordController _instance;
+
+    public static DiscordController Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new DiscordController();
+            return _instance;
+        }
+    }
+
+    public List<string> pendingInvites = new List<string>();
+
+    public void FeedSteamInvitesToGame()
+    {
+        foreach (var invite in pendingInvites)
+            Debug.Log($"Joining game from invite {invite}");
+        pendingInvites.Clear();
+    }
+}

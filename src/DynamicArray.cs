@@ -1,0 +1,13 @@
+public static class DynamicArray<T>
+{
+    /// <summary>
+    /// Resizes to length, keeping what fits; a null array is created.
+    /// </summary>
+    public static void Resize(ref T[] array, int length)
+    {
+        if (array == null)
+            array = new T[length];
+        else
+            System.Array.Resize(ref array, length);
+    }
+}

@@ -1,0 +1,5 @@
+// The situations the dynamic hints react to.
+public enum DynamicHintsCatalog
+{
+    PickaxeUsed,
+}

@@ -1,0 +1,5 @@
+// How a gamepad drives the held tool.
+public enum EquipmentControlMode
+{
+    ONE_BUTTON
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A fabricator whose item is rolled at random; the scan-all cheat skips it.
+/// </summary>
+public class FabricatorTechRNA : FabricatorTech
+{
+}

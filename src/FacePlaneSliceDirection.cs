@@ -1,0 +1,7 @@
+public enum FacePlaneSliceDirection
+{
+    Right,
+    Left,
+    Up,
+    Down
+}

@@ -1,0 +1,4 @@
+public class GatedDoorConfiguration : UniqueIdScriptableObject
+{
+    public int id => uniqueID;
+}

@@ -1,0 +1,4 @@
+// A reference to a machine instance of some type.
+public interface IMachineInstanceRef
+{
+}

@@ -1,0 +1,5 @@
+public interface ITypedStreamedMachineInstance<T, V> : IStreamedMachineInstance
+    where T : struct, IMachineInstance<T, V>
+    where V : MachineDefinition<T, V>
+{
+}

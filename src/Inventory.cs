@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A machine's resource holder: a row of slots, each holding up to maxStackSize of one resource.
+/// allowPartial (passed for bulk moves) lets an add or space check succeed with only part of the
+/// count; otherwise it is all or nothing.
+/// </summary>
+[Serializable]
+public class Inventory
+{
+    public ResourceStack[] myStacks;
+    public int maxStackSize;
+
+    /// <summary>
+    /// The local player's inventory. Its counts live in PlayerInventory; this one answers the
+    /// item queries on them, by resource, or by transferable id (a resource's id as a ushort).
+    /// </summary>
+    public static Inventory instance = new Inventory(0, 0);
+
+    [NonSerialized]
+    Dictionary<ResourceInfo, ushort> _allTransferablesDict;
+
+    public Dictionary<ResourceInfo, ushort> allTransferablesDict
+    {
+        get
+        {
+            var resources = ResourceInfo.allResources;
+            if (_allTransferablesDict == null || _allTransferablesDict.Count != resources.Count)
+            {
+                _allTransferablesDict = new Dictionary<ResourceInfo, ushort>();
+                foreach (var res in resources)
+                    _allTransferablesDict[res] = (ushort)res.uniqueID;
+            }
+            return _allTransferablesDict;
+        }
+    }
+
+    public InventoryDisplay InventoryDisplay => global::InventoryDisplay.instance;
+
+    public static int GetItemCount(ushort transferable)
+    {
+        var player = PlayerInventory.Instance;
+        return player == null ? 0 : player.playerInventory.GetResourceCount(transferable);
+    }
+
+    public int GetCount(ResourceInfo item)
+    {
+        return item == null ? 0 : GetItemCount((ushort)item.uniqueID);
+    }
+
+    /// <summary>
+    /// Whether one more of item fits the player's carry limit (tried, then taken back).
+    /// </summary>
+    public bool CanAddItemWithoutStub(ResourceInfo item)
+    {
+        var player = PlayerInventory.Instance;
+        if (item == null || player == null || !player.AddResourceToInventory(item.uniqueID, 1))
+            return false;
+        player.TakeResourceFromInventory(item.uniqueID, 1);
+        return true;
+    }
+
+    public bool AddItemWithoutStub(ResourceInfo item, int amount, object source)
+    {
+        var player = PlayerInventory.Instance;
+        return item != null && player != null && player.AddResourceToInventory(item.uniqueID, amount);
+    }
+
+    /// <summary>
+    /// Takes one of item from the player; false when they have none.
+    /// </summary>
+    public bool ConsumeResource(ResourceInfo item)
+    {
+        var player = PlayerInventory.Instance;
+        return item != null && player != null && player.TakeResourceFromInventory(item.uniqueID, 1);
+    }
+
+    public Inventory(int numSlots, int maxStackSize)
+    {
+        myStacks = new ResourceStack[numSlots];
+        this.maxStackSize = maxStackSize;
+    }
+
+    /// <summary>
+    /// Resource in the first filled slot, -1 when empty.
+    /// </summary>
+    public int myResIndex
+    {
+        get
+        {
+            foreach (var stack in myStacks)
+                if (stack.count > 0)
+                    return stack.resId;
+            return -1;
+        }
+    }
+
+    public int curResCount
+    {
+        get
+        {
+            int total = 0;
+            foreach (var stack in myStacks)
+                total += stack.count;
+            return total;
+        }
+    }
+
+    public bool isEmpty => curResCount == 0;
+
+    int SpaceFor(int resId, int limit = int.MaxValue)
+    {
+        int max = Math.Min(maxStackSize, limit);
+        int space = 0;
+        foreach (var stack in myStacks)
+        {
+            if (stack.count == 0)
+                space += max;
+            else if (stack.resId == resId)
+                space += Math.Max(0, max - stack.count);
+        }
+        return space;
+    }
+
+    public bool HasSpaceFor(int resId, bool allowPartial, int count)
+    {
+        int space = SpaceFor(resId);
+        return allowPartial ? space > 0 : space >= count;
+    }
+
+    public bool CanTryAdd(int resId, bool allowPartial, int count, out int remainder)
+    {
+        int space = SpaceFor(resId);
+        if (allowPartial ? space <= 0 : space < count)
+        {
+            remainder = count;
+            return false;
+        }
+        remainder = Math.Max(0, count - space);
+        return true;
+    }
+
+    public bool TryAdd(int resId, bool allowPartial, int count, out int remainder)
+    {
+        if (!CanTryAdd(resId, allowPartial, count, out remainder))
+            return false;
+
+        int left = count;
+        // Stacks of the same resource are topped up before empty slots are opened.
+        for (int pass = 0; pass < 2 && left > 0; pass++)
+        {
+            for (int i = 0; i < myStacks.Length && left > 0; i++)
+            {
+                ref var stack = ref myStacks[i];
+                bool fits = pass == 0 ? stack.count > 0 && stack.resId == resId : stack.count == 0;
+                if (!fits)
+                    continue;
+                int moved = Math.Min(left, maxStackSize - stack.count);
+                stack.resId = resId;
+                stack.count += moved;
+                left -= moved;
+            }
+        }
+        remainder = left;
+        return true;
+    }
+
+    /// <summary>
+    /// Takes up to maxCount from the first filled slot holding filterType (-1: any resource).
+    /// </summary>
+    public bool TryTake(Vector3Int takePos, out ResourceStack stack, int filterType = -1, int maxCount = 1)
+    {
+        for (int i = 0; i < myStacks.Length; i++)
+        {
+            ref var slot = ref myStacks[i];
+            if (slot.count == 0 || (filterType != -1 && slot.resId != filterType))
+                continue;
+            int taken = Math.Min(slot.count, maxCount);
+            slot.count -= taken;
+            stack = new ResourceStack(slot.resId, taken);
+            return true;
+        }
+        stack = default;
+        return false;
+    }
+
+    /// <summary>
+    /// Finds the slot an add of resId would go to, filling a stack below limit before an empty
+    /// slot; slotNum is -1 when none fits.
+    /// </summary>
+    public bool ValidateAddResource(out int slotNum, int resId, int limit)
+    {
+        int max = Math.Min(maxStackSize, limit);
+        slotNum = -1;
+        for (int i = 0; i < myStacks.Length; i++)
+        {
+            if (myStacks[i].count > 0 && myStacks[i].resId == resId && myStacks[i].count < max)
+            {
+                slotNum = i;
+                return true;
+            }
+            if (myStacks[i].count == 0 && slotNum == -1)
+                slotNum = i;
+        }
+        return slotNum != -1;
+    }
+
+    public List<ResourceStack> PeekInventory()
+    {
+        var result = new List<ResourceStack>();
+        foreach (var stack in myStacks)
+            if (stack.count > 0)
+                result.Add(stack);
+        return result;
+    }
+
+    public List<ResourceStack> TakeAll()
+    {
+        var result = PeekInventory();
+        for (int i = 0; i < myStacks.Length; i++)
+            myStacks[i] = default;
+        return result;
+    }
+
+    public void CloneFrom(Inventory src)
+    {
+        myStacks = (ResourceStack[])src.myStacks.Clone();
+        maxStackSize = src.maxStackSize;
+    }
+
+    /// <summary>
+    /// Adds src's contents on top of this one's; what does not fit is left out.
+    /// </summary>
+    public void CloneFromAppend(Inventory src)
+    {
+        foreach (var stack in src.PeekInventory())
+            TryAdd(stack.resId, true, stack.count, out _);
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Flags]
+public enum MachineInstancePersistentState
+{
+    None = 0,
+    isActive = 1
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// The special value a machine definition carries for its instances, copied on copy/paste.
+/// </summary>
+[Serializable]
+public class MachineInstanceValue
+{
+    public float value;
+
+    public void CloneFrom(MachineInstanceValue src)
+    {
+        value = src.value;
+    }
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The session's players as the quest code sees them. A session here has one local player, which is
+// both the player whose quests update and the client's own player.
+public class MultiplayerGameManager
+{
+    public static MultiplayerGameManager instance { get; } = new MultiplayerGameManager();
+
+    public ClientPlayer localPlayer = new ClientPlayer();
+
+    public ClientPlayer GetPlayerForQuestUpdate()
+    {
+        return localPlayer;
+    }
+
+    public ClientPlayer GetClientLocalPlayer()
+    {
+        return localPlayer;
+    }
+
+    public class ClientPlayer
+    {
+        public ClientStatic clientStatic = new ClientStatic();
+        public ClientBuilder clientBuilder = new ClientBuilder();
+    }
+
+    public class ClientStatic
+    {
+        public ClientQuests quests = new ClientQuests();
+    }
+
+    // Progress of each quest marker, by marker tag.
+    public class ClientQuests
+    {
+        public Dictionary<string, QuestMarkerProgress> questTracker = new Dictionary<string, QuestMarkerProgress>();
+
+        public void ResetQuest(string tag)
+        {
+            if (questTracker.TryGetValue(tag, out QuestMarkerProgress marker))
+            {
+                marker.lastUpdatedId = 0;
+                marker.current = 0;
+            }
+        }
+    }
+
+    public class QuestMarkerProgress
+    {
+        public int lastUpdatedId;
+        public int max;
+        public int current;
+        public QuestState state;
+    }
+
+    public class ClientBuilder
+    {
+        // Places the tip in the world at the local player's position plus the offset.
+        public TutorialTip OpenDialogueWindow(TutorialTip tipPrefab, Vector3 offset)
+        {
+            return Object.Instantiate(tipPrefab, Player.instance.transform.position + offset, Quaternion.identity);
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// One choice of a tool's option menu.
+public class Option<T>
+{
+    public T value;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PlayerBuilder : MonoBehaviour
+{
+    public enum Perspective
+    {
+        FirstPerson,
+        ThirdPerson
+    }
+}

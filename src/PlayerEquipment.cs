@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// What the player has equipped: the tool in hand and the helmet light.
+/// </summary>
+public class PlayerEquipment : MonoBehaviour
+{
+    public class HelmetLight
+    {
+        public class EquippedLight
+        {
+            public bool IsActive;
+        }
+
+        public EquippedLight equippedHelmetLight = new EquippedLight();
+        // Switched off for a while (by a tool); UpdateMode turns it back on.
+        public bool tempOff;
+
+        public void UpdateMode(bool on)
+        {
+            tempOff = false;
+            equippedHelmetLight.IsActive = on;
+        }
+
+        public void ConvertToTempOff()
+        {
+            tempOff = true;
+            equippedHelmetLight.IsActive = false;
+        }
+    }
+
+    public bool isOn;
+    public Transform EquipmentBasePosition;
+    public HelmetLight helmetLight = new HelmetLight();
+    public Equipment current;
+
+    public Equipment GetCurrent()
+    {
+        return current;
+    }
+}

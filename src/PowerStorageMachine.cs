@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A machine that stores power.
+public class PowerStorageMachine : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+public class ProceduralObject
+{
+    public enum MachineSizeCategory
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public class ProdTerminalConfig : UniqueIdScriptableObject
+{
+    public TechTreeState.ResearchTier tier;
+
+    public int id => uniqueID;
+}

@@ -1,0 +1,7 @@
+using System;
+
+// Where an item on a belt is drawn.
+[Serializable]
+public struct ResVisualData
+{
+}

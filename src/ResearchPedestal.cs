@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The research pedestal in the world, where a research pick is made.
+public class ResearchPedestal : MonoBehaviour
+{
+}

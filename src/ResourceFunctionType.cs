@@ -1,0 +1,5 @@
+public enum ResourceFunctionType
+{
+    None,
+    PowerConnect
+}

@@ -1,0 +1,5 @@
+// A dialogue entry waiting to be played.
+public class ScheduledAudioClip
+{
+    public NarrativeEntryData narrativeEntry;
+}

@@ -1,0 +1,4 @@
+public class SchematicsHeader : UniqueIdScriptableObject
+{
+    public int id => uniqueID;
+}

@@ -1,0 +1,4 @@
+public class SchematicsSubHeader : UniqueIdScriptableObject
+{
+    public int id => uniqueID;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a world object the player can select (a highlight target).
+public class SelectableMarker : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+public static class SimulationTicksWatcher
+{
+    public static ulong currentTick;
+}

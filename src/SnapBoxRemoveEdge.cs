@@ -1,0 +1,5 @@
+public enum SnapBoxRemoveEdge
+{
+    Left,
+    InvertedBack
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class SpeakerInfo
+{
+    public NarrativeEntryData.Speaker speaker;
+}

@@ -1,0 +1,6 @@
+// Player stats that upgrades raise.
+public enum StatType
+{
+    MoleHeatCapacity,
+    Heat_Cooldown_Time_Multi
+}

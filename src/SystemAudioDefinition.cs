@@ -1,0 +1,5 @@
+// System sounds (menus, inventory).
+public enum SystemAudioDefinition
+{
+    InventoryFail
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The player's progress through the tech tree: which unlocks are active and the upgrade values.
+/// The lists of unlocks, upgrades, databank entries, key items and resources are the ones in
+/// GameDefines; this class only keeps the state.
+/// </summary>
+public class TechTreeState
+{
+    public enum ResearchTier
+    {
+        Tier0,
+        Tier1,
+        Tier2,
+        Tier3,
+        Tier4,
+        Tier5,
+        Tier6,
+        Tier7,
+        Tier8,
+        Tier9,
+        Tier10
+    }
+
+    /// <summary>
+    /// The resources of one tech tree, with the lookups the console uses.
+    /// </summary>
+    public class TechTreeData
+    {
+        public List<ResourceInfo> resources => GameDefines.instance.resources;
+
+        public Resource FindResource(int id)
+        {
+            foreach (var res in resources)
+            {
+                if (res != null && res.uniqueID == id)
+                    return res;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// As FindResource, but a missing id is an error.
+        /// </summary>
+        public Resource GetResource(int id)
+        {
+            var res = FindResource(id);
+            if (res == null)
+                Debug.LogError($"No resource with id {id} in the tech tree.");
+            return res;
+        }
+
+        public Resource FindResourceByName(string name)
+        {
+            foreach (var res in resources)
+            {
+                if (res != null && res.name == name)
+                    return res;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Matches the name shown in the current language, ignoring case.
+        /// </summary>
+        public Resource FindResourceByNameInLocale(string name)
+        {
+            foreach (var res in resources)
+            {
+                if (res != null && string.Equals(res.displayName, name, StringComparison.InvariantCultureIgnoreCase))
+                    return res;
+            }
+            return null;
+        }
+    }
+
+    static TechTreeState _instance;
+
+    public static TechTreeState Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new TechTreeState();
+            return _instance;
+        }
+    }
+
+    public List<TechTreeData> allTechTrees = new List<TechTreeData> { new TechTreeData() };
+
+    // Indexed by (int)UpgradeType.
+    public int[] upgradeValues = new int[Enum.GetValues(typeof(UpgradeType)).Length];
+
+    // Unique ids of the active unlocks.
+    public HashSet<int> activeUnlocks = new HashSet<int>();
+
+    public List<Unlock> unlocks => GameDefines.instance.unlocks;
+    public List<UpgradeInfo> upgrades => GameDefines.instance.upgrades;
+    public List<DatabankEntryData> databases => GameDefines.instance.databankEntries;
+
+    public List<KeyItemData> GetKeyItemDatabases()
+    {
+        return GameDefines.instance.keyItemEntries;
+    }
+
+    public KeyItemData GetKeyItemById(int id)
+    {
+        return GameDefines.instance.GetKeyItemById(id);
+    }
+
+    /// <summary>
+    /// Back to the start of a game: no unlock is active.
+    /// </summary>
+    public void GenerateDefaultUnlockStateData()
+    {
+        activeUnlocks.Clear();
+    }
+
+    public void ActivateUnlock(Unlock unlock)
+    {
+        activeUnlocks.Add(unlock.uniqueID);
+    }
+
+    public bool DoesPlayerHaveUnlocked(Unlock unlock)
+    {
+        return unlock != null && activeUnlocks.Contains(unlock.uniqueID);
+    }
+}

@@ -1,0 +1,5 @@
+// Alignment of the action UI's text.
+public enum TextAlign
+{
+    Right
+}

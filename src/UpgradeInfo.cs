@@ -1,0 +1,4 @@
+public class UpgradeInfo : UniqueIdScriptableObject
+{
+    public UpgradeType upgradeType;
+}

@@ -1,0 +1,8 @@
+public enum VisualsUpdateFrequency
+{
+    Always,
+    EveryFrame,
+    EveryNthFrame,
+    OncePerSecond,
+    Never
+}
