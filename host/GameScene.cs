@@ -34,6 +34,7 @@ public class GameScene
         logic.gridManager = logicObject.AddComponent<GridManager>();
         logic.digger = logicObject.AddComponent<PlayerDigger>();
         logic.questSystem = scene.questSystem = logicObject.AddComponent<PlayerQuestSystem>();
+        scene.questSystem._highlightedQuest = -1;
         logic.ResetGameState();
 
         var terminalObject = new GameObject("CheatsTerminal");

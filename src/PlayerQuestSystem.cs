@@ -467,12 +467,6 @@ public class PlayerQuestSystem : MonoBehaviour
 
     public void LateUpdate()
     {
-        // LateStart takes a few frames (each yield waits one); nothing is tracked before it ends.
-        if (questProgressionDependencies == null)
-        {
-            return;
-        }
-
         // questCheckIntervalInFrames is 1, so the counter stays at 0 and checks run every frame.
         // With a larger interval, the per-frame trackers would keep gathering events across the
         // skipped frames, because they are only cleared after an evaluation.

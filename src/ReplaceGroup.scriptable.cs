@@ -14,7 +14,8 @@ public abstract class ReplaceGroup : ScriptableObject {
     // "No group", as BuilderInfo.replaceGroup holds it.
     public static readonly ReplaceGroup None = null;
 
-    static readonly Dictionary<int, ReplaceGroup> s_groupsById = new Dictionary<int, ReplaceGroup>();
+    // Every group loaded; looked up by id when asked, so an id set after loading still counts.
+    static readonly List<ReplaceGroup> s_groups = new List<ReplaceGroup>();
 
     // Machines name their group by this id (GenericMachineInstanceRef.replaceableGroupId).
     public int id;
@@ -38,11 +39,16 @@ public abstract class ReplaceGroup : ScriptableObject {
     public ReplaceOption FirstOption => EligibleIndices.Count > 0 ? Options[EligibleIndices[0]] : null;
 
     public void OnEnable() {
-        s_groupsById[id] = this;
+        if (!s_groups.Contains(this))
+            s_groups.Add(this);
     }
 
     public static ReplaceGroup GetReplacementGroup(int groupId) {
-        return s_groupsById.TryGetValue(groupId, out var group) && group != null ? group : null;
+        foreach (var group in s_groups)
+            if (group != null && group.id == groupId)
+                return group;
+
+        return null;
     }
 
     public ReplaceOption GetOption(int index) {

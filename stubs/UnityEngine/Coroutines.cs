@@ -87,7 +87,12 @@ namespace UnityEngine
             if (m_Wait is WaitForSeconds ws) m_ResumeAt = Time.time + ws.m_Seconds;
             // A yielded IEnumerator runs as a nested coroutine of the same behaviour (a custom yield instruction is polled instead).
             else if (m_Wait is IEnumerator nested && !(m_Wait is CustomYieldInstruction)) m_Wait = m_Owner.StartCoroutine(nested);
-            if (m_Wait is Coroutine c) c.m_Waiter = this;
+            if (m_Wait is Coroutine c)
+            {
+                // One that has already finished lets this one go on at once, as in Unity.
+                if (c.m_Done) Advance();
+                else c.m_Waiter = this;
+            }
         }
     }
 }

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommandTerminal;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Loads the program's own scene in a clean world, with its data folder in a fresh temporary folder.
+public static class TestScene
+{
+    public static GameScene Load(string dataPath = null)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath ?? NewDataPath());
+        EngineLoop.Reset();
+        return GameScene.Load();
+    }
+
+    public static string NewDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    // The console lines logged since the given buffer position.
+    public static string Output(int from)
+    {
+        return string.Join("\n", Terminal.Shell.Buffer.Skip(from).Select(item => item.message));
+    }
+
+    public static int Id(string resourceName)
+    {
+        return GameDefines.instance.resources.Find(r => r.name == resourceName).uniqueID;
+    }
+}
