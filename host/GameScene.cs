@@ -66,6 +66,8 @@ public class GameScene
         AddRespawnLocation(gd, "P_RespawnPoint", new Vector3(0f, 2f, 0f));
         AddRespawnLocation(gd, "Crowbar", new Vector3(40f, 0f, 12f));
         AddRespawnLocation(gd, "BlastDoor", new Vector3(-25f, -8f, 60f));
+        new GameObject("Fabricator").AddComponent<FabricatorTech>().craftable = gd.unlocks[1];
+        new GameObject("FabricatorRNA").AddComponent<FabricatorTechRNA>().craftable = gd.unlocks[4];
 
         // First frame: the scene's Start messages run (the console registers its builtins and hides).
         EngineLoop.Step(FrameTime);

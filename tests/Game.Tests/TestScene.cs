@@ -33,3 +33,22 @@ public static class TestScene
         return GameDefines.instance.resources.Find(r => r.name == resourceName).uniqueID;
     }
 }
+
+// Runs lines through the console's own dispatch, on a freshly loaded scene.
+public abstract class ConsoleTest
+{
+    protected readonly GameScene scene = TestScene.Load();
+
+    protected static string Run(string line)
+    {
+        var from = CommandTerminal.Terminal.Shell.Buffer.Count;
+        CommandTerminal.Terminal.Shell.RunCommand(line);
+        UnityEngine.EngineLoop.Step(GameScene.FrameTime);
+        return TestScene.Output(from);
+    }
+
+    protected static int Count(string resourceName)
+    {
+        return PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id(resourceName));
+    }
+}
