@@ -12,8 +12,12 @@ public static class TestScene
 {
     public static GameScene Load(string dataPath = null)
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath ?? NewDataPath());
+        // The console and the log also print to the standard streams; the tests read the buffer.
+        Console.SetOut(TextWriter.Null);
+        Console.SetError(TextWriter.Null);
+        // The old scene goes first, so what it saves on the way out stays in its own folder.
         EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath ?? NewDataPath());
         return GameScene.Load();
     }
 
