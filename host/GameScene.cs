@@ -53,6 +53,7 @@ public class GameScene
         player.data = data;
         player.toolbar = playerObject.AddComponent<PlayerToolbar>();
         player.overlayMode = playerObject.AddComponent<OverlayModeManager>();
+        player.equipment = playerObject.AddComponent<PlayerEquipment>();
         player.networkedPlayer = networked;
         player.cheats = cheats;
         player.cam = new GameObject("PlayerCamera").AddComponent<Camera>();

@@ -38,4 +38,11 @@ public class PlayerEquipment : MonoBehaviour
     {
         return current;
     }
+
+    // The tool in hand runs each frame.
+    void Update()
+    {
+        if (current != null && current.isActive)
+            current.OnUpdate();
+    }
 }
