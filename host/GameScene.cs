@@ -14,6 +14,7 @@ public class GameScene
     public PlayerCheats cheats;
     public Terminal terminal;
     public PlayerQuestSystem questSystem;
+    public UIManager ui;
 
     public static GameScene Load()
     {
@@ -35,6 +36,7 @@ public class GameScene
         logic.digger = logicObject.AddComponent<PlayerDigger>();
         logic.questSystem = scene.questSystem = logicObject.AddComponent<PlayerQuestSystem>();
         scene.questSystem._highlightedQuest = -1;
+        scene.questSystem._tutorialDefines = TutorialDefines.instance;
         logic.ResetGameState();
 
         var terminalObject = new GameObject("CheatsTerminal");
@@ -61,7 +63,13 @@ public class GameScene
         player.cam.transform.localPosition = new Vector3(0f, 1.6f, 0f);
         player.Init();
 
-        new GameObject("HUD").AddComponent<HUD>();
+        // The UI (UIManager, its canvases and menus, carousel, compass) and the player's sounds and look input.
+        scene.ui = SceneUI.Build(new GameObject("HUD").AddComponent<HUD>());
+        SceneUI.AddPlayerAudioAndInput(player);
+        // The inventory page in the inventory tab, the chest screen, the crafting queue and build cursor HUD.
+        InventoryScreens.Add(player, scene.ui);
+        // The tech tree tab of the carousel.
+        TechTreePage.Add(UIReferences.instance.CarouselUI.transform);
         var music = new GameObject("Music").AddComponent<WwiseMusicManager>();
         music.songEvents.AddRange(new[] { "event:/Music/Lima Theme", "event:/Music/Victor Theme" });
         AddRespawnLocation(gd, "P_RespawnPoint", new Vector3(0f, 2f, 0f));
@@ -69,6 +77,14 @@ public class GameScene
         AddRespawnLocation(gd, "BlastDoor", new Vector3(-25f, -8f, 60f));
         new GameObject("Fabricator").AddComponent<FabricatorTech>().craftable = gd.unlocks[1];
         new GameObject("FabricatorRNA").AddComponent<FabricatorTechRNA>().craftable = gd.unlocks[4];
+        // The prop streamer and its props, an ore deposit, and the player's world tools.
+        WorldTools.Add(gd, player);
+        // The voxel terrain and the terrain manipulator, in the player's hand.
+        TerrainTool.Add(gd, player);
+        // The machine lists, ticked each frame.
+        new GameObject("MachineManager").AddComponent<MachineManager>();
+        // Belts: the item visuals' manager, the belt prefab and the belt placement tool.
+        Belts.Add();
 
         // First frame: the scene's Start messages run (the console registers its builtins and hides).
         EngineLoop.Step(FrameTime);

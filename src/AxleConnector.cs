@@ -27,13 +27,14 @@ public class AxleConnector {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SimUpdate() {
-
+        RefreshConnections();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ClearConnections() {
         if (!hasRegisteredConnections)
             return;
+        connectionGroup.Clear();
     }
 
 
@@ -42,6 +43,7 @@ public class AxleConnector {
         // Only acts the first time and only when the machine has a definition; every port's link
         // is dropped so the next refresh starts from nothing.
         if (!hasRegisteredConnections && genericInstRef.def != null) {
+            hasRegisteredConnections = true;
             needRefreshConnections = true;
             for (int i = 0; i < connections.Length; i++) {
                 connections[i].connectedMachineRef.def = null;
@@ -54,6 +56,7 @@ public class AxleConnector {
         conn.connectedMachinePortNumber = newPortNum;
         //If the new reference is different the port needs to be cleared
         if (!newMachineRef.Equals(conn.connectedMachineRef) || performClear) {
+            conn.connectedMachineRef = newMachineRef;
             CheckConnectionState(ref conn);
             if (performClear) {
                 needRefreshConnections = true;
@@ -128,6 +131,10 @@ public class AxleConnector {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void TraverseConnectionChain(GenericMachineInstanceRef machine, int portIndex) {
+        // The chain reaches as far as this machine's own links: each linked machine joins once.
+        connectionGroup.connectedMachines ??= new List<GenericMachineInstanceRef>();
+        if (!connectionGroup.connectedMachines.Contains(machine))
+            connectionGroup.connectedMachines.Add(machine);
     }
 
     public struct ConnectionGroup {
@@ -147,6 +154,7 @@ public class AxleConnector {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateConnectionsRatio() {
+            connectionsRatio = GetEfficiencyMultiplier(1f);
         }
 
         /// <summary>

@@ -109,20 +109,77 @@ public class BeltBuildEffect : BuildEffect
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void AdditionalBeltEffectSetup(List<Renderer> renderers, int numBelts, int beltIndex, bool buildBackwards, MachineInstanceRef<ConveyorInstance> instRef)
 	{
+		this.buildBackwards = buildBackwards;
+		this.instRef = instRef;
+		int slot = buildBackwards ? numBelts - 1 - beltIndex : beltIndex;
+		startProgress = (float)slot / numBelts;
+		endProgress = (float)(slot + 1) / numBelts;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void DisableAllParticles()
 	{
+		foreach (var ps in new[] { buildPlanePS, fallingCubesPS, buildCompletePS, dropPS })
+			if (ps != null)
+				ps.Stop();
+		if (buildPlaneLight != null)
+			buildPlaneLight.enabled = false;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void SetupEffect(List<Renderer> renderers, bool isErasing, BuilderInfo info)
 	{
+		base.SetupEffect(renderers, isErasing, info);
+		startedCubeParticles = killedCubeParticles = turnedOffCubeParticles = false;
+		startedBuildPlaneParticles = killedBuildPlaneParticles = turnedOffBuildPlaneParticles = false;
+		playedComplete = turnedOffCompleteParticles = playedDrop = triggeredScreenshake = false;
+		DisableAllParticles();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void UpdateEffect(float uncurvedProgress, List<Renderer> renderers, BuilderInfo info)
 	{
+		base.UpdateEffect(uncurvedProgress, renderers, info);
+		// This belt plays its own slice of the chain's progress; each stage starts once.
+		float curved = progressCurve != null ? progressCurve.Evaluate(uncurvedProgress) : uncurvedProgress;
+		float p = Mathf.InverseLerp(startProgress, endProgress, curved);
+		if (!startedBuildPlaneParticles && p > 0f)
+		{
+			startedBuildPlaneParticles = startedCubeParticles = true;
+			Play(buildPlanePS);
+			Play(fallingCubesPS);
+			if (buildPlaneLight != null)
+				buildPlaneLight.enabled = true;
+		}
+		if (!killedBuildPlaneParticles && p >= buildPlaneParticleKillSwitchTiming)
+			killedBuildPlaneParticles = Stop(buildPlanePS);
+		if (!killedCubeParticles && p >= cubeParticleKillSwitchTiming)
+			killedCubeParticles = Stop(fallingCubesPS);
+		if (!playedComplete && p >= buildCompleteTiming)
+			playedComplete = Play(buildCompletePS);
+		if (!playedDrop && p >= dropTiming)
+			playedDrop = Play(dropPS);
+		if (!triggeredScreenshake && p >= screenshakeTiming)
+			triggeredScreenshake = true;
+		if (p >= 1f)
+		{
+			turnedOffBuildPlaneParticles = turnedOffCubeParticles = turnedOffCompleteParticles = true;
+			DisableAllParticles();
+		}
+	}
+
+	// The prefab's particle systems; a stage without one only records that it ran.
+	static bool Play(ParticleSystem ps)
+	{
+		if (ps != null)
+			ps.Play();
+		return true;
+	}
+
+	static bool Stop(ParticleSystem ps)
+	{
+		if (ps != null)
+			ps.Stop();
+		return true;
 	}
 }

@@ -70,34 +70,47 @@ public class BeltShapeVisuals : MonoBehaviour, IHologramRenderable
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetMaterialSpeed(float speed)
 	{
+		// Only a scrolling belt moves its texture with the belt speed.
+		if (!useScrollBelt || speed == cachedMaterialSpeed)
+			return;
+		cachedMaterialSpeed = speed;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void CopyBeltVisualSettings(BeltShapeVisuals other)
 	{
+		type = other.type;
+		buildEffectData = other.buildEffectData;
+		hologramData = other.hologramData;
+		gpuiSettings = other.gpuiSettings;
+		useScrollBelt = other.useScrollBelt;
+		emptyPropBlockData = other.emptyPropBlockData;
+		SetMaterialSpeed(other.cachedMaterialSpeed);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Configure(Vector3 pos, Quaternion rot, float speed)
 	{
+		SetTransform(pos, rot);
+		SetMaterialSpeed(speed);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void GetHologramTRSMatrix(out Matrix4x4 matrix)
 	{
-		matrix = default(Matrix4x4);
+		matrix = currentHologramTRSMatrix;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void GetHologramMaterial(out StreamedHologramData.MaterialType material)
 	{
-		material = default(StreamedHologramData.MaterialType);
+		material = currentMaterialType;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void GetBuildEffectPropBlockData(out PoolableBuildEffect.BuildEffectPropBlockData data)
 	{
-		data = default(PoolableBuildEffect.BuildEffectPropBlockData);
+		data = hasBuildEffect ? currentBuildEffect.propBlockData : emptyPropBlockData;
 	}
 
 	/// <summary>
@@ -107,15 +120,35 @@ public class BeltShapeVisuals : MonoBehaviour, IHologramRenderable
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void AbandonHologramPreview(bool immediatelyRecycle = false)
 	{
+		if (hasHologramPreview && hologramData != null)
+			hologramData.registeredSources.Remove(this);
+		hasHologramPreview = false;
+		if (immediatelyRecycle)
+			gameObject.SetActive(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetTransform(Vector3 position, Quaternion rotation)
 	{
+		if (position == lastPosition && rotation == lastRotation)
+			return;
+		transform.SetPositionAndRotation(position, rotation);
+		lastPosition = position;
+		lastRotation = rotation;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SyncHologramTransform(bool updateTransform = true)
 	{
+		// Registered as a hologram source while it shows a preview.
+		if (!hasHologramPreview && hologramData != null)
+			(hologramData.registeredSources ??= new List<IHologramRenderable>()).Add(this);
+		hasHologramPreview = true;
+		if (updateTransform)
+		{
+			currentHologramPosition = transform.position;
+			currentHologramRotation = transform.rotation;
+		}
+		currentHologramTRSMatrix = Matrix4x4.TRS(currentHologramPosition, currentHologramRotation, transform.lossyScale);
 	}
 }

@@ -4,4 +4,5 @@ using System;
 [Serializable]
 public class BuildMachineAction
 {
+    public NetworkBuildInfo buildInfo;
 }

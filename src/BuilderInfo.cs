@@ -70,6 +70,9 @@ public abstract class BuilderInfo : ResourceInfo
 		WallCutawayTop = 0x100000,
 		WallCutawayBot = 0x200000,
 		PerfectSquare = 0x800000,
+		// Names the base-building conditions use.
+		Platform = Floor,
+		Roof = Ceiling,
 		All = ~0
 	}
 
@@ -342,6 +345,10 @@ public abstract class BuilderInfo : ResourceInfo
 	}
 
 	public abstract MachineTypeEnum GetInstanceType();
+
+	// The quest labels' names for the machine: its display name and its kind.
+	public string PrefabFriendlyName() => displayName;
+	public MachineTypeEnum animal => GetInstanceType();
 	public abstract void RotateBy(GenericMachineInstanceRef instanceRef, int amount);
 	public abstract bool CanChangeVariant(GenericMachineInstanceRef instanceRef);
 

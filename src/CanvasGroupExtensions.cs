@@ -11,4 +11,12 @@ public static class CanvasGroupExtensions
         group.interactable = active;
         group.blocksRaycasts = active;
     }
+
+    /// <summary>
+    /// The same for a component's own CanvasGroup.
+    /// </summary>
+    public static void SetCGActive(this Component component, bool active)
+    {
+        component.GetComponent<CanvasGroup>().SetCGActive(active);
+    }
 }

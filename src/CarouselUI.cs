@@ -50,9 +50,66 @@ public class CarouselUI : MonoBehaviour
 	bool _isOpen;
 	public bool isOpen => _isOpen;
 
+	[Header("Focus Colours")]
+	[SerializeField] List<UnityEngine.UI.Graphic> headerGraphics = new List<UnityEngine.UI.Graphic>();
+	[SerializeField] Color focusedColor = Color.white;
+	[SerializeField] Color unfocusedColor = new Color(0.5f, 0.5f, 0.5f);
+
+	/// <summary>
+	/// The header shows in full colour while the focused menu is one of the carousel's tabs, and
+	/// greyed while another menu is on top or nothing is open.
+	/// </summary>
+	public void SetColor(UIMenu menu)
+	{
+		Color color = menu is CarouselMenu ? focusedColor : unfocusedColor;
+		foreach (UnityEngine.UI.Graphic graphic in headerGraphics)
+			graphic.color = color;
+	}
+
 	public void Start()
 	{
 		GameSettings.OnControllerSettingsChanged += ProcessInput;
+	}
+
+	// On the two sides of the inventory screens: the side whose carousel is open takes the input;
+	// revealing shows its prompt groups, hiding hides them.
+	public bool IsOpen()
+	{
+		return _isOpen;
+	}
+
+	public void RevealAll()
+	{
+		_isOpen = true;
+		foreach (var cg in controllerCGs)
+			cg.SetCGActive(true);
+		foreach (var cg in mkbCGs)
+			cg.SetCGActive(true);
+	}
+
+	public void HideAll()
+	{
+		_isOpen = false;
+		foreach (var cg in controllerCGs)
+			cg.SetCGActive(false);
+		foreach (var cg in mkbCGs)
+			cg.SetCGActive(false);
+	}
+
+	public void Hide()
+	{
+		HideAll();
+	}
+
+	/// <summary>
+	/// Hands the input over to the left (or back): this side hides if open, else reveals.
+	/// </summary>
+	public void ToggleLeftOnly()
+	{
+		if (_isOpen)
+			HideAll();
+		else
+			RevealAll();
 	}
 
 	public void InitCameraReference(Camera cam)

@@ -19,6 +19,17 @@ public struct ChestInstance : IMachineInstance<ChestInstance, StorageChestDefini
 
     public MachineUpgradeState upgrade => upgradeState;
 
+    // What the chest screen reads.
+    public Inventory GetInventory()
+    {
+        return commonInfo.inventories[0];
+    }
+
+    public MachineTypeEnum GetMachineEnumType()
+    {
+        return MachineTypeEnum.Chest;
+    }
+
     public void CopyFrom(in ChestInstance src)
     {
         commonInfo.CopyFrom(src.commonInfo);
@@ -29,16 +40,5 @@ public struct ChestInstance : IMachineInstance<ChestInstance, StorageChestDefini
     public void UpdateMachine(ref StreamedMachineData<ChestInstance, StorageChestDefinition> visData, bool shouldElapseTime, out bool wasJustRebuilt)
     {
         wasJustRebuilt = false;
-    }
-
-    /// <summary>
-    /// There is no world to drop into here, so the contents are taken out and lost.
-    /// </summary>
-    public void DropResources()
-    {
-        if (commonInfo.inventories == null)
-            return;
-        foreach (var inv in commonInfo.inventories)
-            inv?.TakeAll();
     }
 }

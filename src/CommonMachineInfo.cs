@@ -278,8 +278,7 @@ public struct CommonMachineInfo
         myCommon.buildTick = (int)SimulationTicksWatcher.currentTick;
         myCommon.index = myDefinition.GiveMeAnIndex(ref myGrid, ref myCommon);
 
-        // Only an index of 0 continues with the copy; any other index throws.
-        if (myCommon.index == 0)
+        if (myCommon.index >= 0)
         {
             // Chests append the source contents onto what is already there; other kinds replace
             // their inventory.

@@ -126,6 +126,7 @@ public class ConstructableCursorUI : MonoBehaviour
 
             // Research cores have no variant. Otherwise the variant comes from the crafter's
             // selected target slot, and an empty slot clears the text.
+            variantName.color = defaultColor;
             if (!(info is ResearchCoreDefinition))
             {
                 if (RecipeCrafter.localInstance.slots[RecipeCrafter.localInstance.selectedTargetSlot] != null)
@@ -224,7 +225,7 @@ public class ConstructableCursorUI : MonoBehaviour
             {
                 string message = GetInvalidPlacementMessage();
                 variantName.text = message;
-                // Once set, the warning color stays until something else writes to variantName.
+                // The warning color stays until Set writes the variant again.
                 variantName.color = cannotBuildColor;
             }
         }

@@ -11,4 +11,7 @@ public class ControllerInventoryButtonPrompts : MonoBehaviour
     [SerializeField] ButtonPromptUI transferHalfPrompt;
     [SerializeField] ButtonPromptUI transferOnePrompt;
     [SerializeField] ButtonPromptUI exitMenuPrompt;
+
+    // Shown while a whole resource type is in hand.
+    public GameObject handIconMask;
 }

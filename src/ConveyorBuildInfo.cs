@@ -33,7 +33,7 @@ public class ConveyorBuildInfo : MultiBuildInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string ToString()
 		{
-			return null;
+			return $"{count} x {shape} from {start}, rotation {rotation}, height {height}";
 		}
 	}
 
@@ -42,7 +42,7 @@ public class ConveyorBuildInfo : MultiBuildInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(BuilderInfo.BuilderType);
+			return BuilderInfo.BuilderType.ConveyorBuilder;
 		}
 	}
 
@@ -64,18 +64,28 @@ public class ConveyorBuildInfo : MultiBuildInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override NetworkBuildInfo Clone()
 	{
-		return null;
+		return new ConveyorBuildInfo
+		{
+			isReversed = isReversed,
+			chainData = new List<ChainData>(chainData),
+			ownerID = ownerID,
+			autoHubsEnabled = autoHubsEnabled
+		};
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override int GetQuantityToBuild()
 	{
-		return default(int);
+		// A vertical belt costs one belt per voxel of height.
+		int total = 0;
+		foreach (var chain in chainData)
+			total += chain.shape == ConveyorInstance.BeltShape.Vertical ? chain.count * Mathf.Abs(chain.height) : chain.count;
+		return total;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override string ToString()
 	{
-		return null;
+		return $"{GetQuantityToBuild()} belts in {chainData.Count} runs" + (isReversed ? ", reversed" : "");
 	}
 }

@@ -14,7 +14,7 @@ public class ConveyorResourceManager : MonoBehaviour
 	/// <summary>
 	/// readonly fixes only the dictionary reference. Pools can still be added and removed.
 	/// </summary>
-	public readonly Dictionary<int, ConveyorResourceManager.ConveyorResourcePool> visualPools;
+	public readonly Dictionary<int, ConveyorResourceManager.ConveyorResourcePool> visualPools = new Dictionary<int, ConveyorResourceManager.ConveyorResourcePool>();
 
 	public Transform poolParentXfm;
 
@@ -24,7 +24,7 @@ public class ConveyorResourceManager : MonoBehaviour
 	[NonSerialized]
 	public bool needRefreshBeltOrder;
 
-	public readonly Dictionary<int, List<ResVisualData>> resVisuals;
+	public readonly Dictionary<int, List<ResVisualData>> resVisuals = new Dictionary<int, List<ResVisualData>>();
 
 	[NonSerialized]
 	public MaterialPropertyBlock beltPropBlock;
@@ -39,6 +39,11 @@ public class ConveyorResourceManager : MonoBehaviour
 	public static Quaternion degree180Rotation;
 
 	public static Quaternion degree270Rotation;
+
+	void Awake()
+	{
+		instance = this;
+	}
 
 	public class ConveyorResourcePool
 	{

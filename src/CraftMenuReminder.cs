@@ -111,7 +111,8 @@ public class CraftMenuReminder : MonoBehaviour
 			{
 				// For group i, progress is (t - i × stagger) / duration. With a duration of 0.5
 				// and a stagger of 0.1, group 1 starts 0.1 s later and finishes at 0.6 s.
-				SetGroupValue((Time.time - startTime) * (1 / (fadeAnimDuration)) - i * fadeAnimStaggerTime * (1 / fadeAnimDuration), i);
+				float progress = (Time.time - startTime) * (1 / (fadeAnimDuration)) - i * fadeAnimStaggerTime * (1 / fadeAnimDuration);
+				SetGroupValue(isVisible ? progress : 1 - progress, i);
 
 			}
 		}

@@ -10,12 +10,15 @@ public class Database<T> : ScriptableObject where T : class
 
     public static Dictionary<int, T> _entries;
 
+    static Database<T> _table;
+
     public static Dictionary<int, T> Load()
     {
-        if (_entries == null)
+        // A table destroyed with its scene is read again.
+        if (_entries == null || ((object)_table != null && !_table))
         {
             _entries = new Dictionary<int, T>();
-            Database<T> table = Resources.Load<Database<T>>("Database/" + typeof(T).Name);
+            Database<T> table = _table = Resources.Load<Database<T>>("Database/" + typeof(T).Name);
             if (table != null && table.items != null)
             {
                 for (int i = 0; i < table.items.Count; i++)

@@ -68,6 +68,27 @@ public class Equipment : MonoBehaviour
 
     public bool IsServer => NetworkServer.active;
 
+    public bool IsClient => NetworkClient.active;
+
+    public Player player => _player;
+
+    // The item the tool needs in the inventory to work (stilts).
+    public ResourceInfo _item;
+
+    // Hand bones of a two-handed tool's model, found by these names.
+    public Transform equippedHandL;
+    public Transform equippedHandR;
+
+    // Plays the tool's one-shot sounds.
+    public FMODAudioSource audioSource;
+
+    public const string SWING_EVENT = "event:/Tools/Shovel/Swing";
+    public const string SWING_EVENT_DIRT = "event:/Tools/Shovel/SwingDirt";
+    public const string IMPACT_SOUND = "event:/Tools/Shovel/Impact";
+
+    // The digger that traces the shovel's hits.
+    public PlayerDigger physicsDigger => GameLogic.instance.digger;
+
     // A tool is active while its object is shown in the player's hands.
     public virtual bool isActive => enabled && gameObject.activeInHierarchy;
 

@@ -55,6 +55,12 @@ public class GameLogic : MonoBehaviour
             gameDefines.ClearLookups();
     }
     
+    public void Update()
+    {
+        // Trigger zones see the player enter and leave.
+        TriggerZoneUpdater.Update();
+    }
+
     public void LateUpdate()
     {
         // currently unused

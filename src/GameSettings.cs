@@ -40,6 +40,15 @@ public class GameSettings
 
     public SceneLoader sceneManager = new SceneLoader();
 
+    public const string CAROUSEL_CONTROLS = "CarouselControls";
+
+    public static event Action OnControllerSettingsChanged;
+
+    public static bool GetBool(string key)
+    {
+        return Instance.GetSetting<bool>(key);
+    }
+
     /// <summary>
     /// A setting kept in PlayerPrefs; the type's default when it was never set.
     /// </summary>

@@ -17,6 +17,10 @@ public struct GenericMachineInstanceRef : IEquatable<GenericMachineInstanceRef>
     public GameObject refGameObj;
     [NonSerialized]
     public IMachineDefinition def;
+    /// <summary>
+    /// The port of the machine this ref links to, for refs held by a port's connection.
+    /// </summary>
+    public int portIndex;
 
     public GenericMachineInstanceRef(MachineTypeEnum typeEnum, int index, uint id)
     {
@@ -25,14 +29,41 @@ public struct GenericMachineInstanceRef : IEquatable<GenericMachineInstanceRef>
         instanceId = id;
         isValid = true;
         refGameObj = null;
-        def = null;
+        def = typeEnum.GetDefinition();
+        portIndex = 0;
     }
 
     public static readonly GenericMachineInstanceRef NULL = default;
 
     public IMachineList list => MachineManager.instance.GetMachineList(TypeEnum);
 
+    public MachineTypeEnum typeIndex => TypeEnum;
+
+    /// <summary>
+    /// The gate-based machine this ref names; BaseMachine.none when it names none.
+    /// </summary>
+    public BaseMachine obj
+    {
+        get
+        {
+            if (MachineManager.instance != null)
+            {
+                foreach (var machine in MachineManager.instance.MyGateBasedMachines.GateBasedMachines)
+                {
+                    if (machine.machineRef.isValid && machine.machineRef.TypeEnum == TypeEnum && machine.machineRef.instanceId == instanceId)
+                        return machine;
+                }
+            }
+            return BaseMachine.none;
+        }
+    }
+
     public bool IsValid => IsValidInstance();
+
+    /// <summary>
+    /// A link to a live machine; dropping def breaks the link.
+    /// </summary>
+    public bool valid => def != null && IsValidInstance();
 
     public bool isBelt => TypeEnum == MachineTypeEnum.CONVEYOR || TypeEnum == MachineTypeEnum.CONVEYOR_LIFT;
 
@@ -113,6 +144,31 @@ public struct GenericMachineInstanceRef : IEquatable<GenericMachineInstanceRef>
     }
 
     public CommonMachineInfo myCommon => list.GetCommonInfo(index);
+
+    // What the inventory screens use: the player's ref, and a machine's first and last inventory.
+    public MachineTypeEnum typeEnum => TypeEnum;
+
+    public object type => TypeEnum == MachineTypeEnum.Player ? null : list?.GetSourceDef();
+
+    public static GenericMachineInstanceRef FromPlayer(Inventory playerInventory)
+    {
+        return new GenericMachineInstanceRef(MachineTypeEnum.Player, 0, 0);
+    }
+
+    public Inventory GetInventory()
+    {
+        return GetInputInv();
+    }
+
+    public Inventory GetInputInv()
+    {
+        return TypeEnum == MachineTypeEnum.Player ? GameState.playerInventory : myCommon.inventories[0];
+    }
+
+    public Inventory GetOutputInv()
+    {
+        return TypeEnum == MachineTypeEnum.Player ? GameState.playerInventory : myCommon.inventories[myCommon.inventories.Length - 1];
+    }
 
     public bool Equals(GenericMachineInstanceRef other)
     {

@@ -16,4 +16,9 @@ public static class GenericMachinePlopper
     {
         return ++lastInstanceId;
     }
+
+    public static void RaisePostBuild()
+    {
+        postBuildMachine?.Invoke(false);
+    }
 }

@@ -15,6 +15,12 @@ public class HUD : MonoBehaviour
         UIState.Instance.allUIs.Remove(this);
     }
 
+    // The scene's HUD becomes the player's full HUD.
+    public void Init()
+    {
+        UIState.Instance.fullPlayerHUD = this;
+    }
+
     public void ToggleHUD()
     {
         gameObject.SetActive(!gameObject.activeSelf);

@@ -7,6 +7,10 @@ public class HologramPreviewVariations : HologramPreview
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetVariation(int index)
 	{
+		// Only the chosen variation's renderers show.
+		for (int i = 0; i < variationGroups.Length; i++)
+			foreach (var renderer in variationGroups[i].renderers)
+				renderer.enabled = i == index;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

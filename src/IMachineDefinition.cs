@@ -23,6 +23,8 @@ public interface IMachineDefinition
 
     Inventory GetInventory(int index, int inventoryNum);
 
+    ref GridInfo GetGridInfo(int index);
+
     float GetModifiers(int resId);
 
     float GetConsumeRatePower(float modifier);

@@ -48,7 +48,14 @@ public interface IMachineInstance<T, V> : IMachineInstance<T>
     void UpdateMachine(ref StreamedMachineData<T, V> visData, bool shouldElapseTime, out bool wasJustRebuilt);
 
     /// <summary>
-    /// Empties the machine's inventories when it is removed without the erase animation.
+    /// Empties the machine's inventories when it is removed without the erase animation. There is
+    /// no world to drop into here, so the contents are taken out and lost.
     /// </summary>
-    void DropResources();
+    void DropResources()
+    {
+        if (myCommon.resHolders == null)
+            return;
+        foreach (var inv in myCommon.resHolders)
+            inv?.TakeAll();
+    }
 }

@@ -16,4 +16,8 @@ public interface IMachineList
     void MarkCollisionForRebuild(in int itemIndex);
 
     void MarkHologramChange(in GenericMachineInstanceRef machineRef);
+
+    void UpdateAll(bool shouldElapseTime, bool isRefresh);
+
+    void SaveAll(SaveState saveData);
 }

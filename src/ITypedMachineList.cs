@@ -1,3 +1,4 @@
 public interface ITypedMachineList<T>
 {
+    ref T GetInstance(int index);
 }

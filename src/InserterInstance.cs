@@ -24,6 +24,26 @@ public struct InserterInstance
     public int givingBuildingType;
     public int takingBuildingType;
 
+    // The machines in front of and behind the inserter, and what it puts out.
+    public Neighbour machineAhead;
+    public Neighbour machineBehind;
+    public ResourceInfo outputResource;
+
+    public class Neighbour
+    {
+        public MachineData machineData = new MachineData();
+    }
+
+    public class MachineData
+    {
+        public string finalName;
+        public MachineTypeEnum machineType;
+    }
+
+    // The quest conditions test grid entries against null; a stored instance is never null.
+    public static bool operator ==(InserterInstance a, InserterInstance b) => a.Equals(b);
+    public static bool operator !=(InserterInstance a, InserterInstance b) => !a.Equals(b);
+
     public bool IsGivingAtLeastType(ResourceInfo resource)
     {
         return givingResource == resource;

@@ -45,9 +45,19 @@ public class Inventory
         return player == null ? 0 : player.playerInventory.GetResourceCount(transferable);
     }
 
+    public static int GetItemCount(int id)
+    {
+        return GetItemCount((ushort)id);
+    }
+
     public int GetCount(ResourceInfo item)
     {
         return item == null ? 0 : GetItemCount((ushort)item.uniqueID);
+    }
+
+    public bool Contains(ResourceInfo item)
+    {
+        return GetCount(item) > 0;
     }
 
     /// <summary>
@@ -110,12 +120,16 @@ public class Inventory
 
     public bool isEmpty => curResCount == 0;
 
+    // A chest's slot limit leaves the slots past it unused.
+    int usableSlots => hasSetLimit ? Math.Min(storageLimit, myStacks.Length) : myStacks.Length;
+
     int SpaceFor(int resId, int limit = int.MaxValue)
     {
         int max = Math.Min(maxStackSize, limit);
         int space = 0;
-        foreach (var stack in myStacks)
+        for (int i = 0; i < usableSlots; i++)
         {
+            var stack = myStacks[i];
             if (stack.count == 0)
                 space += max;
             else if (stack.resId == resId)
@@ -151,7 +165,7 @@ public class Inventory
         // Stacks of the same resource are topped up before empty slots are opened.
         for (int pass = 0; pass < 2 && left > 0; pass++)
         {
-            for (int i = 0; i < myStacks.Length && left > 0; i++)
+            for (int i = 0; i < usableSlots && left > 0; i++)
             {
                 ref var stack = ref myStacks[i];
                 bool fits = pass == 0 ? stack.count > 0 && stack.resId == resId : stack.count == 0;
@@ -237,5 +251,150 @@ public class Inventory
     {
         foreach (var stack in src.PeekInventory())
             TryAdd(stack.resId, true, stack.count, out _);
+    }
+
+    // What the inventory screens use: the slots as a list, a chest's slot limit, moves by the stack
+    // or by one between the slots and the resource in hand.
+
+    public bool hasSetLimit;
+    public int storageLimit;
+    public bool capacityUpgradable;
+
+    [Serializable]
+    public class InventorySet
+    {
+        public int id;
+        public string name;
+        public ResourceStack[] resources;
+        public int numSlots;
+
+        public InventorySet(int id, string name)
+        {
+            this.id = id;
+            this.name = name;
+        }
+    }
+
+    /// <summary>
+    /// The slots. The local player's are laid out from PlayerInventory's counts, by resource id in
+    /// stacks of maxStackableInHand, and padded with empty slots to the carry limit.
+    /// </summary>
+    public List<ResourceStack> resources
+    {
+        get
+        {
+            if (this != instance)
+                return new List<ResourceStack>(myStacks);
+
+            var slots = new List<ResourceStack>();
+            var player = PlayerInventory.Instance;
+            if (player != null)
+            {
+                var ids = new List<int>(player.playerInventory.inventoryResources.Keys);
+                ids.Sort();
+                foreach (var resId in ids)
+                {
+                    int size = PlayerInventory.ResourceInventory.StackSize(resId);
+                    for (int left = player.playerInventory.GetResourceCount(resId); left > 0; left -= size)
+                        slots.Add(new ResourceStack(resId, Math.Min(left, size)));
+                }
+            }
+            while (slots.Count < GameDefines.instance.baseEncumbranceSlotCount)
+                slots.Add(ResourceStack.NULL);
+            return slots;
+        }
+    }
+
+    public int NumSlots => resources.Count;
+
+    public int GetTotalAmtOf(ResourceStack stack)
+    {
+        int total = 0;
+        foreach (var slot in resources)
+            if (!stack.isNull && !slot.isNull && slot.resId == stack.resId)
+                total += slot.count;
+        return total;
+    }
+
+    public bool HasAnyResources(int index)
+    {
+        var slots = resources;
+        return index >= 0 && index < slots.Count && !slots[index].isNull;
+    }
+
+    public int GetAmtOfStacks()
+    {
+        int stacks = 0;
+        foreach (var slot in resources)
+            if (!slot.isNull)
+                stacks++;
+        return stacks;
+    }
+
+    /// <summary>
+    /// Puts the held stack (left click) or one of it into this inventory; what is moved leaves the
+    /// hand. The player's carry limit takes all or nothing.
+    /// </summary>
+    public bool TryAdd(ref ResourceStack held, bool isLeftClick)
+    {
+        if (held.isNull)
+            return false;
+
+        int amount = isLeftClick ? held.count : 1;
+        int moved;
+        if (this == instance)
+            moved = PlayerInventory.Instance.AddResourceToInventory(held.resId, amount) ? amount : 0;
+        else
+            moved = TryAdd(held.resId, true, amount, out int remainder) ? amount - remainder : 0;
+
+        held.count -= moved;
+        if (held.count <= 0)
+            held = ResourceStack.NULL;
+        return moved > 0;
+    }
+
+    /// <summary>
+    /// Takes up to maxCount out of one slot.
+    /// </summary>
+    public ResourceStack TakeFromSlot(int slot, int maxCount)
+    {
+        var slots = resources;
+        if (slot < 0 || slot >= slots.Count || slots[slot].isNull)
+            return ResourceStack.NULL;
+
+        var taken = new ResourceStack(slots[slot].resId, Math.Min(slots[slot].count, maxCount));
+        if (this == instance)
+            PlayerInventory.Instance.TakeResourceFromInventory(taken.resId, taken.count);
+        else
+            myStacks[slot].count -= taken.count;
+        return taken;
+    }
+
+    /// <summary>
+    /// Takes every one of the resource out, as one stack.
+    /// </summary>
+    public ResourceStack GetResourceOfType(ResourceInfo type)
+    {
+        var all = new ResourceStack(type.uniqueID, GetTotalAmtOf(new ResourceStack(type.uniqueID, 1)));
+        if (this == instance)
+            PlayerInventory.Instance.TakeResourceFromInventory(all.resId, all.count);
+        else
+            for (int i = 0; i < myStacks.Length; i++)
+                if (myStacks[i].resId == all.resId)
+                    myStacks[i].count = 0;
+        return all;
+    }
+
+    /// <summary>
+    /// A click on a slot of an inventory screen: with nothing in hand it picks up the slot's stack
+    /// (left click) or one of it; with something in hand it puts it (or one of it) down.
+    /// </summary>
+    public static void ClickSlot(InventoryGridUI grid, int slotsInPlayerInv, InventoryGridUI.InventoryIndices slotInv, int slotIndex, bool isLeftClick)
+    {
+        var inv = slotInv == InventoryGridUI.InventoryIndices.PlayerBackpack ? GameState.playerInventory : grid.ui.GetInventory();
+        if (GameState.grabbedResource.isNull)
+            GameState.grabbedResource = inv.TakeFromSlot(slotIndex, isLeftClick ? int.MaxValue : 1);
+        else
+            inv.TryAdd(ref GameState.grabbedResource, isLeftClick);
     }
 }

@@ -91,9 +91,7 @@ public class InventoryGridUI : BaseResourceGridUI
 
     public int GetAdjustedIndex(int index)
     {
-        // Shifts a raw grid index back by the active slot count, so with 12 active slots a raw
-        // index of 15 becomes 3, and any raw index below 12 comes out negative.
-        return index - GetNumActiveSlots(); // This needs to account for missing slots that used to be in the inventory window (armor + crafting queue)
+        return index;
     }
 
     public string GetButtonText(string amount)

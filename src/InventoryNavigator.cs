@@ -88,9 +88,7 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
         if (playerCarouselUI.IsOpen())
         {
             int curSlot = playerInventoryUI.curSelectedSlotIndex;
-            // Converted with the player's active slot count from GameState, the same shift as
-            // InventoryGridUI.GetAdjustedIndex.
-            int adjustedSlot = curSlot - GameState.playerNumActiveSlots; // This needs to account for missing slots that used to be in the inventory window (armor + crafting queue)
+            int adjustedSlot = curSlot;
 
             playerInventoryUI.resourceGridUI.DeselectAll();
 

@@ -128,7 +128,7 @@ public class InventoryPageUI : MonoBehaviour
         if (renderCamera.targetTexture == null)
         {
             RenderTexture tex = new RenderTexture(1920, 1080, 24, RenderTextureFormat.ARGBHalf, RenderTextureReadWrite.Default);
-            tex.anisoLevel = QualitySettings.anisotropicFiltering;
+            tex.anisoLevel = (int)QualitySettings.anisotropicFiltering;
             tex.filterMode = FilterMode.Trilinear;
             renderCamera.targetTexture = tex;
             renderImage.texture = tex;
@@ -224,7 +224,7 @@ public class InventoryPageUI : MonoBehaviour
         // No focus means nothing. A gamepad keeps the last selection. With a mouse, hovering the
         // crafting section hides the grid selection.
         return !hasFocus ? null
-            : HasJoystickOnlyConnected() ? selectedInfo // When a controller is used, we keep the highlight on the last selection
+            : GameState.isJoystickMode ? selectedInfo // When a controller is used, we keep the highlight on the last selection
             : craftingSectionMouseover.isMouseOver ? null
             : inventoryUI.resourceGridUI.GetSelectedResource().type;
     }
@@ -331,7 +331,7 @@ public class InventoryPageUI : MonoBehaviour
     public void ProcessInput()
     {
         {
-            var hitbox = inventoryGridUI.craftingSectionMouseover;
+            var hitbox = craftingSectionMouseover;
             bool dontPlayOnHover = false;
 
             RectTransform iRect = hitbox.GetComponent<RectTransform>();
@@ -456,9 +456,9 @@ public class InventoryPageUI : MonoBehaviour
                     }
 
                     if (DirectionLeft == Direction_4Way.East)
-                        inventoryNav.SelectItem(((inventoryNav.currentSelectedItemIndex + rowLength) % totalSlots + totalSlots) % totalSlots);
+                        inventoryNav.SelectItem(((inventoryNav.currentSelectedItemIndex + 1) % totalSlots + totalSlots) % totalSlots);
                     else if (DirectionLeft == Direction_4Way.West)
-                        inventoryNav.SelectItem(((inventoryNav.currentSelectedItemIndex - rowLength) % totalSlots + totalSlots) % totalSlots);
+                        inventoryNav.SelectItem(((inventoryNav.currentSelectedItemIndex - 1) % totalSlots + totalSlots) % totalSlots);
                     else if (DirectionLeft == Direction_4Way.South)
                     {
                         if (inventoryNav.currentSelectedItemIndex + rowLength >= totalSlots)
@@ -516,7 +516,7 @@ public class InventoryPageUI : MonoBehaviour
             }
             // Selects only when the target lies within the top row plus slot tops, or when a stick
             // is clicked in.
-            if (targetIndex >= 0 && targetIndex < GlobalSettings.playerInventoryRowDims.x + GlobalSettings.playerInventorySlotTops.Length ||
+            if (direction != Direction_4Way.None && targetIndex >= 0 && targetIndex < GlobalSettings.playerInventoryRowDims.x + GlobalSettings.playerInventorySlotTops.Length ||
                 ReInput.isReady &&
                 (ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.LeftStickToggle) || ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.RightStickToggle)))
                 inventoryNav.SelectItem(targetIndex);
@@ -628,7 +628,7 @@ public class InventoryPageUI : MonoBehaviour
     public void Set()
     {
         // very bad code to force this flag on first invocation
-        if (inventoryUI.GetInventory().resources == null || inventoryUI.GetInventory().resources[11] == null)
+        if (inventoryUI.GetInventory().resources == null || inventoryUI.GetInventory().resources.Count < 12)
         {
             Inventory.InventorySet InventoryToPass = new Inventory.InventorySet(0, "player");
             var player = PlayerInteraction.instance;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Unity.Collections;
 using Unity.Mathematics;
 using UnityEngine;
@@ -38,11 +37,47 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
     public MachineTypeEnum typeIndex => GetInstanceType();
 
     public abstract FunctionContainerForMachineInstance<T> CreateResourceContainerImplementation();
-    public abstract void RotateBy(ref T inst, int amount);
-    public abstract bool CanChangeVariant(ref T inst);
-    public abstract void ChangeVariant(ref T inst, int variationIndex);
     public abstract void InitInstance(ref T newInstance);
-    public abstract MachineInstanceList<T, V> GenerateMachineList();
+
+    // Defaults for a plain machine; a kind with more to it overrides them.
+    public virtual void RotateBy(ref T inst, int amount)
+    {
+        ref var grid = ref inst.myCommon.myGrid;
+        grid.yaw = ((grid.yaw + 90 * amount) % 360 + 360) % 360;
+        InitGridInfo(ref grid, inst.myCommon.variationIndex, false);
+    }
+
+    public virtual bool CanChangeVariant(ref T inst)
+    {
+        return hasVariations;
+    }
+
+    public virtual void ChangeVariant(ref T inst, int variationIndex)
+    {
+        inst.myCommon.variationIndex = variationIndex;
+    }
+
+    public virtual MachineInstanceList<T, V> GenerateMachineList()
+    {
+        return new MachineInstanceList<T, V>();
+    }
+
+    public override StreamedHologramData GenerateUnbuiltHologramData()
+    {
+        return new StreamedHologramData();
+    }
+
+    /// <summary>
+    /// Erases the machine and builds the replacement in its place with the same yaw.
+    /// </summary>
+    public override GenericMachineInstanceRef BuildReplace(GenericMachineInstanceRef machineToReplace, BuilderInfo replacementBuilderInfo, uint replacementMachineId, int replacementVariationIndex)
+    {
+        if (!machineToReplace.IsValidInstance())
+            return default;
+        var grid = machineToReplace.myCommon.myGrid;
+        machineToReplace.list.GetSourceDef().EraseMachine(machineToReplace.index);
+        return replacementBuilderInfo.BuildGenericHelper(grid.yaw, grid.voxelPos, replacementMachineId, true, false, replacementVariationIndex);
+    }
 
     // Per-type hooks; a type with nothing of its own to do keeps these empty.
     public virtual void OnStreamIn(ref StreamedMachineData<T, V> streamedData, ref T inst)
@@ -137,8 +172,23 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
     /// <summary>
     /// Builds an instance at gridMinInt with the given yaw and instance id and adds it to the list.
     /// Cells already taken make the build fail (a default ref) unless forceBuild or ignoreVoxels.
+    /// A build tells the machine lists, the quest conditions and the quest system.
     /// </summary>
     public override GenericMachineInstanceRef BuildGenericHelper(int rotation, Vector3Int gridMinInt, uint machineId, bool forceBuild = false, bool ignoreVoxels = false, int variationIndex = -1)
+    {
+        var built = BuildInstance(rotation, gridMinInt, machineId, forceBuild, ignoreVoxels, variationIndex);
+        if (!built.isValid)
+            return built;
+        GenericMachinePlopper.RaisePostBuild();
+        ObjectPlacedEventController.RaisePlaced();
+        var quests = PlayerQuestSystem.instance;
+        if (quests != null)
+            quests.OnBuildMachine(this, typeIndex, gridMinInt, variationIndex);
+        return built;
+    }
+
+    // The build itself, telling no one (a save's machines are not new builds).
+    GenericMachineInstanceRef BuildInstance(int rotation, Vector3Int gridMinInt, uint machineId, bool forceBuild, bool ignoreVoxels, int variationIndex)
     {
         var list = GetTypedList();
         var inst = new T();
@@ -161,11 +211,11 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
                 if (listOfMachines.ContainsKey(cell))
                     return default;
 
-        // Add takes a freed slot first (the set's first), else the next new one.
-        int index = list.unusedIndices.Count > 0 ? list.unusedIndices.First() : list.curCount;
-        if (index >= list.myArray.Length)
+        // A full list stores nothing and gives a default ref.
+        var added = list.Add(ref inst, machineId).genericRef;
+        if (!added.isValid)
             return default;
-        list.Add(ref inst, machineId);
+        int index = added.index;
         foreach (var cell in cells)
             listOfMachines.TryAdd(cell, machineId);
 
@@ -178,7 +228,7 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
 
     public override GenericMachineInstanceRef BuildGenericInstanceFromSave(in SaveState.BuildableSaveData saveData)
     {
-        var built = BuildGenericHelper(saveData.yaw, saveData.position, (uint)saveData.id, true, true);
+        var built = BuildInstance(saveData.yaw, saveData.position, (uint)saveData.id, true, true, -1);
         if (built.isValid)
             LoadStateData(ref GetTypedList().GetIndex(built.index), saveData);
         return built;
@@ -217,7 +267,12 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
         OnDeconstruct(ref inst);
         foreach (var point in inst.myCommon.myGrid.allCarryingRelativePoints ?? new List<Vector3Int>())
             listOfMachines.Remove(point.ToInt3() + inst.myCommon.myGrid.center.ToInt3());
+        var info = inst.myCommon.myBuilderInfo;
         list.Destroy(index, inst.myCommon.ID, false);
+        ObjectErasedEventController.RaiseErased();
+        var quests = PlayerQuestSystem.instance;
+        if (quests != null)
+            quests.OnPlayerErasedMachine(info);
     }
 
     /// <summary>
@@ -235,5 +290,10 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
     public Inventory GetInventory(int index, int inventoryNum)
     {
         return GetTypedList().GetInventory(index, inventoryNum);
+    }
+
+    public ref GridInfo GetGridInfo(int index)
+    {
+        return ref GetTypedList().GetGridInfo(index);
     }
 }

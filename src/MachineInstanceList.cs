@@ -223,6 +223,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         item.position = inst.myCommon.myGrid.voxelPos;
         item.yaw = inst.myCommon.myGrid.yaw;
         item.typeEnum = this.typeEnum;
+        sourceDef.SaveStateData(ref inst, ref item);
 
         saveState.MachineLists[(int)this.typeEnum].Add(item);
         return item;
@@ -1718,6 +1719,11 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         return false;
     }
 
+    public ref T GetInstance(int index)
+    {
+        return ref myArray[index];
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public MachineInstanceRef<T> Add(ref T newObj)
     {
@@ -1746,7 +1752,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         }
         else
         {
-            // Past capacity the instance is not stored, yet curCount and IsActive still grow.
+            if (curCount >= myArray.Length)
+                return default;
             if(curCount < myArray.Length)
                 myArray[curCount] = newObj;
             idx = curCount;
@@ -1777,8 +1784,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
 
         MarkCountChange();
 
-        // The returned ref wraps the caller's struct, not the stored copy in myArray.
-        return new MachineInstanceRef<T>(ref newObj);
+        return new MachineInstanceRef<T>(ref myArray[idx]);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -2049,7 +2055,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int GetPlayerBuiltCount()
     {
-        return curCount - preBuiltCount;
+        return curCount - unusedIndices.Count - preBuiltCount;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int GetCurrentArrayCount()
@@ -2288,6 +2294,18 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             public static bool ContainsMachineRef(GenericMachineInstanceRef machineRef)
             {
                 return poweredMachines.Contains(machineRef);
+            }
+
+            /// <summary>
+            /// The network gives the machine power or takes it away; listeners hear of a change.
+            /// </summary>
+            public static void SetPowered(ref T inst, bool powered)
+            {
+                var machineRef = inst.myCommon.myGenericRef;
+                if (powered && poweredMachines.Add(machineRef))
+                    OnPowerChanged?.Invoke(ref inst);
+                else if (!powered && poweredMachines.Remove(machineRef))
+                    OnPowerLost?.Invoke(ref inst);
             }
         }
     }

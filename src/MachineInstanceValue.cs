@@ -8,6 +8,11 @@ public class MachineInstanceValue
 {
     public float value;
 
+    /// <summary>
+    /// The kinds of value the type's instances carry.
+    /// </summary>
+    public MachineInstanceValueType types;
+
     public void CloneFrom(MachineInstanceValue src)
     {
         value = src.value;

@@ -1,12 +1,24 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// Holds one machine list per machine type, indexed by (int)MachineTypeEnum.
+/// Holds one machine list per machine type, indexed by (int)MachineTypeEnum, and runs the
+/// simulation tick on every list each frame. The scene holds one; instance is the latest awake.
 /// </summary>
-public class MachineManager
+public class MachineManager : MonoBehaviour
 {
-    public static MachineManager instance = new MachineManager();
+    public static MachineManager instance;
+
+    public static MachineManager Instance => instance;
+
+    // The gate-based machines (door machines), which the gate quest conditions look at.
+    public GateBasedMachineList MyGateBasedMachines = new GateBasedMachineList();
+
+    public class GateBasedMachineList
+    {
+        public List<BaseMachine> GateBasedMachines = new List<BaseMachine>();
+    }
 
     public static event Action OnColliderListsRebuilt;
     public static event Action OnListsRebuilt;
@@ -18,6 +30,17 @@ public class MachineManager
     /// </summary>
     public HashSet<MachineTypeEnum> mapProximityRebuilds = new HashSet<MachineTypeEnum>();
 
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Update()
+    {
+        foreach (var list in machineLists)
+            list?.UpdateAll(true, false);
+    }
+
     public IMachineList GetMachineList(MachineTypeEnum type)
     {
         return machineLists[(int)type];
@@ -26,5 +49,14 @@ public class MachineManager
     public void MarkMapProximityListForRebuild(MachineTypeEnum type)
     {
         mapProximityRebuilds.Add(type);
+    }
+
+    /// <summary>
+    /// Writes every built machine of every type into saveState.
+    /// </summary>
+    public void SaveAll(SaveState saveState)
+    {
+        foreach (var list in machineLists)
+            list?.SaveAll(saveState);
     }
 }

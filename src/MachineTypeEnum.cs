@@ -19,5 +19,21 @@ public enum MachineTypeEnum
     PLANTER,
     WATER_PUMP,
     HARVESTER,
-    FILTER_INSERTER
+    FILTER_INSERTER,
+    // The player's own inventory, where the inventory screens treat it as a machine.
+    Player,
+    // Kinds the quest conditions look for.
+    PowerCube,
+    Axle,
+    Interconnect,
+    TransitDepot,
+
+    // Names the menus use for the same kinds.
+    Assembler = ASSEMBLER,
+    BioPlanter = PLANTER,
+    Chest = CHEST,
+    Generator = POWER_GENERATOR,
+    Furnace = SMELTER,
+    WorkBench = ASSEMBLER,
+    None = NONE
 }

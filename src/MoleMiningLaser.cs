@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The mining laser: a tool whose beam uses up stored energy.
-public class MoleMiningLaser : Equipment
+// The terrain manipulator with its mining laser: the tunnel mode's beam uses up stored energy.
+public class MoleMiningLaser : TerrainManipulator
 {
     public float energy;
 

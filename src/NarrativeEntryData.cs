@@ -28,6 +28,9 @@ public class NarrativeEntryData : UniqueIdScriptableObject
     public string previewCode;
     public bool isAlternateDialogue;
 
+    // Every narrative entry of the game.
+    public static System.Collections.Generic.List<NarrativeEntryData> all => GameDefines.instance.narrativeEntries;
+
     /// <summary>
     /// Null when the line has no voice-over event.
     /// </summary>

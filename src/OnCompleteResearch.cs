@@ -33,7 +33,7 @@ public class OnCompleteResearch : ProgressionCondition
 	}
 
     public override bool showProgressBar => true;
-    public override int progressMax => UnlockReferenceList.Instance.unlockList.Length;
+    public override int progressMax => 1;
 
     public override float Progress(List<ProgressionCondition> otherConditions)
     {
@@ -41,7 +41,7 @@ public class OnCompleteResearch : ProgressionCondition
         {
             if(unlock.UniqueID == targetUnlock.UniqueID)
             {
-                return unlock.IsAcquired ? 0 : 1;
+                return unlock.IsAcquired ? 1 : 0;
             }
         }
 

@@ -30,7 +30,7 @@ public class OnNumberOfPlayerBuiltMachinesExist : ProgressionCondition
         // Latched: later erases cannot undo a completed condition.
         if (isCompleted) return;
 
-        if(eventCount == 0)
+        if(eventCount >= amount)
         {
             isCompleted = true;
         }

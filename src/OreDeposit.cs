@@ -50,9 +50,10 @@ public class OreDeposit : MonoBehaviour
     {
         foreach (var system in particleSystems)
         {
-            // Systems are shown by activating their objects. Afterwards they are only stopped and
-            // stay active.
+            // Systems are shown by activating their objects and played, so a later ping plays them
+            // again. Afterwards they are only stopped and stay active.
             system.gameObject.SetActive(true);
+            system.Play();
         }
         yield return new WaitForSeconds(duration);
         foreach (var system in particleSystems)

@@ -119,6 +119,11 @@ public class Player : MonoBehaviour {
     public const int ACTION_MOLE_DOWN_ALTERNATE = 4;
 
     public static Player i => instance;
+    public static Player localPlayer => instance;
+
+    public Transform CameraTransform => cam.transform;
+
+    public CraftingQueue CraftingQueue;
 
     // The local player's position.
     public static Vector3 WorldPosition => instance != null ? instance.transform.position : Vector3.zero;
@@ -134,6 +139,26 @@ public class Player : MonoBehaviour {
     public bool autoRotateThisFrame;
     public bool godmode;
     public Transform localEquipmentPose;
+    // Height the stilts raise the player by; 0 without stilts.
+    public float stiltHeight;
+
+    // The dig and impact effects of the player's tools.
+    [Serializable]
+    public class FireFx
+    {
+        public ParticleSystem rubbleImpactParticles;
+        public ParticleSystem dirtTopParticles;
+        public ParticleSystem dirtSideParticles;
+    }
+
+    public FireFx fireFx = new FireFx();
+
+    // A notice shown to the player; the last one is kept (nothing is drawn).
+    public string lastMessage;
+
+    public void Message(string text) {
+        lastMessage = text;
+    }
     public LookDetector lookDetector;
 
     public Rewired.Player input => Rewired.ReInput.players.GetPlayer(0);

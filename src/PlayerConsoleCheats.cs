@@ -1511,18 +1511,22 @@ public partial class PlayerConsoleCheats
 }
 
 /// <summary>
-/// Both extension methods take OverrideMode by ref and have empty bodies, so calling them leaves
-/// the value unchanged.
+/// Both extension methods take OverrideMode by ref and step it to the next or previous value,
+/// wrapping around at either end.
 /// </summary>
 public static class PlayerCheatExtensions
 {
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void Increment(this ref PlayerCheats.OverrideMode me)
 	{
+		int count = Enum.GetValues(typeof(PlayerCheats.OverrideMode)).Length;
+		me = (PlayerCheats.OverrideMode)(((int)me + 1) % count);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void Decrement(this ref PlayerCheats.OverrideMode me)
 	{
+		int count = Enum.GetValues(typeof(PlayerCheats.OverrideMode)).Length;
+		me = (PlayerCheats.OverrideMode)(((int)me + count - 1) % count);
 	}
 }

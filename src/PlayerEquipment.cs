@@ -34,6 +34,16 @@ public class PlayerEquipment : MonoBehaviour
     public HelmetLight helmetLight = new HelmetLight();
     public Equipment current;
 
+    // The transferable id (resource id) in the player's selected toolbar slot; false, and an id no
+    // resource has, when the slot is empty.
+    public static bool TryGetTransferableInSlot(out ushort transferable)
+    {
+        var toolbar = Player.instance.toolbar;
+        var resource = toolbar.GetSlot(toolbar.selectedIndex).resource;
+        transferable = resource != null ? (ushort)resource.uniqueID : ushort.MaxValue;
+        return resource != null;
+    }
+
     public Equipment GetCurrent()
     {
         return current;

@@ -33,9 +33,14 @@ public class PlayerInventory : MonoBehaviour
 
         public static int StacksFor(int resId, int count)
         {
-            var info = ResourceInfo.Get(resId);
-            var stack = (info != null && info.maxStackableInHand > 0) ? info.maxStackableInHand : 1;
+            var stack = StackSize(resId);
             return (count + stack - 1) / stack;
+        }
+
+        public static int StackSize(int resId)
+        {
+            var info = ResourceInfo.Get(resId);
+            return (info != null && info.maxStackableInHand > 0) ? info.maxStackableInHand : 1;
         }
     }
 

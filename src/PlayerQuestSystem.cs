@@ -80,6 +80,7 @@ public class PlayerQuestSystem : MonoBehaviour
     public HashSet<EquippableResourceInfo> usedTools;
     public HashSet<BuilderInfo> builtMachines;
     public List<(BuilderInfo, int)> machinesBuiltThisFrame;
+    public List<Vector3Int> machinesBuiltThisFramePositions;
     public HashSet<BuilderInfo> machinesErasedThisFrame;
     public Dictionary<int, int> lifetimeMachinesBuilt;
     public bool suppressQuestChecks;
@@ -246,8 +247,9 @@ public class PlayerQuestSystem : MonoBehaviour
 
         completedQuestIds = new HashSet<int>();
 
-        // Quest data loads only once. On later resets this block is skipped, and
-        // unstartedQuestData keeps the new empty set created above.
+        _shownQuests.Clear();
+
+        // Quest data loads only once. On later resets every loaded quest goes back to unstarted.
         if (_questsToIds == null)
         {
             var dict = new Dictionary<int, QuestData>();
@@ -272,6 +274,10 @@ public class PlayerQuestSystem : MonoBehaviour
             yield return RSG.Promise.All(loadTasks).AsCoroutine();
             _questsToIds = dict;
         }
+        else
+        {
+            unstartedSet.UnionWith(_questsToIds.Keys);
+        }
 
         // Needs BuilderMenuManager's infos to be ready, since every machine id starts at zero.
         PopulateLifetimeMachines();
@@ -291,6 +297,7 @@ public class PlayerQuestSystem : MonoBehaviour
         usedTools = new HashSet<EquippableResourceInfo>();
         builtMachines = new HashSet<BuilderInfo>();
         machinesBuiltThisFrame = new List<(BuilderInfo, int)>();
+        machinesBuiltThisFramePositions = new List<Vector3Int>();
         machinesErasedThisFrame = new HashSet<BuilderInfo>();
         needsMoreCores = false;
 
@@ -302,7 +309,7 @@ public class PlayerQuestSystem : MonoBehaviour
 
         hasMinedOreWithPickaxe = false;
         // Quest Menus
-        hasOpenedMenu = new bool[5] { false, false, false, false, false };
+        hasOpenedMenu = new bool[System.Enum.GetValues(typeof(QuestStatusAction.QuestMenus)).Length];
 
         questStartTimestamps = new Dictionary<int, int>();
         questFinishTimestamps = new Dictionary<int, int>();
@@ -435,7 +442,7 @@ public class PlayerQuestSystem : MonoBehaviour
                 if(condition is QuestProgressionCondition)
                 {
                     QuestProgressionCondition progressingOnQuest = (QuestProgressionCondition)condition;
-                    QuestData dependencyQuest = progressingOnQuest.quest;
+                    QuestData dependencyQuest = progressingOnQuest.questData;
 
                     // A condition with no quest set is skipped with a warning and will never be
                     // notified.
@@ -510,7 +517,7 @@ public class PlayerQuestSystem : MonoBehaviour
                 // the newest build of that type, and ContainsKey keeps older ones from overwriting
                 // it. Variants with no model are skipped.
                 if(modelInfo != null && !lastBuiltMachines.ContainsKey(modelInfo.type.machineType))
-                    lastBuiltMachines[modelInfo.type.machineType] = Vector3Int.RoundToInt(machinesBuiltThisFrame[index].Item1.transform.position);
+                    lastBuiltMachines[modelInfo.type.machineType] = machinesBuiltThisFramePositions[index];
             }
         }
     }
@@ -524,6 +531,7 @@ public class PlayerQuestSystem : MonoBehaviour
         filterInsertersSetThisFrame.Clear();
         plantsGrowingThisFrame.Clear();
         machinesBuiltThisFrame.Clear();
+        machinesBuiltThisFramePositions.Clear();
         machinesErasedThisFrame.Clear();
         pickaxeMinedMaterialsThisFrame.Clear();
         pickaxeFailedToMineMaterialsThisFrame.Clear();
@@ -571,6 +579,22 @@ public class PlayerQuestSystem : MonoBehaviour
         {
             CompleteQuest(q);
         }
+
+        // Unstarted quests whose start conditions are met become active and shown,
+        // so a quest completed above starts its dependents in the same frame
+        foreach (var questId in unstartedQuestData)
+        {
+            QuestData quest = IdToQuestData(questId);
+            if (quest.EvaluateStartCondition())
+            {
+                readyToStart.Add(quest);
+            }
+        }
+
+        foreach (var q in readyToStart)
+        {
+            StartQuest(q);
+        }
     }
 
     public void ShowQuestVisual(QuestData quest, QuestTag.QuestVisual visual)
@@ -601,7 +625,15 @@ public class PlayerQuestSystem : MonoBehaviour
     // Turn on all sub-prefabs that were visual cues for the player
     public void StartQuest(QuestData quest)
     {
+        int questId = quest.GetId();
+        unstartedQuestData.Remove(questId);
+        activeQuestIds.Add(questId);
+        _shownQuests.Add(quest);
+        questStartTimestamps[questId] = (int)Time.time;
+
         quest.StartQuest();
+
+        UpdateQuestProgressionDependencies(quest, QuestProgressionCondition.QuestStatus.Active);
     }
 
     // Moves a quest from active quests to completed, then displays completion feedback
@@ -614,6 +646,8 @@ public class PlayerQuestSystem : MonoBehaviour
         int questId = quest.GetId();
         activeQuestIds.Remove(questId);
         completedQuestIds.Add(questId);
+        _shownQuests.Remove(quest);
+        questFinishTimestamps[questId] = (int)Time.time;
 
         quest.CompleteQuest();
 
@@ -920,7 +954,9 @@ public class PlayerQuestSystem : MonoBehaviour
     public void OnBuildMachine(BuilderInfo info, MachineTypeEnum machineType, Vector3Int position, int variantIndex)
     {
         machinesBuiltThisFrame.Add((info, variantIndex));
+        machinesBuiltThisFramePositions.Add(position);
         builtMachines.Add(info);
+        lifetimeMachinesBuilt[info.id] = lifetimeMachinesBuilt.TryGetValue(info.id, out int built) ? built + 1 : 1;
     }
     public bool HasBuiltMachine(BuilderInfo info)
     {
@@ -985,7 +1021,7 @@ public class PlayerQuestSystem : MonoBehaviour
             }
 
             // There is only one machine built this frame, so lets operate on that.
-            Vector3 lastBuiltMachinePosition = machinesBuiltThisFrame[0].Item1.transform.position;
+            Vector3 lastBuiltMachinePosition = machinesBuiltThisFramePositions[0];
 
             if(!zoneCollider.bounds.Contains(lastBuiltMachinePosition))
             {
@@ -1661,8 +1697,7 @@ public class PlayerQuestSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// The enum value is used as an array index. The array holds 5 entries, so QuestMenus values
-    /// must stay within 0..4.
+    /// The enum value is used as an array index; the array holds one entry per QuestMenus value.
     /// </summary>
     public bool HasOpenedMenu(QuestStatusAction.QuestMenus menu)
     {
@@ -1678,7 +1713,7 @@ public class PlayerQuestSystem : MonoBehaviour
     public void ResetOpenMenus()
     {
         // The length must stay equal to the number of QuestMenus values, as at start.
-        hasOpenedMenu = new bool[5] { false, false, false, false, false };
+        hasOpenedMenu = new bool[System.Enum.GetValues(typeof(QuestStatusAction.QuestMenus)).Length];
     }
 
     public void UpdateUIHighlight()

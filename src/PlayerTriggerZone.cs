@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Zone keyed by a tag string; the enter, exit and late-start overrides do nothing here.
+/// Zone keyed by a tag string; it tells the quest system when the player enters and leaves it.
 /// </summary>
 public class PlayerTriggerZone : TriggerZone
 {
@@ -15,16 +15,16 @@ public class PlayerTriggerZone : TriggerZone
 
     public override void LateStart()
     {
-
+        PlayerQuestSystem.instance.RegisterTriggerZone(zoneTag, this);
     }
 
     public override void OnPlayerEnter()
     {
-
+        PlayerQuestSystem.instance.OnEnterTriggerZone(zoneTag);
     }
 
     public override void OnPlayerExit()
     {
-
+        PlayerQuestSystem.instance.OnExitTriggerZone(zoneTag);
     }
 }

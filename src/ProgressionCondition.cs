@@ -20,6 +20,14 @@ public abstract class ProgressionCondition
     [HideInInspector]
     public bool _showProgressBar;
 
+    /// <summary> Set by the conditions that latch once met. </summary>
+    [NonSerialized]
+    public bool isCompleted;
+
+    /// <summary> The scene object whose surroundings the world conditions look at. </summary>
+    [NonSerialized]
+    public ProgressionSource parentProgressionSource;
+
     public abstract bool Evaluate(List<ProgressionCondition> otherConditions);
     public abstract float Progress(List<ProgressionCondition> otherConditions);
     public abstract string name { get; }

@@ -21,6 +21,9 @@ public class QuestProgressionCondition : ProgressionCondition
 
     public QuestData Quest => quest;
 
+    // The quest system runs copies of the database's quests; this is the copy of quest (null when unset).
+    public QuestData questData => quest == null ? null : PlayerQuestSystem.instance.IdToQuestData(quest.GetId());
+
     public bool lockedBecauseOfQuest;
 
     public virtual QuestStatus unlockWhenQuestIsStatus => QuestProgressionCondition.QuestStatus.Unstarted;

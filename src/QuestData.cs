@@ -340,6 +340,7 @@ public class QuestData : UniqueIdScriptableObject
     }
 
     public void StartQuest() {
+        Debug.Log("Quest started: " + title);
         Init();
     }
 

@@ -87,6 +87,12 @@ public class RecipeFragment : ScanTarget
     }
     #endregion
 
+    // The unlock this fragment teaches; null when it has none.
+    public Unlock FindUnlock()
+    {
+        return _unlock;
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     static RecipeFragment()
     {

@@ -11,6 +11,7 @@ public class ResourceInfo : Resource
 {
     [Header("Resource")]
     public string resourceName;
+    public string description;
     public Sprite icon;
     public FabCategory category;
     public TechTreeState.ResearchTier tier;
@@ -49,7 +50,12 @@ public class ResourceInfo : Resource
     }
 
     public int id => uniqueID;
+    // The id inserters hold and filter on.
+    public int uniqueIDHash => uniqueID;
     public Sprite Icon => icon;
+    // Names the inventory and build UI use.
+    public Sprite sprite => icon;
+    public string title => displayName;
     // A resource stands for itself where a list entry's item is asked for.
     public ResourceInfo item => this;
 
@@ -82,6 +88,16 @@ public class ResourceInfo : Resource
                 return recipe;
         }
         return null;
+    }
+
+    public int GetId()
+    {
+        return uniqueID;
+    }
+
+    public Sprite GetSprite()
+    {
+        return icon;
     }
 
     public Mesh FetchDisplayMesh()

@@ -51,5 +51,9 @@ public class SaveState
         public int id;
         public Vector3Int position;
         public int yaw;
+        /// <summary>
+        /// A machine type's own state (a belt's shape and items), as its definition writes it.
+        /// </summary>
+        public string extraData;
     }
 }

@@ -83,13 +83,13 @@ public class Scanner : Equipment
         // assigned one is marked unassigned again.
         if (IsServer)
         {
-            if (!ECProgress.instance.IsAssigned)
+            if (!ECProgress.IsAssigned)
             {
                 _player.Message("server restarted - scanned Ore unavailable");
                 ECProgress.SaveEmpty();
             }
             else
-                ECProgress.instance.IsAssigned = false;
+                ECProgress.IsAssigned = false;
         }
 
         // The HUD and audio below exist on clients only, so a dedicated server returns before

@@ -38,4 +38,34 @@ public class SchematicsRecipeData : UniqueIdScriptableObject
     {
         return output != null ? output.displayName : name;
     }
+
+    // What the build cursor's eyedropper preview reads: the output, and each input that has a
+    // recipe of its own, with the amount needed.
+    public class ProcessedInput
+    {
+        public SchematicsRecipeData recipe;
+        public int quantity;
+    }
+
+    public ResourceInfo GetOutputInfo()
+    {
+        return output;
+    }
+
+    public List<ProcessedInput> GetProcessedInputs()
+    {
+        var inputs = new List<ProcessedInput>();
+        foreach (var ingredient in ingredients)
+        {
+            foreach (var recipe in GameDefines.instance.schematicsRecipeEntries)
+            {
+                if (recipe.output == ingredient.item)
+                {
+                    inputs.Add(new ProcessedInput { recipe = recipe, quantity = ingredient.quantity });
+                    break;
+                }
+            }
+        }
+        return inputs;
+    }
 }

@@ -2,5 +2,11 @@
 public enum StatType
 {
     MoleHeatCapacity,
-    Heat_Cooldown_Time_Multi
+    Heat_Cooldown_Time_Multi,
+    DuvalRange,
+    ShovelStrength,
+    StiltsMaxStiltHeight,
+    StiltsRaiseSpeed,
+    StiltsCloseThreshold,
+    StiltsFarThreshold
 }

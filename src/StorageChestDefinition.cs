@@ -32,45 +32,7 @@ public class StorageChestDefinition : MachineDefinition<ChestInstance, StorageCh
     public override void InitInstance(ref ChestInstance newInstance)
     {
         var size = inventorySizes != null && inventorySizes.Count > 0 ? inventorySizes[0] : invSizeOutput;
-        newInstance.commonInfo.inventories = new[] { new Inventory(size.x * size.y, maxStackSize) };
-    }
-
-    public override void RotateBy(ref ChestInstance inst, int amount)
-    {
-        ref var grid = ref inst.commonInfo.myGrid;
-        grid.yaw = ((grid.yaw + 90 * amount) % 360 + 360) % 360;
-        InitGridInfo(ref grid, inst.commonInfo.variationIndex, false);
-    }
-
-    public override bool CanChangeVariant(ref ChestInstance inst)
-    {
-        return hasVariations;
-    }
-
-    public override void ChangeVariant(ref ChestInstance inst, int variationIndex)
-    {
-        inst.commonInfo.variationIndex = variationIndex;
-    }
-
-    public override MachineInstanceList<ChestInstance, StorageChestDefinition> GenerateMachineList()
-    {
-        return new MachineInstanceList<ChestInstance, StorageChestDefinition>();
-    }
-
-    public override StreamedHologramData GenerateUnbuiltHologramData()
-    {
-        return new StreamedHologramData();
-    }
-
-    /// <summary>
-    /// Erases the machine and builds the replacement in its place with the same yaw.
-    /// </summary>
-    public override GenericMachineInstanceRef BuildReplace(GenericMachineInstanceRef machineToReplace, BuilderInfo replacementBuilderInfo, uint replacementMachineId, int replacementVariationIndex)
-    {
-        if (!machineToReplace.IsValidInstance())
-            return default;
-        var grid = machineToReplace.myCommon.myGrid;
-        machineToReplace.list.GetSourceDef().EraseMachine(machineToReplace.index);
-        return replacementBuilderInfo.BuildGenericHelper(grid.yaw, grid.voxelPos, replacementMachineId, true, false, replacementVariationIndex);
+        // A chest's slot count can be limited from its screen.
+        newInstance.commonInfo.inventories = new[] { new Inventory(size.x * size.y, maxStackSize) { capacityUpgradable = true } };
     }
 }

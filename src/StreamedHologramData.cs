@@ -9,6 +9,10 @@ public class StreamedHologramData
 {
     public enum MaterialType
     {
+        Default,
+        Invalid,
+        Deconstruct,
+        OutOfInventory
     }
 
     public const float ANIM_DURATION = 1f;
@@ -17,6 +21,10 @@ public class StreamedHologramData
     public Material material;
     public Vector2 size;
     public Quaternion rotation;
+    /// <summary>
+    /// Where the preview stands, with rotation.
+    /// </summary>
+    public Vector3 position;
     public int visualsIndex;
     public float minUv;
     public float progress;

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using I2.Loc;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,7 +49,7 @@ public class TechFriendEntry : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(bool);
+			return friend != null && friend.lobby != null;
 		}
 	}
 
@@ -57,7 +58,8 @@ public class TechFriendEntry : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(bool);
+			// A friend's session is joined from the main menu.
+			return _showJoinButton && onMainMenu;
 		}
 	}
 
@@ -66,7 +68,7 @@ public class TechFriendEntry : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(bool);
+			return friend != null && friend.online;
 		}
 	}
 
@@ -75,48 +77,69 @@ public class TechFriendEntry : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(bool);
+			// Invites are sent from a running game.
+			return _showInviteButton && !onMainMenu;
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Awake()
 	{
+		Highlight(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Highlight(bool highlighted = false)
 	{
+		controllerHighlight.SetCGActive(highlighted);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Set(TechFriend friend, bool onMainMenu)
 	{
+		this.friend = friend;
+		this.onMainMenu = onMainMenu;
+		title.text = string.Format(LocalizationManager.GetTermTranslation(TITLE_FORMAT_LOC_HASH), friend.name);
+		RefreshLobbyInfo();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool LobbyMatches(PlatformLobby lobby)
 	{
-		return default(bool);
+		return lobby != null && friend.lobby != null && friend.lobby.id.m_SteamID == lobby.id.m_SteamID;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void RefreshLobbyInfo()
 	{
+		// The friend's state comes from the store platform.
+		friend.online = SteamFriends.GetFriendPersonaState(friend.id) != EPersonaState.k_EPersonaStateOffline;
+		friend.lobby = SteamFriends.GetFriendGamePlayed(friend.id, out FriendGameInfo_t game) && game.m_steamIDLobby.IsValid() ? new PlatformLobby(game.m_steamIDLobby) : null;
+
+		status.text = friend.lobby != null ? "In Game" : (friend.online ? "Online" : "Offline");
+		onlineIndicator.SetCGActive(friend.online);
+		joinButton.SetCGActive(showJoinButton);
+		inviteButton.SetCGActive(showInviteButton);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void TryJoinInvite()
 	{
+		if (showJoinButton)
+			Join();
+		else if (showInviteButton)
+			Invite();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Join()
 	{
+		SteamMatchmaking.JoinLobby(friend.lobby.id);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Invite()
 	{
+		SteamFriends.InviteUserToGame(friend.id, string.Empty);
 	}
 }

@@ -180,4 +180,93 @@ public class TechTreeNode : MouseInteraction
 	public float mouseDownAt;
 
 	public bool activating;
+
+	public TechTreeState.UnlockState State => TechTreeState.Instance.GetUnlockState(_myUnlock);
+
+	public void Init(TechTreeGrid grid, Unlock unlock)
+	{
+		_myGrid = grid;
+		_myUnlock = unlock;
+		_unlockId = unlock.uniqueID;
+		OnClick = () => _myGrid._parentUi.SetSidebarInfo(_myUnlock);
+		Refresh();
+	}
+
+	/// <summary>
+	/// Styles the node for its unlock's current state.
+	/// </summary>
+	public void Refresh()
+	{
+		TechTreeState.UnlockState state = State;
+		Sprite background;
+		Color textColor;
+		Color detailColor;
+		switch (state)
+		{
+			case TechTreeState.UnlockState.Active:
+				background = activeBackgroundSprite; textColor = activeTextColor; detailColor = activeDetailColor;
+				break;
+			case TechTreeState.UnlockState.Blocked:
+				background = blockedBackgroundSprite; textColor = blockedTextColor; detailColor = blockedDetailColor;
+				break;
+			case TechTreeState.UnlockState.Hinted:
+				background = hintedBackgroundSprite; textColor = hintedTextColor; detailColor = hintedDetailColor;
+				break;
+			case TechTreeState.UnlockState.Unaffordable:
+				background = unaffordableBackgroundSprite; textColor = unaffordableTextColor; detailColor = unaffordableDetailColor;
+				break;
+			default:
+				background = inactiveBackgroundSprite; textColor = inactiveTextColor; detailColor = inactiveDetailColor;
+				break;
+		}
+		nodeBackground.sprite = background;
+		nodeNameText.color = textColor;
+		foreach (TextMeshProUGUI element in secondaryElements)
+			element.color = detailColor;
+
+		bool blocked = state == TechTreeState.UnlockState.Blocked;
+		nodeNameText.text = blocked ? TechTreeSidebar.LOC_UKNOWN_NODE : _myUnlock.displayName;
+		icon.sprite = blocked ? lockedSprite : (_myUnlock.sprite != null ? _myUnlock.sprite : iconSprite);
+		coreSquare.Set(_myUnlock.coreTypeNeeded, _myUnlock.coresNeeded);
+		coreCostCG.SetCGActive(state != TechTreeState.UnlockState.Active && _myUnlock.coresNeeded > 0);
+	}
+
+	public void SetSelected(bool selected)
+	{
+		selectionHighlight.SetCGActive(selected);
+	}
+
+	/// <summary>
+	/// A click selects the node; holding the press for activateTime activates its unlock.
+	/// </summary>
+	public override void ProcessInput()
+	{
+		base.ProcessInput();
+		if (isMouseOver && Input.GetMouseButtonDown(0))
+		{
+			mouseDownOn = true;
+			mouseDownAt = Time.time;
+			if (State == TechTreeState.UnlockState.Unaffordable)
+				_myGrid._parentUi.DetectNotEnoughCores();
+		}
+		activating = mouseDownOn && Input.GetMouseButton(0) && State == TechTreeState.UnlockState.Available;
+		if (!activating)
+		{
+			mouseDownOn = mouseDownOn && Input.GetMouseButton(0);
+			activateFill.fillAmount = 0f;
+			return;
+		}
+
+		float progress = (Time.time - mouseDownAt) / activateTime;
+		activateFill.color = activateFillColor;
+		activateFill.fillAmount = fillCurve.Evaluate(progress);
+		if (progress < 1f)
+			return;
+
+		mouseDownOn = false;
+		activating = false;
+		activateFill.fillAmount = 0f;
+		TechTreeState.Instance.TryActivateUnlock(_myUnlock);
+		_myGrid._parentUi.HardRefresh();
+	}
 }

@@ -69,4 +69,36 @@ public class TechTreeQuickScrollButton : MouseInteraction
     public TechTreeUI techTreeUI;
 
     public ProdTerminalConfig ptConfig;
+
+    public void Set(TechTreeUI techTreeUI, ProdTerminalConfig ptConfig)
+    {
+        this.techTreeUI = techTreeUI;
+        this.ptConfig = ptConfig;
+        OnClick = () => techTreeUI.ScrollToProductionTerminal(ptConfig);
+        Refresh();
+    }
+
+    /// <summary>
+    /// A terminal whose tier is not discovered yet shows as a mystery.
+    /// </summary>
+    public void Refresh()
+    {
+        isMysteryPt = !TechTreeState.Instance.IsTierDiscovered(ptConfig.tier);
+        productionTerminalPT.text = string.Format(TechTreeTierUI.LOC_TIER_NUMBER, (int)ptConfig.tier);
+        productionTerminalName.text = isMysteryPt ? MYSTERY_PT_STRING : ptConfig.name;
+
+        bool selected = selectedButton == this;
+        outline.color = selected ? selectedOutlineColor : (isMouseOver ? hoveredOutlineColor : unknownOutlineColor);
+        interior.color = selected ? selectedInteriorColor : (isMouseOver ? hoveredInteriorColor : unknownInteriorColor);
+        productionTerminalName.color = selected ? selectedTextColor : (isMysteryPt ? unknownTextColor : validTextColor);
+    }
+
+    public void Select()
+    {
+        TechTreeQuickScrollButton previous = selectedButton;
+        selectedButton = this;
+        if (previous != null)
+            previous.Refresh();
+        Refresh();
+    }
 }

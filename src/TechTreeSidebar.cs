@@ -117,11 +117,12 @@ public class TechTreeSidebar : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(Unlock);
+			return _currentUnlock;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		set
 		{
+			_currentUnlock = value;
 		}
 	}
 
@@ -130,18 +131,65 @@ public class TechTreeSidebar : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(TextMeshProUGUI);
+			return showWhenNeedsScanning;
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetUnlock(Unlock unlock)
 	{
+		CurrentUnlock = unlock;
+		_myCanvasGroup.SetCGActive(unlock != null);
+		if (unlock == null)
+			return;
+
+		TechTreeState.UnlockState state = TechTreeState.Instance.GetUnlockState(unlock);
+		bool blocked = state == TechTreeState.UnlockState.Blocked;
+		unlockName.text = blocked ? LOC_UKNOWN_NODE : unlock.displayName;
+		unlockDescription.text = blocked ? LOC_UKNOWN_NODE : unlock.description;
+		unlockStatus.text = blocked ? string.Empty : string.Format(TechTreeTierUI.LOC_TIER_NUMBER, (int)unlock.tier);
+		unlockImage.sprite = blocked ? glitchedSprite : (unlock.sprite != null ? unlock.sprite : normalSprite);
+
+		unlockCoreReq.transform.parent.gameObject.SetActive(unlock.coresNeeded > 0);
+		unlockCoreReq.SetCoreColor(unlock.coreTypeNeeded);
+		unlockCoreReq.SetXAmount(unlock.coreTypeNeeded, unlock.coresNeeded);
+		// No unlock in this build needs power.
+		powerRequired.transform.parent.gameObject.SetActive(false);
+
+		var dependencyNames = new List<string>();
+		foreach (Unlock dependency in unlock.dependencies)
+			dependencyNames.Add(dependency.displayName);
+		dependenciesText.gameObject.SetActive(dependencyNames.Count > 0);
+		dependenciesText.text = string.Format(LOC_DEPENDENCY, string.Join(", ", dependencyNames));
+
+		showWhenActive.SetActive(state == TechTreeState.UnlockState.Active);
+		showWhenInactive.SetActive(state != TechTreeState.UnlockState.Active);
+		showWhenNeedsScanning.gameObject.SetActive(false);
+
+		// The recipes it unlocks, one row per output.
+		unlockTitle.text = blocked ? string.Empty : LOC_UNLOCKS_TITLE;
+		_reusedListForUnlockedResources.Clear();
+		foreach (SchematicsRecipeData recipe in GameDefines.instance.schematicsRecipeEntries)
+		{
+			if (recipe.requiredUnlock == unlock && !DoesRecipeExists(recipe))
+				_reusedListForUnlockedResources.Add(recipe);
+		}
+		for (int i = 0; i < instancedUnlockList.Count; i++)
+		{
+			bool shown = !blocked && i < _reusedListForUnlockedResources.Count;
+			instancedUnlockList[i].gameObject.SetActive(shown);
+			if (shown)
+				instancedUnlockList[i].Set(_reusedListForUnlockedResources[i]);
+		}
+		int more = _reusedListForUnlockedResources.Count - instancedUnlockList.Count;
+		moreUnlocksText.gameObject.SetActive(!blocked && more > 0);
+		moreUnlocksText.text = "+" + more;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool DoesRecipeExists(SchematicsRecipeData schematicsRecipeData)
 	{
-		return default(bool);
+		// A recipe whose output is already listed.
+		return _reusedListForUnlockedResources.Exists(recipe => recipe.output == schematicsRecipeData.output);
 	}
 }

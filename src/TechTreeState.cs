@@ -88,6 +88,8 @@ public class TechTreeState
         }
     }
 
+    public static TechTreeState instance => Instance;
+
     public List<TechTreeData> allTechTrees = new List<TechTreeData> { new TechTreeData() };
 
     // Indexed by (int)UpgradeType.
@@ -121,10 +123,87 @@ public class TechTreeState
     public void ActivateUnlock(Unlock unlock)
     {
         activeUnlocks.Add(unlock.uniqueID);
+        PlayerQuestSystem questSystem = PlayerQuestSystem.instance;
+        if (questSystem != null)
+            questSystem.OnUnlockTechThisFrame(unlock.uniqueID);
     }
 
     public bool DoesPlayerHaveUnlocked(Unlock unlock)
     {
         return unlock != null && activeUnlocks.Contains(unlock.uniqueID);
+    }
+
+    // How an unlock stands for the player, as the tech tree shows it.
+    public enum UnlockState
+    {
+        Active,
+        Blocked,
+        Hinted,
+        Unaffordable,
+        Available
+    }
+
+    /// <summary>
+    /// The highest tier of an active unlock; Tier0 when none is active.
+    /// </summary>
+    public ResearchTier ResearchedTier
+    {
+        get
+        {
+            var tier = ResearchTier.Tier0;
+            foreach (var unlock in unlocks)
+            {
+                if (unlock.tier > tier && DoesPlayerHaveUnlocked(unlock))
+                    tier = unlock.tier;
+            }
+            return tier;
+        }
+    }
+
+    // Research reaches one tier above the highest researched one.
+    public bool IsTierDiscovered(ResearchTier tier)
+    {
+        return tier <= ResearchedTier + 1;
+    }
+
+    public int GetCoreCount(ResearchCoreDefinition.CoreType coreType)
+    {
+        if (!GameDefines.instance.TryGetCoreDefinitionForType(coreType, out var core))
+            return 0;
+        return PlayerInventory.Instance.playerInventory.GetResourceCount(core.uniqueID);
+    }
+
+    public UnlockState GetUnlockState(Unlock unlock)
+    {
+        if (DoesPlayerHaveUnlocked(unlock))
+            return UnlockState.Active;
+        if (!IsTierDiscovered(unlock.tier))
+            return UnlockState.Blocked;
+        foreach (var dependency in unlock.dependencies)
+        {
+            if (!DoesPlayerHaveUnlocked(dependency))
+                return UnlockState.Hinted;
+        }
+        if (GetCoreCount(unlock.coreTypeNeeded) < unlock.coresNeeded)
+            return UnlockState.Unaffordable;
+        return UnlockState.Available;
+    }
+
+    /// <summary>
+    /// Activates an available unlock, taking its cores from the player's inventory; false when
+    /// it is not available.
+    /// </summary>
+    public bool TryActivateUnlock(Unlock unlock)
+    {
+        PlayerInfo.FindLocalPlayerInfo().cost = unlock.coresNeeded;
+        if (GetUnlockState(unlock) != UnlockState.Available)
+            return false;
+        if (unlock.coresNeeded > 0)
+        {
+            GameDefines.instance.TryGetCoreDefinitionForType(unlock.coreTypeNeeded, out var core);
+            PlayerInventory.Instance.TakeResourceFromInventory(core.uniqueID, unlock.coresNeeded);
+        }
+        ActivateUnlock(unlock);
+        return true;
     }
 }

@@ -94,7 +94,7 @@ public class TechTreeTierUI : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return null;
+			return heroTech;
 		}
 	}
 
@@ -103,7 +103,7 @@ public class TechTreeTierUI : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(TechTreeState.ResearchTier);
+			return tier;
 		}
 	}
 
@@ -112,53 +112,86 @@ public class TechTreeTierUI : MonoBehaviour
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return default(float);
+			// The band's top, measured down from the top of the scroll content.
+			return -xfm.anchoredPosition.y + autoScrollOffset;
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void InitTierUI(TechTreeState.ResearchTier newTier, float height, string terminalName = "")
 	{
+		tier = newTier;
+		xfm.sizeDelta = new Vector2(xfm.sizeDelta.x, height);
+		tierNumberText.text = string.Format(LOC_TIER_NUMBER, (int)newTier);
+		titleText.text = terminalName;
+		Refresh();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Refresh()
 	{
+		wasDiscovered = TechTreeState.Instance.IsTierDiscovered(tier);
+		titleBG.sprite = wasDiscovered ? discoveredTitleBGSprite : undiscoveredTitleBGSprite;
+		tierLine.sprite = wasDiscovered ? discoveredTierLine : undiscoveredTierLine;
+		SetHeroTierTech(heroTech);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetCursorHighlight(bool hasCursorHighlight)
 	{
+		selectionHighlight.SetActive(hasCursorHighlight);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetHeroTierTech(Unlock heroTech)
 	{
+		this.heroTech = heroTech;
+		heroTechMouseInteraction.gameObject.SetActive(heroTech != null);
+		if (heroTech == null)
+			return;
+
+		heroTechImage.sprite = heroTech.sprite;
+		bool unlocked = heroTech.GetIsUnlocked();
+		heroTechIconCanvasGroup.alpha = unlocked ? 1f : heroTechLockedAlpha;
+		if (unlocked)
+			heroTechBGImage.sprite = unlockedTechHeroBackground;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void MouseHover()
 	{
+		SetCursorHighlight(true);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void ExitMouseHover()
 	{
+		SetCursorHighlight(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void MouseClick()
 	{
+		if (heroTech != null)
+			GetComponentInParent<TechTreeUI>().SelectHeroTech(heroTech);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetBlockerAbled(bool abled)
 	{
+		tierBlockerUI.enabled = abled;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public int GetTierIndexWithinPT()
 	{
-		return 0;
+		// A terminal covers the tiers from its own up to the next terminal's.
+		var ptTier = TechTreeState.ResearchTier.Tier0;
+		foreach (ProdTerminalConfig config in GameDefines.instance.prodTerminalConfigs)
+		{
+			if (config.tier <= tier && config.tier > ptTier)
+				ptTier = config.tier;
+		}
+		return tier - ptTier;
 	}
 }

@@ -4,4 +4,9 @@ using System;
 [Serializable]
 public class TempConveyorInfo
 {
+    public string netId;
+    public ConveyorBuilder.TempBeltData[] beltData;
+    public int numBelts;
+    public bool isValidBuild;
+    public bool hasInventory;
 }

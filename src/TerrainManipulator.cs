@@ -400,7 +400,7 @@ public partial class TerrainManipulator : Equipment
         }
 
         if (isUsing)
-            currentManipulatorMode.OnUse(isOn, this);
+            currentManipulatorMode.OnUse(prevIsUsing, this);
         else if (_player.velocity.magnitude > 0.5f && _player.motor.isOnGround)
         {
             MoleController.i.SetLargeCam(0.5f);
@@ -413,6 +413,8 @@ public partial class TerrainManipulator : Equipment
             transform.position = Vector3.Lerp(transform.position, flattenMode.aimTarget.position, 15f * Time.deltaTime);
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(flattenMode.aimingTransform.forward), 15f * Time.deltaTime);
         }
+
+        prevIsUsing = isUsing;
 
         // Animator state 9 means overheated; otherwise it is the mode index plus 1, giving 1 to 6.
         var gunState = isOverheated ? 9 : (int)_currentMode + 1;
@@ -489,8 +491,8 @@ public partial class TerrainManipulator : Equipment
         {
             _coolantRemaining -= 1;
             // Heat drops by its share of the remaining coolant, rounded up; 50 heat with 10
-            // coolant left removes 5. When coolant reaches 0 the division gives infinity or NaN.
-            _heatUsed -= Mathf.CeilToInt(_heatUsed / (1f * _coolantRemaining));
+            // coolant left removes 5. The last unit of coolant removes all that is left.
+            _heatUsed -= Mathf.CeilToInt(_heatUsed / (1f * Mathf.Max(1, _coolantRemaining)));
 
             if (isOverheated)
             {
@@ -730,9 +732,8 @@ public partial class TerrainManipulator : Equipment
         {
             if (_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE))
             {
-                // Skips up to the current mode; MoveNext then lands on the current mode itself,
-                // not the next one.
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().SkipWhile(mode => mode != CurrentModeType).GetEnumerator();
+                // Skips past the current mode, going round once, so MoveNext lands on the next one.
+                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().Concat(((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse()).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
                 if (!modesEnumerator.MoveNext())
                     modesEnumerator.Reset();
 
@@ -740,7 +741,7 @@ public partial class TerrainManipulator : Equipment
             }
             else
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).SkipWhile(mode => mode != CurrentModeType).GetEnumerator();
+                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Concat(_modes.Select(m => m.type)).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
                 if (!modesEnumerator.MoveNext())
                     modesEnumerator.Reset();
 
@@ -869,7 +870,21 @@ public partial class TerrainManipulator : Equipment
     /// </summary>
     public Transform _look;
 
-    public Vector3 _lastAimTarget;
+    /// <summary>
+    /// Where the view last met the terrain, just inside its surface.
+    /// </summary>
+    public Vector3 _lastAimTarget
+    {
+        get
+        {
+            if (_look != null && currentManipulatorMode.Voxelcast(_look.position, _look.forward, out var hitPos, out var normal))
+                _lastAimHit = hitPos - normal * 0.5f;
+
+            return _lastAimHit;
+        }
+    }
+
+    public Vector3 _lastAimHit;
 
     public float maxRange => currentManipulatorMode.range;
 
@@ -884,7 +899,10 @@ public partial class TerrainManipulator : Equipment
     /// </summary>
     public int currentShapeSize = 1;
 
-    public TerrainMap terrainMap = new TerrainMap();
+    /// <summary>
+    /// The terrain the modes change.
+    /// </summary>
+    public TerrainMap terrainMap;
 
     /// <summary>
     /// The machine the dug material is recorded for; data holds its use records by index.
@@ -896,7 +914,7 @@ public partial class TerrainManipulator : Equipment
         public Dictionary<int, GeneralMachineData> data = new Dictionary<int, GeneralMachineData>();
     }
 
-    public TargetMachine currentMachine;
+    public TargetMachine currentMachine = new TargetMachine();
 
     public int generalMachineDataIndex;
 

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Voxeland5;
 
-// The voxels of the terrain the terrain manipulator works on: the current and the original voxel
-// value per coordinate, and how far each voxel is broken (in percent).
-public class TerrainMap
+// The terrain the terrain manipulator works on, on the terrain object: its voxels (the Voxeland's),
+// the original voxel of each changed coordinate, and how far each voxel is broken (in percent).
+public class TerrainMap : MonoBehaviour
 {
     public class Progress
     {
@@ -15,16 +16,51 @@ public class TerrainMap
         public float percentage;
     }
 
-    public Dictionary<Vector3Int, ushort> voxels = new Dictionary<Vector3Int, ushort>();
+    public Voxeland voxeland;
 
     public Dictionary<Vector3Int, ushort> origVoxels = new Dictionary<Vector3Int, ushort>();
 
     public Dictionary<Vector3Int, float> progress = new Dictionary<Vector3Int, float>();
 
-    // 0 (empty) where nothing is stored.
+    public void Awake()
+    {
+        voxeland = GetComponent<Voxeland>();
+    }
+
+    // 0 is empty.
     public ushort GetVoxel(Vector3Int coord)
     {
-        return voxels.TryGetValue(coord, out var voxel) ? voxel : (ushort)0;
+        return voxeland.GetBlock(coord);
+    }
+
+    // Sets the voxels of the box from min to max (inclusive) to voxel: 0 empties them, a material
+    // goes into the empty ones only. A voxel removed counts as broken through. Gives the number
+    // changed.
+    public int SetVoxels(Vector3Int min, Vector3Int max, ushort voxel)
+    {
+        var changed = 0;
+
+        for (var x = min.x; x <= max.x; x++)
+            for (var y = min.y; y <= max.y; y++)
+                for (var z = min.z; z <= max.z; z++)
+                {
+                    var coord = new Vector3Int(x, y, z);
+                    var old = GetVoxel(coord);
+
+                    if (old == voxel || (voxel != 0 && old != 0))
+                        continue;
+
+                    origVoxels.TryAdd(coord, old);
+                    voxeland.SetBlocks(coord, coord, voxel);
+
+                    if (voxel == 0)
+                        progress[coord] = 100f;
+                    else
+                        progress.Remove(coord);
+                    changed++;
+                }
+
+        return changed;
     }
 
     // The voxel before any change; the current one where it never changed.

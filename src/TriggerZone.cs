@@ -14,16 +14,6 @@ public partial class TriggerZone : MonoBehaviour
 
     public virtual bool processLocally { get; } = true;
 
-    // The zone's box: two opposite corners in whole world cells.
-    [System.Serializable]
-    public class BoxColliderCoords {
-        public Vector3Int frontTopRight;
-        public Vector3Int backBottomLeft;
-    }
-
-    public BoxColliderCoords boxColliderCoords = new BoxColliderCoords();
-    public Direction triggerDirection = Direction.All;
-
     public virtual void Start() {
         StartCoroutine(WaitForPlayerInstance());
     }
@@ -40,6 +30,8 @@ public partial class TriggerZone : MonoBehaviour
         if (processLocally) {
             TriggerZoneUpdater.RegisterTriggerZone(this);
         }
+
+        LateStart();
     }
 
     /// <summary>

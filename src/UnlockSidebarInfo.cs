@@ -32,16 +32,47 @@ public class UnlockSidebarInfo : MonoBehaviour
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Set(SchematicsRecipeData schematicsRecipeData)
 	{
+		unlockUpgradeImage.sprite = schematicsRecipeData.output.icon;
+		unlockUpgradeTitle.text = schematicsRecipeData.output.displayName;
+		if (schematicsRecipeData.craftType != CraftingMethod.Thresher)
+		{
+			ShowIngredients(0, null, null);
+			return;
+		}
+
+		// A thresher recipe shows what goes in.
+		int count = schematicsRecipeData.ingredients.Count;
+		_thresherIngredientTypes = new ResourceInfo[count];
+		_thresherIngredientQuantities = new int[count];
+		for (int i = 0; i < count; i++)
+		{
+			_thresherIngredientTypes[i] = schematicsRecipeData.ingredients[i].item;
+			_thresherIngredientQuantities[i] = schematicsRecipeData.ingredients[i].quantity;
+		}
+		ShowIngredients(count, _thresherIngredientTypes, _thresherIngredientQuantities);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Set(UpgradeInfo upgradeInfo)
 	{
+		// An upgrade has no icon or building cost in this build's data.
+		unlockUpgradeImage.sprite = null;
+		unlockUpgradeTitle.text = upgradeInfo.name;
+		ShowIngredients(0, null, null);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void ShowIngredients(int count, ResourceInfo[] ingredientTypes, int[] ingredientQuantities)
 	{
+		for (int i = 0; i < ingredients.Length; i++)
+		{
+			ingredients[i].Container.SetActive(i < count);
+			if (i >= count)
+				continue;
+			ingredients[i].Icon.sprite = ingredientTypes[i].icon;
+			ingredients[i].Name.text = ingredientTypes[i].displayName;
+			ingredients[i].Count.text = ingredientQuantities[i].ToString();
+		}
 	}
 
 	[Serializable]

@@ -33,16 +33,36 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init(int audioSourcePoolStartSize)
         {
+            audioSourcePool = new StreamedAudioSource[0];
+            audioSourceChunkIndexLookup = new Dictionary<int, List<int>>();
+            audioSourceInstanceLookup = new Dictionary<InstanceLookup, List<int>>();
+            audioSourceReverseInstanceLookup = new Dictionary<int, InstanceLookup>();
+            audioSourceUnusedPoolInstances = new Stack<int>();
+            loadedChunks = new HashSet<int>();
+            ExpandAudioSourcePool(audioSourcePoolStartSize);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ExpandAudioSourcePool(int amountToAdd)
         {
+            PropPool.Expand(ref audioSourcePool, audioSourcePrefab, audioSourcePoolXfm, audioSourceUnusedPoolInstances, amountToAdd);
         }
 
+        /// <summary>
+        /// Places the sounds of each prop of the chunk whose type has any.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadChunk(in ChunkData chunkData)
         {
+            loadedChunks.Add(chunkData.chunkIndex);
+            foreach (var prefab in chunkData.prefabData)
+            {
+                if (!PropManager.instance.GetAudioSourceData(prefab.typeID, out var audioData))
+                    continue;
+                for (int i = 0; i < prefab.totalCount; i++)
+                    foreach (var data in audioData)
+                        PlaceAudioSource(prefab.lookups[i], prefab.spawnData[i], data);
+            }
         }
 
         /// <summary>
@@ -59,11 +79,32 @@ namespace PropStreaming
         public void PlaceAudioSource(in InstanceLookup lookup, in SpawnData spawnData,
             in StreamableAudio.AudioSourceData audioSourceData)
         {
+            if (audioSourceUnusedPoolInstances.Count == 0)
+                ExpandAudioSourcePool(Mathf.Max(1, audioSourcePool.Length));
+            int slot = audioSourceUnusedPoolInstances.Pop();
+            var source = audioSourcePool[slot];
+            source.transform.position = spawnData.position + audioSourceData.offset;
+            source.gameObject.SetActive(true);
+            source.Play(audioSourceData.eventPath);
+            PropPool.AddSlot(audioSourceChunkIndexLookup, lookup.chunkIndex, slot);
+            PropPool.AddSlot(audioSourceInstanceLookup, lookup, slot);
+            audioSourceReverseInstanceLookup[slot] = lookup;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnloadChunk(in int chunkIndex)
         {
+            loadedChunks.Remove(chunkIndex);
+            if (!audioSourceChunkIndexLookup.Remove(chunkIndex, out var slots))
+                return;
+            foreach (int slot in slots)
+            {
+                audioSourcePool[slot].Stop();
+                audioSourcePool[slot].gameObject.SetActive(false);
+                audioSourceInstanceLookup.Remove(audioSourceReverseInstanceLookup[slot]);
+                audioSourceReverseInstanceLookup.Remove(slot);
+                audioSourceUnusedPoolInstances.Push(slot);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

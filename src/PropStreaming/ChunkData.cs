@@ -29,6 +29,12 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init()
         {
+            prefabLookup = new Dictionary<int, int>();
+            for (int i = 0; i < prefabData.Count; i++)
+            {
+                prefabLookup[prefabData[i].typeID] = i;
+                prefabData[i].Init();
+            }
         }
 
         /// <summary>
@@ -38,7 +44,18 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int Register(ref SpawnData spawnData, in PropState propState, in bool useGPUI, in int hardnessLevel)
         {
-            return -1;
+            var typeID = spawnData.typeID;
+            var prefab = prefabData.Find(p => p.typeID == typeID);
+            if (prefab == null)
+            {
+                prefab = new PrefabData
+                {
+                    chunkIndex = chunkIndex, typeID = typeID, useGPUI = useGPUI,
+                    tempSpawnData = new List<SpawnData>(), tempPropStates = new List<PropState>(), tempLookups = new List<InstanceLookup>()
+                };
+                prefabData.Add(prefab);
+            }
+            return prefab.Register(ref spawnData, propState, hardnessLevel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -136,7 +153,11 @@ namespace PropStreaming
         {
             spawnData = default;
             propState = default;
-            return false;
+            if (!prefabLookup.TryGetValue(id, out int slot) || index >= prefabData[slot].totalCount)
+                return false;
+            spawnData = prefabData[slot].spawnData[index];
+            propState = prefabData[slot].propStates[index];
+            return true;
         }
     }
 }

@@ -82,16 +82,44 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init(int boxStartSize, int sphereStartSize, int capsuleStartSize)
         {
+            boxFrobPool = new Frobbable[0];
+            boxFrobPoolChunkIndexLookup = new Dictionary<int, List<int>>();
+            boxFrobPoolInstanceLookup = new Dictionary<InstanceLookup, int>();
+            boxFrobPoolReverseInstanceLookup = new Dictionary<int, InstanceLookup>();
+            boxFrobUnusedPoolInstances = new Stack<int>();
+            loadedChunks = new HashSet<int>();
+            ExpandBoxFrobPool(boxStartSize);
         }
 
+        /// <summary>
+        /// Places a box frob for each prop of the chunk whose type is frobbable.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadChunk(in ChunkData chunkData)
         {
+            loadedChunks.Add(chunkData.chunkIndex);
+            foreach (var prefab in chunkData.prefabData)
+            {
+                if (!PropManager.instance.GetFrobbableData(prefab.typeID, out var streamData))
+                    continue;
+                for (int i = 0; i < prefab.totalCount; i++)
+                    PlaceBoxFrob(chunkData.chunkIndex, prefab.lookups[i], prefab.spawnData[i], streamData.frobCollider, streamData);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnloadChunk(in int chunkIndex)
         {
+            loadedChunks.Remove(chunkIndex);
+            if (!boxFrobPoolChunkIndexLookup.Remove(chunkIndex, out var slots))
+                return;
+            foreach (int slot in slots)
+            {
+                boxFrobPool[slot].gameObject.SetActive(false);
+                boxFrobPoolInstanceLookup.Remove(boxFrobPoolReverseInstanceLookup[slot]);
+                boxFrobPoolReverseInstanceLookup.Remove(slot);
+                boxFrobUnusedPoolInstances.Push(slot);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -112,6 +140,19 @@ namespace PropStreaming
         public void PlaceBoxFrob(in int chunkIndex, in InstanceLookup lookup, in SpawnData spawnData,
             in StreamableData.ColliderData collisionData, in StreamableData streamData)
         {
+            if (boxFrobUnusedPoolInstances.Count == 0)
+                ExpandBoxFrobPool(Mathf.Max(1, boxFrobPool.Length));
+            int slot = boxFrobUnusedPoolInstances.Pop();
+            currentFrob = boxFrobPool[slot];
+            currentFrob.lookup = lookup;
+            currentFrob.transform.position = spawnData.position;
+            var box = currentFrob.GetComponent<BoxCollider>();
+            box.center = collisionData.center;
+            box.size = collisionData.size;
+            currentFrob.gameObject.SetActive(true);
+            PropPool.AddSlot(boxFrobPoolChunkIndexLookup, chunkIndex, slot);
+            boxFrobPoolInstanceLookup[lookup] = slot;
+            boxFrobPoolReverseInstanceLookup[slot] = lookup;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -149,6 +190,7 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ExpandBoxFrobPool(int amountToAdd)
         {
+            PropPool.Expand(ref boxFrobPool, boxFrobPrefab, boxFrobPoolXfm, boxFrobUnusedPoolInstances, amountToAdd);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

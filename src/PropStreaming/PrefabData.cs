@@ -55,12 +55,23 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init()
         {
+            spawnData = tempSpawnData.ToArray();
+            propStates = tempPropStates.ToArray();
+            lookups = tempLookups.ToArray();
+            totalCount = aliveCount = (ushort)spawnData.Length;
         }
 
+        /// <summary>
+        /// Adds a prop to the growable lists; Init moves them into the arrays. Returns its index.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int Register(ref SpawnData spawnData, in PropState propState, in int hardnessLevel)
         {
-            return -1;
+            int index = tempSpawnData.Count;
+            tempSpawnData.Add(spawnData);
+            tempPropStates.Add(propState);
+            tempLookups.Add(new InstanceLookup(chunkIndex, typeID, (ushort)index));
+            return index;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

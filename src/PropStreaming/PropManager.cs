@@ -136,16 +136,35 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Awake()
         {
+            instance = this;
+            Init();
         }
 
+        /// <summary>
+        /// Each subsystem keeps the chunks within its range of the player loaded.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LateUpdate()
         {
+            UpdateFrobManager();
+            UpdateAudioSourceManager();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init()
         {
+            propDataLookup = new Dictionary<int, StreamableData>();
+            InitChunkData();
+
+            foreach (var collection in registeredSpawnDataCollections)
+                Register(collection);
+
+            foreach (var chunk in chunkDataArray)
+                chunk.Init();
+
+            InitFrobManager();
+            InitAudioSourceManager();
+            hasInit = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,12 +175,37 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetNumTypes()
         {
-            return 0;
+            return propDataLookup.Count;
+        }
+
+        /// <summary>
+        /// The world is a square of ChunksPerSide by ChunksPerSide chunks of ChunkSize metres
+        /// (x and z), centred on the origin; a chunk's index is x + z * ChunksPerSide.
+        /// </summary>
+        public const float ChunkSize = 64f;
+        public const int ChunksPerSide = 16;
+
+        public static int GetChunkIndex(Vector3 position)
+        {
+            int x = Mathf.Clamp(Mathf.FloorToInt(position.x / ChunkSize) + ChunksPerSide / 2, 0, ChunksPerSide - 1);
+            int z = Mathf.Clamp(Mathf.FloorToInt(position.z / ChunkSize) + ChunksPerSide / 2, 0, ChunksPerSide - 1);
+            return x + z * ChunksPerSide;
+        }
+
+        // Distance on the ground (x, z) from position to the nearest point of the chunk.
+        public static float DistanceToChunk(int chunkIndex, Vector3 position)
+        {
+            var min = new Vector3(chunkIndex % ChunksPerSide - ChunksPerSide / 2, 0f, chunkIndex / ChunksPerSide - ChunksPerSide / 2) * ChunkSize;
+            var nearest = new Vector3(Mathf.Clamp(position.x, min.x, min.x + ChunkSize), position.y, Mathf.Clamp(position.z, min.z, min.z + ChunkSize));
+            return Vector3.Distance(position, nearest);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitChunkData()
         {
+            chunkDataArray = new ChunkData[ChunksPerSide * ChunksPerSide];
+            for (int i = 0; i < chunkDataArray.Length; i++)
+                chunkDataArray[i] = new ChunkData { chunkIndex = i, prefabData = new List<PrefabData>() };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -177,6 +221,10 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitFrobManager()
         {
+            currentFrobChunksInRange = new bool[chunkDataArray.Length];
+            frobChunksToLoad = new bool[chunkDataArray.Length];
+            frobChunksToUnload = new bool[chunkDataArray.Length];
+            frobManager.Init(startBoxPoolCount, startSpherePoolCount, startCapsulePoolCount);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -187,6 +235,10 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitAudioSourceManager()
         {
+            currentAudioSourceChunksInRange = new bool[chunkDataArray.Length];
+            audioSourceChunksToLoad = new bool[chunkDataArray.Length];
+            audioSourceChunksToUnload = new bool[chunkDataArray.Length];
+            audioSourceManager.Init(startAudioSourcePoolCount);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -197,7 +249,7 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ValidateCollider(in StreamableData.ColliderData data)
         {
-            return false;
+            return data.size.x > 0f && data.size.y > 0f && data.size.z > 0f;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -213,6 +265,14 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Register(in SpawnDataCollection spawnDataCollection)
         {
+            foreach (var propType in spawnDataCollection.propTypes)
+                propDataLookup[propType.typeID] = propType;
+
+            foreach (var spawn in spawnDataCollection.spawnData)
+            {
+                var spawnData = spawn;
+                chunkDataArray[GetChunkIndex(spawnData.position)].Register(ref spawnData, default(PropState), false, 0);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -228,11 +288,41 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateFrobManager()
         {
+            UpdateChunksInRange(frobRange, currentFrobChunksInRange, frobChunksToLoad, frobChunksToUnload);
+            for (int i = 0; i < chunkDataArray.Length; i++)
+            {
+                if (frobChunksToUnload[i])
+                    frobManager.UnloadChunk(i);
+                if (frobChunksToLoad[i])
+                    frobManager.LoadChunk(chunkDataArray[i]);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateAudioSourceManager()
         {
+            UpdateChunksInRange(audioRange, currentAudioSourceChunksInRange, audioSourceChunksToLoad, audioSourceChunksToUnload);
+            for (int i = 0; i < chunkDataArray.Length; i++)
+            {
+                if (audioSourceChunksToUnload[i])
+                    audioSourceManager.UnloadChunk(i);
+                if (audioSourceChunksToLoad[i])
+                    audioSourceManager.LoadChunk(chunkDataArray[i]);
+            }
+        }
+
+        // Marks the chunks that came within range of the player to load and those that left it to
+        // unload.
+        void UpdateChunksInRange(float range, bool[] inRange, bool[] toLoad, bool[] toUnload)
+        {
+            var position = Player.instance.transform.position;
+            for (int i = 0; i < chunkDataArray.Length; i++)
+            {
+                bool now = DistanceToChunk(i, position) <= range;
+                toLoad[i] = now && !inRange[i];
+                toUnload[i] = !now && inRange[i];
+                inRange[i] = now;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -252,8 +342,7 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetPropData(in InstanceLookup lookup, out SpawnData spawnData)
         {
-            spawnData = default;
-            return false;
+            return GetPropData(lookup, out spawnData, out _);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -268,13 +357,13 @@ namespace PropStreaming
         {
             spawnData = default;
             propState = default;
-            return false;
+            return GetChunkData(lookup.chunkIndex, out var chunk) && chunk.GetPrefabData(lookup.typeID, lookup.index, out spawnData, out propState);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ValidateProp(in InstanceLookup lookup)
         {
-            return false;
+            return lookup != null && GetPropData(lookup, out SpawnData _);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -322,15 +411,14 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetFrobbableData(in ushort typeID, out StreamableData frobbableData)
         {
-            frobbableData = default;
-            return false;
+            return propDataLookup.TryGetValue(typeID, out frobbableData) && ValidateCollider(frobbableData.frobCollider);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetScannableData(in ushort typeID, out ScannableData scanData)
         {
-            scanData = default;
-            return false;
+            scanData = propDataLookup.TryGetValue(typeID, out var data) ? data.scannableData : null;
+            return scanData != null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -343,8 +431,8 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetAudioSourceData(in ushort typeID, out StreamableAudio.AudioSourceData[] audioSourceData)
         {
-            audioSourceData = default;
-            return false;
+            audioSourceData = propDataLookup.TryGetValue(typeID, out var data) ? data.audioSources : null;
+            return audioSourceData != null && audioSourceData.Length > 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -364,8 +452,9 @@ namespace PropStreaming
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetChunkData(in int chunkID, out ChunkData chunk)
         {
-            chunk = default;
-            return false;
+            bool valid = chunkID >= 0 && chunkID < chunkDataArray.Length;
+            chunk = valid ? chunkDataArray[chunkID] : null;
+            return valid;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

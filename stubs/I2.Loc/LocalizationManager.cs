@@ -15,6 +15,8 @@ namespace I2.Loc
         static readonly Dictionary<string, string[]> Terms = new Dictionary<string, string[]>
         {
             { "Narrative Entries", new[] { "Narrative Entries", "Entrées narratives", "Erzähleinträge", "Entradas narrativas", "Entradas narrativas", "敘事條目" } },
+            // The friends list row's title: the friend's name.
+            { "668B934A84B075BA00944C8F5414EA3512F579AA18FC5B70B01FE7A8726CDC1F", new[] { "{0}", "{0}", "{0}", "{0}", "{0}", "{0}" } },
         };
 
         const string ConfigFile = "Localization.cfg";

@@ -11,6 +11,12 @@ namespace Mirror
     public static class NetworkClient
     {
         public static bool active { get; internal set; } = true;
+
+        // Leaves the connection: the client stops being active.
+        public static void Disconnect()
+        {
+            active = false;
+        }
     }
 
     public class NetworkBehaviour : MonoBehaviour

@@ -13,6 +13,12 @@ namespace Rewired
         {
             readonly List<Player> list = new List<Player>();
 
+            // A fresh world starts with fresh players (their buttons, axes and maps).
+            internal void Clear()
+            {
+                list.Clear();
+            }
+
             // Players are made when first asked for.
             public Player GetPlayer(int playerId)
             {

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.EventSystems (Unity UI): UI behaviour base, event system, event trigger.
+// Stand-in for UnityEngine.EventSystems (Unity UI): UI behaviour base, event system, event trigger,
+// pointer event data.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -37,6 +38,11 @@ namespace UnityEngine.EventSystems
         {
             systems.Remove(this);
         }
+    }
+
+    // What the event system passes with a pointer event; the receivers here read nothing of it.
+    public class PointerEventData
+    {
     }
 
     // Only named by src (`using static`); no trigger entries are used.

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.InputSystem (Unity Input System): player input state a caller sets; no devices.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.InputSystem
 {
@@ -37,6 +38,18 @@ namespace UnityEngine.InputSystem
         public InputActionAsset actions { get; set; }
         // src's name for the active map (Unity's is currentActionMap).
         public InputActionMap CurrentActionMap { get; set; }
+
+        // Stand-in only: an action performed with a value. As with the "Send Messages" behaviour,
+        // every script on the object gets the message "On<action>" with the value.
+        public void PerformAction(string actionName, object value)
+        {
+            var args = new object[] { new InputValue(value) };
+            foreach (var script in GetComponents<MonoBehaviour>())
+            {
+                var method = script.GetType().GetMethod("On" + actionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(InputValue) }, null);
+                method?.Invoke(script, args);
+            }
+        }
     }
 
     // The value an input message carries.

@@ -83,6 +83,7 @@ namespace UnityEngine
             Resources.Clear();
             PlayerPrefs.Clear();
             Input.Clear();
+            Rewired.ReInput.players.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.fixedTime = 0f;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;

@@ -7,7 +7,9 @@ namespace UnityEngine
     {
         None = 0,
         Tab = 9,
+        Return = 13,
         Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54,
+        KeypadEnter = 271,
         RightShift = 303, LeftShift = 304,
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
     }
@@ -32,6 +34,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
         internal static void EndFrame()
         {

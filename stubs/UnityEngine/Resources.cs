@@ -11,15 +11,18 @@ namespace UnityEngine
 {
     // An asset file holds the serialized fields of one object (plus "name"). Inside it an object may
     // carry "$id" and be pointed at with {"$ref": id}; a $ref that is no id of the file is the
-    // Resources path of another asset. "$type": "ShortClassName" picks a derived class (needed for
-    // [SerializeReference] lists of abstract elements). Engine objects are created through
+    // Resources path of another asset, and "path#id" is the object with that $id in another asset.
+    // "$type": "ShortClassName" picks a derived class (needed for [SerializeReference] lists of
+    // abstract elements); "Name<Arg>" names a generic class, which an asset's root needs when another
+    // asset reaches it by "path#id". Engine objects are created through
     // ScriptableObject.CreateInstance rules: fields first, then Awake and OnEnable.
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Dictionary<string, object>> s_FileIds = new Dictionary<string, Dictionary<string, object>>();
         static Dictionary<string, List<Type>> s_Types;
 
-        internal static void Clear() { s_Loaded.Clear(); }
+        internal static void Clear() { s_Loaded.Clear(); s_FileIds.Clear(); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -33,12 +36,22 @@ namespace UnityEngine
             if (asset == null) return null;
             if (reader.m_Root["name"] == null) asset.name = Path.GetFileName(path);
             s_Loaded[path] = asset;
+            s_FileIds[path] = reader.m_Made;
             reader.Finish();
             return asset;
         }
 
         internal static Type FindType(string shortName, Type baseType)
         {
+            // "Name<Arg>": a generic class of one argument, closed over Arg.
+            int open = shortName.IndexOf('<');
+            if (open > 0 && shortName.EndsWith(">"))
+            {
+                Type closed = FindType(shortName.Substring(0, open) + "`1", typeof(object))
+                    .MakeGenericType(FindType(shortName.Substring(open + 1, shortName.Length - open - 2), typeof(object)));
+                if (baseType.IsAssignableFrom(closed)) return closed;
+                throw new InvalidOperationException("Resources: '" + shortName + "' does not derive from " + baseType.Name);
+            }
             if (s_Types == null || !s_Types.ContainsKey(shortName))
             {
                 s_Types = new Dictionary<string, List<Type>>();
@@ -68,7 +81,7 @@ namespace UnityEngine
         {
             internal readonly JObject m_Root;
             readonly Dictionary<string, JObject> m_Ids = new Dictionary<string, JObject>();
-            readonly Dictionary<string, object> m_Made = new Dictionary<string, object>();
+            internal readonly Dictionary<string, object> m_Made = new Dictionary<string, object>();
             readonly List<object> m_Objects = new List<object>();
 
             internal Reader(JObject root)
@@ -143,6 +156,10 @@ namespace UnityEngine
             {
                 if (m_Made.TryGetValue(id, out object made)) return made;
                 if (m_Ids.TryGetValue(id, out JObject obj)) return Read(obj, type, true);
+                int hash = id.IndexOf('#');
+                if (hash > 0 && Load(id.Substring(0, hash), typeof(Object)) != null
+                    && s_FileIds[id.Substring(0, hash)].TryGetValue(id.Substring(hash + 1), out object other))
+                    return other;
                 Object asset = Load(id, type);
                 if (asset == null) Debug.LogWarning("Resources: reference '" + id + "' is neither an id in the file nor an asset path.");
                 return asset;

@@ -45,6 +45,8 @@ public class WorldCommandTests : ConsoleTest
         // The file explorer the commands start is the stand-in from stubs/explorer, copied beside the tests.
         var path = System.Environment.GetEnvironmentVariable("PATH");
         System.Environment.SetEnvironmentVariable("PATH", Path.Combine(System.AppContext.BaseDirectory, "explorer") + ":" + path);
+        // The scene's start already logs (the first quest starts); begin with no log.
+        File.Delete(Path.Combine(logs, "Player.log"));
         Assert.Contains("Making a copy of Player log... No player.log file found", Run("copylog"));
         Debug.Log("a line for the log");
         Assert.Contains("Making a copy of Player log... Completed", Run("lc"));

@@ -80,4 +80,22 @@ public class LowPolifyVoxeland : MonoBehaviour
 	public Voxeland _voxeland;
 
 	public static Dictionary<Voxeland, Quaternion> voxelandRotations;
+
+	/// <summary>
+	/// Registers these settings, and the terrain's rotation, under the terrain on this object.
+	/// </summary>
+	public void OnEnable()
+	{
+		_voxeland = GetComponent<Voxeland>();
+		instances ??= new Dictionary<Voxeland, LowPolifyVoxeland>();
+		voxelandRotations ??= new Dictionary<Voxeland, Quaternion>();
+		instances[_voxeland] = this;
+		voxelandRotations[_voxeland] = transform.rotation;
+	}
+
+	public void OnDisable()
+	{
+		instances.Remove(_voxeland);
+		voxelandRotations.Remove(_voxeland);
+	}
 }

@@ -34,4 +34,9 @@ public class VariantsUI : MonoBehaviour
 	public int m_selectedVariantIndex;
 
 	public float m_lastInteractionTime;
+
+	/// <summary>
+	/// The object holding the variant items; the UIManager hides it while the game is paused.
+	/// </summary>
+	public GameObject variantsParent;
 }

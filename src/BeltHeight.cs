@@ -1,0 +1,6 @@
+// The level a belt runs at.
+public enum BeltHeight
+{
+    Lower,
+    Upper,
+}

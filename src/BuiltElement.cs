@@ -1,0 +1,4 @@
+// Something the player built, as the element queries see it.
+public class BuiltElement
+{
+}

@@ -1,0 +1,5 @@
+public enum ControlScheme
+{
+    MouseAndKeyboard,
+    Controller
+}

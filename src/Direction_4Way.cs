@@ -1,0 +1,8 @@
+public enum Direction_4Way
+{
+	None,
+	East,
+	West,
+	North,
+	South
+}

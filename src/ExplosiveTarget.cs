@@ -1,0 +1,8 @@
+/// <summary>
+/// What an explosive is aimed at; each kind scales a target's hit points differently.
+/// </summary>
+public enum ExplosiveTarget
+{
+    Machine,
+    MachineWithRadiusCheck
+}

@@ -1,0 +1,4 @@
+// The state a high-voltage cable port shows.
+public enum HVCPortStatus
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A hologram preview shown while a machine is placed.
+public class HologramPreview : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The UI's mouse cursor object.
+/// </summary>
+public class MouseCursorBuffer : MonoBehaviour
+{
+}

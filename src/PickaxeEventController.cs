@@ -1,0 +1,5 @@
+// Materials the pickaxe failed to mine.
+public class PickaxeEventController : FailToMineEventController
+{
+    public static PickaxeEventController Instance { get; } = new PickaxeEventController();
+}

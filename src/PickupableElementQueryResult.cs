@@ -1,0 +1,6 @@
+// How an element search went.
+public enum PickupableElementQueryResult
+{
+    Successful,
+    Failed,
+}

@@ -1,0 +1,4 @@
+// The state an inserter port shows.
+public enum PortStatus
+{
+}

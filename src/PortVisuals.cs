@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The visuals of one machine port.
+public class PortVisuals : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A production terminal kind, known by its name.
+public class ProductionTerminalDefinition : ScriptableObject
+{
+    public string definitionName;
+}

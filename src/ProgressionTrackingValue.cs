@@ -1,0 +1,5 @@
+// World statistics the progression tracks.
+public enum ProgressionTrackingValue
+{
+    NumberOfCaveEntrancesBroken,
+}

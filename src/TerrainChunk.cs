@@ -1,0 +1,4 @@
+// A chunk made by the terrain generator.
+public class TerrainChunk : RfTerrainChunk
+{
+}

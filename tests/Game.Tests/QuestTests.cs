@@ -1,0 +1,319 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// C1-C5: the quest line of src/Resources run by the scene's quest system through the console and the
+// frame loop; the condition rules (logic, belts, counts, build events, trigger boxes), trigger zones,
+// the quest marker, tutorial tips and the tutorial defines.
+public class QuestTests
+{
+    readonly GameScene scene = TestScene.Load();
+
+    PlayerQuestSystem Quests => scene.questSystem;
+
+    QuestData Quest(string title)
+    {
+        return Quests._questsToIds.Values.First(q => q.title == title);
+    }
+
+    static void Step(int frames = 1, float dt = GameScene.FrameTime)
+    {
+        for (int i = 0; i < frames; i++)
+            EngineLoop.Step(dt);
+    }
+
+    static BuilderInfo Smelter => GameDefines.instance.buildableResources.First(b => b.name == "Smelter");
+
+    static GenericMachineInstanceRef Build(BuilderInfo info, int x, int variant = -1)
+    {
+        return info.BuildGenericHelper(0, new Vector3Int(x, 0, 0), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
+    }
+
+    // C1
+    [Fact]
+    public void StartUpLoadsTheLineBuildsDependenciesAndResetStartsItAgain()
+    {
+        var gather = Quest("Gather Iron Ore");
+        var smelt = Quest("Smelt Iron");
+        Assert.Equal(3, Quests._questsToIds.Count);
+        Assert.Same(smelt.startConditions[0], Assert.Single(Quests.questProgressionDependencies[gather]));
+        Assert.True(Quests.IsQuestActive(gather));
+        Assert.Equal(new[] { 1, 2 }, Quests.unstartedQuestData.OrderBy(id => id));
+
+        scene.Type("add IronOre 5");
+        Assert.True(Quests.IsQuestCompleted(gather));
+
+        Quests.ResetAllProgress();
+        Assert.Equal(new[] { 0, 1, 2 }, Quests.unstartedQuestData.OrderBy(id => id));
+        Assert.Empty(Quests.shownQuests);
+        Step();
+        Assert.True(Quests.IsQuestActive(gather));
+    }
+
+    // C2
+    [Fact]
+    public void ConsoleAddCompletesAQuestOnceAndStartsItsDependent()
+    {
+        var gather = Quest("Gather Iron Ore");
+        var smelt = Quest("Smelt Iron");
+        scene.Type("add IronOre 4");
+        Assert.True(Quests.IsQuestActive(gather));
+        Assert.Equal(4f, gather.endConditions[0].Progress(gather.endConditions));
+
+        scene.Type("add IronOre 1");
+        Assert.True(Quests.IsQuestCompleted(gather));
+        Assert.True(Quests.IsQuestActive(smelt));
+        Assert.Equal(new[] { smelt }, Quests.shownQuests);
+        Assert.True(Quests.IsQuestUnstarted(Quest("Find the Canary Key")));
+
+        Step();
+        Assert.Empty(Quests.completed);
+        Assert.Same(smelt, Quests.NthActiveQuest(0));
+        Assert.Null(Quests.NthActiveQuest(1));
+    }
+
+    [Fact]
+    public void QuestStateSavesAndLoadsIntoAFreshGame()
+    {
+        scene.Type("add IronOre 5");
+        var save = new SaveState.QuestTrackingSaveInfo();
+        Quests.SaveQuestState(save);
+
+        var fresh = TestScene.Load();
+        fresh.questSystem.LoadQuestState(save);
+        var loaded = fresh.questSystem;
+        Assert.Equal(new[] { 0 }, loaded.completedQuestIds);
+        Assert.Equal(new[] { 1 }, loaded.activeQuestIds);
+        Assert.Equal(new[] { 2 }, loaded.unstartedQuestData);
+        Assert.Equal("Smelt Iron", Assert.Single(loaded.shownQuests).title);
+    }
+
+    // C3: And, Or and Not read their operands' progress by index.
+    [Theory]
+    [InlineData(true, true, true, true, false)]
+    [InlineData(true, false, false, true, false)]
+    [InlineData(false, true, false, true, true)]
+    [InlineData(false, false, false, false, true)]
+    public void LogicConditionsCombineTheirOperands(bool a, bool b, bool and, bool or, bool notA)
+    {
+        var list = new List<ProgressionCondition>
+        {
+            a ? new AlwaysTrue() : new AlwaysFalse(),
+            b ? new AlwaysTrue() : new AlwaysFalse(),
+            new AndCondition { conditionA = 0, conditionB = 1 },
+            new OrCondition { conditionA = 0, conditionB = 1 },
+            new NotCondition { condition = 0 },
+        };
+        Assert.Equal(and, list[2].Evaluate(list));
+        Assert.Equal(or, list[3].Evaluate(list));
+        Assert.Equal(notA, list[4].Evaluate(list));
+        Assert.Equal(((a ? 1 : 0) + (b ? 1 : 0)) / 2f, list[2].Progress(list));
+    }
+
+    [Fact]
+    public void BeltConditionsNeedTheLaboratoryBelt()
+    {
+        var rotated = new IfBeltRotated();
+        var vertical = new IfBeltVerticalized();
+        Cat.ParentLaboratory = null;
+        Assert.False(rotated.Evaluate(null));
+
+        var lab = new GameObject("Lab").AddComponent<CatLaboratory>();
+        Cat.ParentLaboratory = lab;
+        Assert.False(rotated.Evaluate(null) || vertical.Evaluate(null));
+        lab.belts.erect = true;
+        lab.belts.Height = BeltHeight.Upper;
+        Assert.True(rotated.Evaluate(null) && vertical.Evaluate(null));
+        Assert.Equal(1f, vertical.Progress(null));
+        Cat.ParentLaboratory = null;
+    }
+
+    // One of the goal resources alone must reach the goal; counts are not summed.
+    [Fact]
+    public void HasResourcesCountsTheBestSingleResource()
+    {
+        var iron = ResourceInfo.Get(TestScene.Id("IronOre"));
+        var copper = ResourceInfo.Get(TestScene.Id("CopperOre"));
+        var condition = new HasResources { goalResources = new List<ResourceInfo> { iron, copper }, goalNumber = 5 };
+        scene.Type("add IronOre 3");
+        scene.Type("add CopperOre 4");
+        Assert.False(condition.Evaluate(null));
+        Assert.Equal(4f, condition.Progress(null));
+        Assert.Equal($"Has resources: Goal Resources({iron.displayName} OR {copper.displayName}), Goal Number(5)", condition.name);
+        scene.Type("add CopperOre 1");
+        Assert.True(condition.Evaluate(null));
+    }
+
+    [Fact]
+    public void KeyItemAndToolbarConditionsReadThePlayer()
+    {
+        var keyItem = new RequireKeyItemCondition { keyItem = GameDefines.instance.GetKeyItemById(0) };
+        Assert.False(keyItem.Evaluate(null));
+        scene.Type("key_item CNRY_Key true");
+        Assert.True(keyItem.Evaluate(null));
+        Assert.Equal(1f, keyItem.Progress(null));
+        scene.Type("key_item CNRY_Key false");
+
+        // An empty slot holds nothing, not the resource of id 0.
+        var iron = ResourceInfo.Get(TestScene.Id("IronOre"));
+        var selected = new HasSelectedInToolbar { info = iron };
+        scene.player.toolbar.ClearAllHeldToolSlots();
+        Assert.False(selected.Evaluate(null));
+        scene.player.toolbar.RequestAddToSlot(scene.player.toolbar.selectedIndex, iron.uniqueID);
+        Assert.True(selected.Evaluate(null));
+    }
+
+    // The player's crafting queue counts started and finished crafts for the crafting conditions.
+    [Fact]
+    public void HandCraftingCountsForTheCraftingConditions()
+    {
+        var recipe = GameDefines.instance.schematicsRecipeEntries[0];
+        InventoryCrafting.numCombinations.Clear();
+        BasicCraftingSelfOverload.itemsCrafted.Clear();
+        var initiated = new HasInitiatedCraftingResourceXTimes { info = recipe.output, amount = 2 };
+        var crafted = new HasCraftedResourceXTimes { info = recipe.output, amount = 2 };
+        Assert.False(initiated.Evaluate(null));
+
+        scene.player.CraftingQueue.Enqueue(recipe, 2);
+        Assert.True(initiated.Evaluate(null));
+        Step(1, recipe.duration);
+        Assert.False(crafted.Evaluate(null));
+        Assert.Equal(1f, crafted.Progress(null));
+        Step(1, recipe.duration);
+        Assert.True(crafted.Evaluate(null));
+    }
+
+    // A menu's own open call and the console's research count for the menu and research conditions.
+    [Fact]
+    public void MenuOpenAndResearchReachTheirConditions()
+    {
+        var map = new GameObject("Map").AddComponent<MapMenuUI>();
+        map.menuCG = map.gameObject.AddComponent<CanvasGroup>();
+        int opened = QuestStatusAction.assoc.number[(int)QuestStatusAction.QuestMenus.MapMenu];
+        map.OpenMenuUI();
+        Assert.Equal(opened + 1, QuestStatusAction.assoc.number[(int)QuestStatusAction.QuestMenus.MapMenu]);
+        Assert.True(new OnOpenMapMenu().Evaluate(null));
+        Assert.True(Quests.HasOpenedMenu(QuestStatusAction.QuestMenus.MapMenu));
+
+        var research = new OnCompleteResearch { targetUnlock = GameDefines.instance.unlocks[0] };
+        Assert.False(research.Evaluate(null));
+        Assert.Equal(0f, research.Progress(null));
+        scene.Type("alltech");
+        Assert.True(research.Evaluate(null));
+        Assert.Equal(research.progressMax, research.ProgressAmount(null));
+    }
+
+    // The build counter wakes up on its quest's start and latches on the build events.
+    [Fact]
+    public void BuildCountLatchesOnTheMachinesBuildEvents()
+    {
+        var condition = new OnNumberOfPlayerBuiltTargetMachinesExist { machine = Smelter, amount = 2 };
+        condition.WakeUp();
+        Build(Smelter, 0);
+        Assert.False(condition.Evaluate(null));
+        Assert.Equal(1f, condition.Progress(null));
+        Build(Smelter, 6);
+        Assert.True(condition.Evaluate(null));
+        Assert.Equal(2, Quests.GetMachinesBuiltOverLifetime(Smelter));
+    }
+
+    // Erasing machines never meets a build count.
+    [Fact]
+    public void EraseDoesNotMeetABuildCount()
+    {
+        var condition = new OnNumberOfPlayerBuiltMachinesExist { amount = 2 };
+        condition.WakeUp();
+        var smelter = Build(Smelter, 0);
+        smelter.list.GetSourceDef().EraseMachine(smelter.index);
+        Assert.False(condition.Evaluate(null));
+        Build(Smelter, 0);
+        Build(Smelter, 6);
+        Assert.True(condition.Evaluate(null));
+    }
+
+    // A machine built this frame (as variant 0) counts inside a tagged zone's box at the place it was built.
+    [Theory]
+    [InlineData(10, true)]
+    [InlineData(30, false)]
+    public void BuildWithinTriggerBoxUsesTheBuiltPosition(int x, bool inside)
+    {
+        var zoneObject = new GameObject("SmelterBay");
+        zoneObject.transform.position = new Vector3(12f, 0f, 0f);
+        zoneObject.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+        zoneObject.AddComponent<PlayerTriggerZone>().zoneTag = "SmelterBay";
+        Step();
+
+        Build(Smelter, x, 0);
+        Assert.Equal(inside, Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
+        Step();
+        Assert.False(Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
+    }
+
+    // C4
+    [Fact]
+    public void ZoneSeesThePlayerEnterAndLeave()
+    {
+        var zone = new GameObject("Cave").AddComponent<ProtectionZone>();
+        zone.zoneTag = "StartCave";
+        zone.boxColliderCoords.backBottomLeft = new Vector3Int(20, 0, 20);
+        zone.boxColliderCoords.frontTopRight = new Vector3Int(24, 4, 24);
+        var entered = new OnEnterTriggerZone { tag = "StartCave" };
+        var exited = new OnExitedTriggerZone { tag = "StartCave" };
+        Step();
+        Assert.False(zone.playerInZone || entered.Evaluate(null));
+        Assert.True(TriggerZoneManager.Instance.TryGetExclusionZone("StartCave", out var exclusion));
+        Assert.Same(zone, exclusion.zone);
+        Assert.Same(zone, Assert.Single(Quests.triggerZonesWithTags["StartCave"]));
+
+        scene.player.transform.position = new Vector3(22f, 1f, 24f);
+        Step();
+        Assert.True(zone.playerInZone && entered.Evaluate(null));
+        Assert.False(exited.Evaluate(null));
+
+        scene.player.transform.position = new Vector3(22f, 1f, 24.5f);
+        Step();
+        Assert.False(zone.playerInZone || entered.Evaluate(null));
+        Assert.True(exited.Evaluate(null));
+    }
+
+    [Theory]
+    [InlineData(0f, 0f, 0f, true)]
+    [InlineData(4f, 4f, 4f, true)]
+    [InlineData(2f, -0.1f, 2f, false)]
+    [InlineData(4.1f, 2f, 2f, false)]
+    public void ZoneBoundsAreInclusive(float x, float y, float z, bool inside)
+    {
+        Assert.Equal(inside, TriggerZoneUpdater.PlayerWithinBounds(new Vector3(x, y, z), Vector3.zero, new Vector3(4f, 4f, 4f)));
+    }
+
+    // C5
+    [Fact]
+    public void MarkerAndTipFollowTheQuestAndDefinesFindConditions()
+    {
+        var gather = Quest("Gather Iron Ore");
+        var marker = new GameObject("Marker");
+        var signal = new GameObject("Signal").AddComponent<QuestSignal>();
+        signal.quest = gather;
+        signal.hudMarker = marker;
+        var tip = new GameObject("Tip").AddComponent<TutorialTip>();
+        tip.useQuestActive = true;
+        tip.quest = gather;
+        tip.destroyOnQuestCompletion = true;
+        tip.destroyQuest = gather;
+        Step(2, 1f);
+        Assert.True(marker.activeSelf);
+        Assert.True(tip.isVisible);
+
+        scene.Type("add IronOre 5");
+        Step();
+        Assert.False(marker.activeSelf);
+        Assert.True(tip == null);
+
+        var defines = TutorialDefines.instance;
+        Assert.Same(defines, Quests.tutorialDefines);
+        Assert.Equal(new[] { "Gather Iron Ore", "Smelt Iron", "Find the Canary Key" }, defines.questData.Select(q => q.title));
+        Assert.IsType<HasResources>(defines.GetProgressionConditionFromTypeName("HasResources"));
+        Assert.Null(defines.GetProgressionConditionFromTypeName("NoSuchCondition"));
+    }
+}
