@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using MachineMatrices;
 using UnityEngine;
 using Xunit;
 
@@ -228,9 +230,9 @@ public class MachineTests
     {
         var mats = new[] { new Material(), new Material() };
         var mesh = new Mesh();
-        var layer = new System.Collections.Generic.Dictionary<VisualsUpdateFrequency, System.Collections.Generic.List<(Mesh, Material)>>
+        var layer = new Dictionary<VisualsUpdateFrequency, List<(Mesh, Material)>>
         {
-            [VisualsUpdateFrequency.OncePerSecond] = new System.Collections.Generic.List<(Mesh, Material)>()
+            [VisualsUpdateFrequency.OncePerSecond] = new List<(Mesh, Material)>()
         };
         Smelter.myDef.gpuiInfo.gpuiRuntimeToBuild.Add(layer);
         Smelter.myDef.gpuiInfo.gpuiRuntimeMesh.Add(mesh);
@@ -394,25 +396,25 @@ public class MachineTableTests
     public void BakedMatricesWriteBackAndQueueOutlines()
     {
         var baked = ScriptableObject.CreateInstance<BakedMachineData>();
-        baked.matrices = new[] { new MachineMatrices.MatrixInstData { dynamicRead = 1 } };
+        baked.matrices = new[] { new MatrixInstData { dynamicRead = 1 } };
         baked.forceUpdateIndices = new[] { 0 };
         var forced = new GameObject("Forced").transform;
-        baked.WriteToTransforms(new[] { Matrix4x4.identity, Matrix4x4.TRS(new Vector3(1, 2, 3), Quaternion.identity, Vector3.one) }, new System.Collections.Generic.List<Transform> { forced });
+        baked.WriteToTransforms(new[] { Matrix4x4.identity, Matrix4x4.TRS(new Vector3(1, 2, 3), Quaternion.identity, Vector3.one) }, new List<Transform> { forced });
         Assert.Equal(new Vector3(1, 2, 3), forced.localPosition);
 
         var machine = new GameObject("Machine");
         machine.transform.position = new Vector3(10, 0, 0);
         var parts = new[] { new GameObject("P0").transform, new GameObject("P1").transform };
         machine.AddComponent<AdvancedMachinePrefabInstancing>().allRefTransforms.arr = parts;
-        PrefabInstancingManager.allSubTransformGroups = new System.Collections.Generic.List<PrefabInstancingManager.SubTransformGroup> { new PrefabInstancingManager.SubTransformGroup() };
-        var marked = new[] { new MachineMatrices.SerializableArray<bool> { arr = new[] { false, true } } };
-        var data = new MachineMatrices.MachineMatrixData
+        PrefabInstancingManager.allSubTransformGroups = new List<PrefabInstancingManager.SubTransformGroup> { new PrefabInstancingManager.SubTransformGroup() };
+        var marked = new[] { new SerializableArray<bool> { arr = new[] { false, true } } };
+        var data = new MachineMatrixData
         {
             instRef = new GenericMachineInstanceRef { refGameObj = machine },
             subGroupIndexer = new[] { 0 },
             isActivelyDirty = new[] { true },
             dirtyIndices = marked,
-            outlined = new MachineMatrices.MachineMatrixData.OutlineData { markedGroupIndices = new[] { true }, usedSubGroupIndices = marked },
+            outlined = new MachineMatrixData.OutlineData { markedGroupIndices = new[] { true }, usedSubGroupIndices = marked },
         };
         var runtime = new[] { Matrix4x4.identity, Matrix4x4.TRS(new Vector3(4, 5, 6), Quaternion.Euler(0, 90, 0), Vector3.one) };
         baked.UpdateWorldMatrices(data, ref runtime);
@@ -421,14 +423,14 @@ public class MachineTableTests
         Assert.True(PrefabInstancingManager.allSubTransformGroups[0].isDirty);
 
         // Part 1 of group 0 reads outline entry 1 and queues one draw per listed mesh, in world space.
-        baked.outlineInfo = Enumerable.Range(0, 32).Select(i => new MachineMatrices.OutlineRenderingInfo { relativePartIndices = new[] { 0, 1 }, meshes = new Mesh[2], materials = new Material[2] }).ToList();
+        baked.outlineInfo = Enumerable.Range(0, 32).Select(i => new OutlineRenderingInfo { relativePartIndices = new[] { 0, 1 }, meshes = new Mesh[2], materials = new Material[2] }).ToList();
         AdvancedMachinePrefabInstancing.completeRenderingList.Clear();
         baked.RenderOutline(ref runtime, ref data);
         Assert.Equal(2, AdvancedMachinePrefabInstancing.completeRenderingList.Count);
         Assert.Equal(new Vector3(14, 5, 6), (Vector3)AdvancedMachinePrefabInstancing.completeRenderingList[0].matrix.GetColumn(3), new Vector3Comparer());
     }
 
-    class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>
+    class Vector3Comparer : IEqualityComparer<Vector3>
     {
         public bool Equals(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-8f;
 
