@@ -85,6 +85,8 @@ public class GameScene
         new GameObject("MachineManager").AddComponent<MachineManager>();
         // Belts: the item visuals' manager, the belt prefab and the belt placement tool.
         Belts.Add();
+        // The replace tool (a player child), its HUD and the HUD parts it reports to.
+        Replacing.Add(player);
 
         // First frame: the scene's Start messages run (the console registers its builtins and hides).
         EngineLoop.Step(FrameTime);

@@ -89,6 +89,9 @@ public abstract class BuilderInfo : ResourceInfo
 		public bool isRedacted;
 
 		public Unlock requiredUnlock;
+
+		// A hidden (easter egg) variant, named by the unknown name.
+		public bool egg;
 	}
 
 	/// <summary>
@@ -163,6 +166,8 @@ public abstract class BuilderInfo : ResourceInfo
 	public bool hasVariations;
 
 	public VariationData[] variationData;
+
+	public VariationData[] Variations => variationData;
 
 	[NonSerialized]
 	public bool[] colliderVariationFlags;

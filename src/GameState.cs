@@ -15,6 +15,13 @@ public class GameState
 
     public static Inventory playerInventory => Inventory.instance;
 
+    // A new session starts with nothing in hand.
+    public GameState()
+    {
+        grabbedResource = ResourceStack.NULL;
+        isWithdrawingFromStorage = false;
+    }
+
     public static System.Collections.Generic.List<ResourceStack> playerActiveSlots => playerInventory.resources;
     public static int playerNumActiveSlots => playerActiveSlots.Count;
     public static int playerTargetNumSlots => playerNumActiveSlots;
@@ -24,7 +31,7 @@ public class GameState
         return !grabbedResource.isNull;
     }
 
-    public static ResourceStack GetHeldResource()
+    public static ResourceInfo GetHeldResource()
     {
         return grabbedResource;
     }

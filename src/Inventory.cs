@@ -79,6 +79,15 @@ public class Inventory
     }
 
     /// <summary>
+    /// Takes amount of item from the player; false, taking nothing, when they have fewer.
+    /// </summary>
+    public bool RemoveItemWithoutStub(ResourceInfo item, int amount, object source)
+    {
+        var player = PlayerInventory.Instance;
+        return item != null && player != null && player.TakeResourceFromInventory(item.uniqueID, amount);
+    }
+
+    /// <summary>
     /// Takes one of item from the player; false when they have none.
     /// </summary>
     public bool ConsumeResource(ResourceInfo item)

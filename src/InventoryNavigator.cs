@@ -212,8 +212,6 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
             }
 
         }
-        else if (inGrid && playerPressed1)
-            HandleClickMachineBackdrop(true, machine);
         #endregion
     }
 

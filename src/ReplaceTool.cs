@@ -35,8 +35,8 @@ public class ReplaceTool : Equipment
     }
 
     /// <summary>
-    /// Only NotOverMachine, the two OverValidMachine states, OverNonReplaceableMachine and Active
-    /// are handled in UpdateActive; Inactive is set whenever the tool is not selected and active.
+    /// Inactive is set whenever the tool is not selected and active; UpdateActive leaves it as it
+    /// leaves NotOverMachine once the tool is in use.
     /// </summary>
     public enum EState
     {
@@ -101,7 +101,7 @@ public class ReplaceTool : Equipment
 
     public GenericMachineInstanceRef _startingMachine;
 
-    public Dictionary<int, int> _cachedReplacedIndicesPerReplaceGroup;
+    public Dictionary<int, int> _cachedReplacedIndicesPerReplaceGroup = new Dictionary<int, int>();
 
     public int _frameReplaced;
 
@@ -214,6 +214,12 @@ public class ReplaceTool : Equipment
     {
         if (!IsSelectedAndActive || !ShowSelectionMenu)
             return;
+
+        if (CurrentReplaceGroup == null)
+        {
+            ShowUseError(ERROR_NO_OPTIONS);
+            return;
+        }
 
         // Cycles to the next index of the current group; the choice is cached per group id only
         // when IsValidSelection passes.
@@ -330,6 +336,7 @@ public class ReplaceTool : Equipment
         // Every non-Active state re-reads the looked-at machine and clears the summary each frame.
         switch (State)
         {
+            case EState.Inactive:
             case EState.NotOverMachine:
                 SetMachine(LookDetector.CurrentMachine);
                 ChangeSummary = null;
@@ -380,20 +387,19 @@ public class ReplaceTool : Equipment
                     var bounds = new VoxelBounds(LookDetector.CurrentMachine.mrInstance.machine.transform.position, _eraseBoxStartingVoxel);
                     List<IStreamedMachineInstance> highlight = new List<IStreamedMachineInstance>();
 
+                    // Clearing resets _machinesToReplace to just Machine before the box adds to it.
+                    ClearLastFrameSelectionHighlights();
+
                     foreach (var machineRef in GenericMachineInstanceRef.AllDatabaseMachineRefs)
                     {
-                        // Max throws on an empty set; _machinesToReplace holds at least Machine
-                        // only while a machine was set when highlights were last cleared.
-                        if (VoxelBounds.IntersectBounds(machineRef.mrInstance.machine.voxel, machineRef.mrInstance.machine.voxel + machineRef.mrInstance.machineInfo.size, bounds, bounds + _machinesToReplace.Max(x => x.mrInstance.machineInfo.size)) && CanReplaceMachine(machineRef))
+                        // Aggregate throws on an empty set; _machinesToReplace holds at least
+                        // Machine only while a machine was set when highlights were last cleared.
+                        if (VoxelBounds.IntersectBounds(machineRef.mrInstance.machine.voxel, machineRef.mrInstance.machine.voxel + machineRef.mrInstance.machineInfo.size, bounds, bounds + _machinesToReplace.Select(x => x.mrInstance.machineInfo.size).Aggregate(Vector3Int.Max)) && CanReplaceMachine(machineRef))
                         {
                             highlight.Add(machineRef.mrInstance);
                             _machinesToReplace.Add(machineRef);
                         }
                     }
-
-                    // Clearing resets _machinesToReplace to just Machine, dropping the machines
-                    // added in the loop above.
-                    ClearLastFrameSelectionHighlights();
 
                     _highlightedMachines = highlight;
 
@@ -522,7 +528,7 @@ public class ReplaceTool : Equipment
     public void ShowUseError(string errorMessage = default)
     {
         // Refreshes the group's index cache before the error text reads EligibleIndices.
-        CurrentReplaceGroup.RefreshIndicesCache();
+        CurrentReplaceGroup?.RefreshIndicesCache();
 
         if (ActiveEquipment.GetEquipment<ReplaceTool>() == null)
             return;
@@ -557,9 +563,9 @@ public class ReplaceTool : Equipment
             for (var i = 0; i < needs.Count; i++)
             {
                 var costItem = needs[i];
-                // Each listed item is added once per replaced machine, with the quantity
+                // Each listed item is taken once per replaced machine, with the quantity
                 // multiplied by the set size: 3 units for 4 machines gives 12.
-                Inventory.instance.AddItemWithoutStub(costItem.item, costItem.quantity * _machinesToReplace.Count, this);
+                Inventory.instance.RemoveItemWithoutStub(costItem.item, costItem.quantity * _machinesToReplace.Count, this);
                 Achievements.TriggerAchievementEvent(new ItemUpgradedEvent(costItem.item, costItem.quantity * _machinesToReplace.Count));
             }
 

@@ -100,6 +100,22 @@ public class ResourceInfo : Resource
         return icon;
     }
 
+    public Sprite GetIcon()
+    {
+        return icon;
+    }
+
+    public string GetTitleLocal()
+    {
+        return displayName;
+    }
+
+    // The name shown for a variant the player is not meant to know yet.
+    public string GetUnknownName()
+    {
+        return "???";
+    }
+
     public Mesh FetchDisplayMesh()
     {
         return displayMesh;

@@ -19,6 +19,12 @@ public struct ResourceStack : IEquatable<ResourceStack>
 
     public bool isNull => type == null;
 
+    // A stack stands for its resource; the empty stack for none.
+    public static implicit operator ResourceInfo(ResourceStack stack)
+    {
+        return stack.type;
+    }
+
     public bool Equals(ResourceStack other)
     {
         return (isNull && other.isNull) || (resId == other.resId && count == other.count);

@@ -428,9 +428,7 @@ public class UIManager : MonoBehaviour
 		}
 		foreach (Canvas nonMenuCanvase in nonMenuCanvases)
 		{
-			// Only canvases already enabled are switched off for pause; a canvas that starts
-			// disabled is never re-enabled here, even when pause closes.
-			if (nonMenuCanvase != null && nonMenuCanvase.enabled)
+			if (nonMenuCanvase != null)
 			{
 				nonMenuCanvase.enabled = !isOpen;
 			}

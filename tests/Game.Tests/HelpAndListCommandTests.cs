@@ -48,7 +48,7 @@ public class HelpAndListCommandTests : ConsoleTest
     {
         var resources = Run("list_resources");
         Assert.Contains("<color=#FBBE15>17</color> - Smelter - Tier 1 - Machines", resources);
-        Assert.Contains("Listing done! Found a total of: 27", resources);
+        Assert.Contains("Listing done! Found a total of: 28", resources);
         Assert.Contains("Listing done! Found a total of: 5", Run("lun"));
         Assert.Contains("1</color> - Upgrade_AssemblerSpeed - AssemblerSpeed", Run("lup"));
         Assert.Contains("1</color> - DB_Smelting <i>(OLD Style)</i>", Run("ld"));

@@ -50,7 +50,7 @@ public class InventoryCommandTests : ConsoleTest
         Assert.Null(WorldState.Instance.fullPlayerWheel.GetSlot(0).resource);
 
         // One less than a stack of each resource, so a resource that doesn't stack gets none.
-        Assert.Contains("Placed a total of 5099 items", Run("fill_inventory"));
+        Assert.Contains("Placed a total of 5148 items", Run("fill_inventory"));
         Assert.True(WorldState.Instance.Cheats.nocarryLimit);
         Assert.Equal(99, Count("IronOre"));
         Assert.Equal(49, Count("Kindlevine"));

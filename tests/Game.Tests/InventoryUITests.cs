@@ -190,6 +190,7 @@ public class InventoryUITests : ConsoleTest
     {
         Run("add IronOre 5");
         var chestRef = OpenChest();
+        Assert.True(UIManager.instance.IsMenuOpen(chest));
 
         chest.playerInventoryUI.resourceGridUI.container.SelectItem(0);
         Press(RewiredConsts.Action.Throw);
@@ -209,6 +210,18 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal("5", CountText(chest.otherInventoryUI.resourceGridUI, 0));
         Assert.True(GameState.isWithdrawingFromStorage);
 
+        // A right click on the pointed-at chest slot puts one down.
+        chest.otherInventoryUI.resourceGridUI.GetSlot(1).OnPointerEnter(null);
+        GameState.grabbedResource = new ResourceStack(TestScene.Id("CopperOre"), 3);
+        Input.SetKey(KeyCode.Mouse1, true);
+        Step();
+        Input.SetKey(KeyCode.Mouse1, false);
+        Assert.Equal(1, ChestCount(chestRef, "CopperOre"));
+        Assert.Equal(2, GameState.grabbedResource.count);
+        GameState.grabbedResource = ResourceStack.NULL;
+        chest.otherInventoryUI.resourceGridUI.GetSlot(1).OnPointerExit(null);
+        chest.otherInventoryUI.resourceGridUI.container.SelectItem(0);
+
         // One back out of the chest and into the player's inventory.
         Press(RewiredConsts.Action.Throw1);
         Assert.Equal(4, ChestCount(chestRef, "IronOre"));
@@ -219,6 +232,7 @@ public class InventoryUITests : ConsoleTest
         Assert.False(GameState.IsHoldingResource());
 
         chest.CloseMenuUI();
+        Assert.False(UIManager.instance.IsMenuOpen(chest));
         Assert.False(GameState.isWithdrawingFromStorage);
     }
 
@@ -247,7 +261,6 @@ public class InventoryUITests : ConsoleTest
         // The chest's backdrop takes what fits.
         InventoryGridUI.HandleClickMachineBackdrop(true, chestRef);
         Assert.Equal(chestRef.GetInventory().NumSlots * 100, ChestCount(chestRef, "IronOre"));
-        GameState.grabbedResource = ResourceStack.NULL;
     }
 
     // G2: the limit is set with the wheel and applied, cancelled, and cleared; a limited chest

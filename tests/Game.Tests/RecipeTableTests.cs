@@ -67,8 +67,8 @@ public class RecipeTableTests
     [Fact]
     public void MachinesPerCraftingMethod()
     {
-        // One entry per output that an assembler recipe makes (IronFrame, Smelter).
-        Assert.Equal(2, defines.GetMachinesForCraftingType(CraftingMethod.Assembler).Count);
+        // One entry per output that an assembler recipe makes (IronFrame, Smelter, ContainerMKII).
+        Assert.Equal(3, defines.GetMachinesForCraftingType(CraftingMethod.Assembler).Count);
         Assert.Throws<KeyNotFoundException>(() => defines.GetMachinesForCraftingType(CraftingMethod.Thresher));
     }
 

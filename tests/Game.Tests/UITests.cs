@@ -100,6 +100,7 @@ public class UITests
         Assert.False(ui.pauseMenuOpen);
         Assert.True(ui.hud.gameObject.activeSelf);
         Assert.True(compassRect.activeSelf);
+        Assert.True(ui.compassUI.myCanvas.enabled);
         Assert.False(ui.canvasesToDisableWhenNoMenusOpen[0].enabled);
     }
 

@@ -65,4 +65,18 @@ public class VariantItemUI : MonoBehaviour
 	public GameObject m_showWhenLocked;
 
 	public int bom;
+
+	/// <summary>
+	/// Shows a variant: its icon, the selected marks and scale, the frame colour and the locked look.
+	/// </summary>
+	public void Show(Sprite icon, bool selected, bool locked)
+	{
+		m_icon.sprite = icon;
+		foreach (var shown in m_showWhenSelected)
+			shown.SetActive(selected);
+		transform.localScale = selected ? m_scaleWhenSelected : m_scaleWhenUnselected;
+		m_frame.color = locked ? m_frameColourLocked : selected ? m_frameColourSelected : m_frameColourUnlocked;
+		m_canvasGroup.alpha = locked ? m_lockedAlpha : 1f;
+		m_showWhenLocked.SetActive(locked);
+	}
 }

@@ -1,0 +1,183 @@
+using System.Linq;
+using FMODUnity;
+using Techtonica.UI;
+using UnityEngine;
+using Xunit;
+
+// J1 cycle options, J2 hover state and summary, J3 box replace, J4 cancel, J5 group matching and
+// display names; J11 the replace cursor and its option tiles.
+public class ReplaceToolTests
+{
+    readonly GameScene scene = TestScene.Load();
+
+    static BuilderInfo Def(string name) => (BuilderInfo)GameDefines.instance.resources.First(r => r.name == name);
+
+    static GenericMachineInstanceRef Build(string name, int x, int variant = -1)
+    {
+        return Def(name).BuildGenericHelper(0, new Vector3Int(x, 0, 40), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
+    }
+
+    static Rewired.Player Buttons => Rewired.ReInput.players.GetPlayer(0);
+
+    static ReplaceModeCursorUI Display => ReplaceModeCursorUI.Instance;
+
+    static void Step() => EngineLoop.Step(GameScene.FrameTime);
+
+    // The replace tool in hand, looking at machine (the look detector's target), one frame on.
+    ReplaceTool HoldLookingAt(GenericMachineInstanceRef machine)
+    {
+        var tool = scene.player.GetComponentInChildren<ReplaceTool>();
+        scene.player.equipment.current = tool;
+        LookDetector.CurrentMachine = machine;
+        Step();
+        return tool;
+    }
+
+    [Fact]
+    public void PressCyclesTheOptionsOfTheLookedAtMachinesGroup()
+    {
+        var tool = HoldLookingAt(Build("Container", 0));
+        Assert.Equal(ReplaceTool.EState.OverValidMachine_HasReplacements, tool.State);
+        Assert.Equal(0, tool.SelectedReplacementIndex);
+        Assert.Equal("Container", Display.labelSelectedOption.text);
+
+        tool.OnPress();
+        Step();
+        Assert.Equal(1, tool.SelectedReplacementIndex);
+        Assert.Equal("Container MKII", Display.labelSelectedOption.text);
+        Assert.Equal((true, false), (Display.uiItems[1].m_showWhenSelected[0].activeSelf, Display.uiItems[0].m_showWhenSelected[0].activeSelf));
+        // None of the option's item in the inventory for the one machine.
+        Assert.Equal("Missing: 1 / 1", Display.contentMissingLabel.text);
+
+        tool.OnPress();
+        Step();
+        Assert.Equal(0, tool.SelectedReplacementIndex);
+    }
+
+    [Fact]
+    public void BoxDragReplacesBothMachinesWithTheChosenOptionAndChargesItsCost()
+    {
+        var first = Build("Container", 0);
+        var second = Build("Container", 6);
+        // In the box but in no replace group: it stays.
+        Build("Smelter", 2);
+        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 10);
+        var tool = HoldLookingAt(first);
+        tool.OnPress();
+
+        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
+        Buttons.SetButton(Player.ACTION_SPECIAL, true);
+        Step();
+        Assert.Equal(ReplaceTool.EState.Active, tool.State);
+        LookDetector.CurrentMachine = second;
+        Step();
+        Assert.Equal(new[] { first, second }.ToHashSet(), tool._machinesToReplace);
+        Buttons.SetButton(Player.ACTION_SPECIAL, false);
+        Step();
+
+        var built = GenericMachineInstanceRef.AllDatabaseMachineRefs.Select(m => (m.myCommon.myBuilderInfo.name, m.myCommon.myGrid.voxelPos.x)).OrderBy(m => m.x);
+        Assert.Equal(new[] { ("ContainerMKII", 0), ("Smelter", 2), ("ContainerMKII", 6) }, built);
+        // Three iron ingots a machine.
+        Assert.Equal(4, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
+        Assert.Equal(ReplaceTool.EState.OverValidMachine_HasReplacements, tool.State);
+    }
+
+    [Fact]
+    public void CancelReturnsToTheToolbarUnlessTheEquipmentButtonIsHeld()
+    {
+        HoldLookingAt(GenericMachineInstanceRef.NULL);
+        var toolbar = UIReferences.instance.toolbarUI.gameObject;
+        // Hidden while the gamepad's multi-tap overlay has the focus.
+        toolbar.SetActive(false);
+        var cancel = MapMultiTapControllerInput.Instance.buttons[1].onAction;
+
+        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
+        Step();
+        cancel.Invoke();
+        Assert.False(toolbar.activeSelf);
+
+        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, false);
+        Step();
+        cancel.Invoke();
+        Assert.True(toolbar.activeSelf);
+    }
+
+    [Fact]
+    public void PressOnAMachineWithNoGroupShowsNotReplaceable()
+    {
+        var tool = HoldLookingAt(Build("Smelter", 0));
+        Assert.Equal(ReplaceTool.EState.NotOverMachine, tool.State);
+
+        tool.OnPress();
+        Assert.Equal("Not replaceable", Display.labelSelectedOption.text);
+        Assert.Equal(InventoryDisplay.CANNOT_USE, InventoryDisplay.instance.message);
+        Assert.Equal("event:/System/InventoryFail", RuntimeManager.PlayedOneShots.Last());
+    }
+
+    [Fact]
+    public void LockedOptionsAreSkippedAndNoneLeftGivesNoOptionsYet()
+    {
+        var locked = GameDefines.instance.unlocks.First(u => u.name == "Unlock_BlastSmelting");
+        Assert.False(locked.GetIsUnlocked());
+        Def("ContainerMKII").requiredUnlock = locked;
+        var tool = HoldLookingAt(Build("Container", 0));
+        Assert.Equal((0.4f, true), (Display.uiItems[1].m_canvasGroup.alpha, Display.uiItems[1].m_showWhenLocked.activeSelf));
+
+        tool.OnPress();
+        Assert.Equal(0, tool.SelectedReplacementIndex);
+
+        Def("Container").requiredUnlock = locked;
+        tool.CurrentReplaceGroup.RefreshIndicesCache();
+        Step();
+        Assert.Equal(ReplaceTool.EState.OverValidMachine_NoReplacements, tool.State);
+        tool.OnPress();
+        Assert.Equal("No available options yet", Display.labelSelectedOption.text);
+    }
+
+    // A swap matches a machine of its item's id: any variant when its variation is -1 or the
+    // machine has none (0), else only the machine variant one above the variation.
+    [Theory]
+    [InlineData(-1, "Container", 2, true)]
+    [InlineData(1, "Container", 0, true)]
+    [InlineData(1, "Container", 2, true)]
+    [InlineData(0, "Container", 2, false)]
+    [InlineData(-1, "Smelter", 1, false)]
+    public void SwapInfoMatchesIdAndVariant(int variation, string machine, int machineVariant, bool matches)
+    {
+        var container = Def("Container");
+        container.hasVariations = true;
+        container.variationData = new BuilderInfo.VariationData[2];
+        Assert.Equal(matches, new ReplaceGroup.SwapInfo(container, variation).DoesMatchMachine(Def(machine).id, machineVariant));
+        Assert.False(new ReplaceGroup.SwapInfo(null, variation).DoesMatchMachine(Def(machine).id, machineVariant));
+    }
+
+    // A nested option holds a swap per machine variant: variant v (instance v + 1) reads swap v.
+    [Fact]
+    public void NestedGroupMatchesBySwapOfTheMachinesVariant()
+    {
+        var container = Def("Container");
+        container.hasVariations = true;
+        container.variationData = new BuilderInfo.VariationData[2];
+        var group = ScriptableObject.CreateInstance<NestedReplaceGroup>();
+        group.ReplaceOptions = new[]
+        {
+            new NestedReplaceGroup.NestedReplaceOption { SwapInfo = new[] { new ReplaceGroup.SwapInfo(container, 1), new ReplaceGroup.SwapInfo(container, 0) } },
+            new NestedReplaceGroup.NestedReplaceOption { SwapInfo = new[] { new ReplaceGroup.SwapInfo(container, 0), new ReplaceGroup.SwapInfo(container, 1) } }
+        };
+        var machine = Build("Container", 0, variant: 1);
+
+        Assert.True(group.DoesMatchMachine(machine));
+        Assert.Equal(1, group.GetGroupIndex(machine));
+        Assert.False(group.DoesMatchMachine(Build("ContainerMKII", 4, variant: 0)));
+    }
+
+    [Theory]
+    [InlineData("Big box", "Container", "Big box")]
+    [InlineData(null, "ContainerMKII", "Container MKII")]
+    [InlineData(null, null, "None")]
+    public void SimpleOptionNameFallsBackToTheItemsTitle(string displayName, string item, string shown)
+    {
+        var option = new SimpleReplaceGroup.SimpleReplaceOption { DisplayName = displayName, SwapInfo = new ReplaceGroup.SwapInfo(item == null ? null : Def(item), -1) };
+        Assert.Equal(shown, option.GetDisplayName());
+    }
+}
