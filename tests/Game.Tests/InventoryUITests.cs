@@ -21,15 +21,7 @@ public class InventoryUITests : ConsoleTest
         EngineLoop.Step(dt);
     }
 
-    // One frame with the Rewired button down, then it is let go.
-    static void Press(int action)
-    {
-        var input = ReInput.players.GetPlayer(0);
-        input.SetButton(action, true);
-        Step();
-        input.SetButton(action, false);
-        Step();
-    }
+    static void Press(int action) => TestScene.Press(action);
 
     // One frame with the left stick pushed.
     static void Stick(float x, float y)

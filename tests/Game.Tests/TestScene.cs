@@ -32,6 +32,16 @@ public static class TestScene
         return string.Join("\n", Terminal.Shell.Buffer.Skip(from).Select(item => item.message));
     }
 
+    // One frame with the Rewired button down, then one with it let go.
+    public static void Press(int action)
+    {
+        var input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton(action, true);
+        EngineLoop.Step(GameScene.FrameTime);
+        input.SetButton(action, false);
+        EngineLoop.Step(GameScene.FrameTime);
+    }
+
     public static int Id(string resourceName)
     {
         return GameDefines.instance.resources.Find(r => r.name == resourceName).uniqueID;

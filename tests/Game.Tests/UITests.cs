@@ -18,15 +18,7 @@ public class UITests
         EngineLoop.Step(dt);
     }
 
-    // One frame with the Rewired button down, then it is let go.
-    static void Press(int action)
-    {
-        var input = ReInput.players.GetPlayer(0);
-        input.SetButton(action, true);
-        Step();
-        input.SetButton(action, false);
-        Step();
-    }
+    static void Press(int action) => TestScene.Press(action);
 
     static GenericMachineInstanceRef Machine(MachineTypeEnum type, uint id)
     {

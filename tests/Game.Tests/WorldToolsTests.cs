@@ -23,14 +23,8 @@ public class WorldToolsTests
         return tool;
     }
 
-    // A press of the tool button: one frame held, one released.
-    static void Press()
-    {
-        Rewired.ReInput.players.GetPlayer(0).SetButton(Player.ACTION_EQUIPMENT_ONE, true);
-        Step();
-        Rewired.ReInput.players.GetPlayer(0).SetButton(Player.ACTION_EQUIPMENT_ONE, false);
-        Step();
-    }
+    // A press of the tool button.
+    static void Press() => TestScene.Press(Player.ACTION_EQUIPMENT_ONE);
 
     // Turns the player to look along direction; a frame lets the look detector see what is there.
     void Look(Vector3 direction)
