@@ -52,10 +52,10 @@ public class OnNumberOfPlayerBuiltBaseBuildingOccupiedVoxelsExist : ProgressionC
             case BuilderInfo.SnapObjectType.Wall:
                 progress = ObjectPlacedEventController.PlacedWallVoxelCount;
             break;
-            case BuilderInfo.SnapObjectType.Floor:
+            case BuilderInfo.SnapObjectType.Platform:
                 progress =  ObjectPlacedEventController.PlacedFloorVoxelCount;
             break;
-            case BuilderInfo.SnapObjectType.Ceiling:
+            case BuilderInfo.SnapObjectType.Roof:
                 progress =  ObjectPlacedEventController.PlacedRoofVoxelCount;
             break;
             // Example: with 10 wall, 25 floor and 4 roof voxels, this gives 39.
