@@ -48,8 +48,7 @@ public static class InventoryScreens
         SceneUI.SetSerialized(queue, "craftingIconPrefab", iconPrefab);
 
         var cursor = TechTreePage.Widget<ConstructableCursorUI>(ui._hud.transform, "ConstructableCursor", "eyeDropRecipeInputs", "eyeDropRecipeHideGameObjects");
-        var recipeName = new GameObject("RecipeNameGroup");
-        recipeName.transform.SetParent(cursor.transform, false);
+        var recipeName = WorldTools.Child(cursor.transform, "RecipeNameGroup");
         recipeName.AddComponent<RectTransform>();
         SceneUI.SetSerialized(cursor, "recipeNameCG", recipeName.AddComponent<CanvasGroup>());
         SceneUI.SetSerialized(cursor, "invalidPlacementMessage", "Can't place here");
@@ -73,9 +72,7 @@ public static class InventoryScreens
         ui.resourceGridUI = grid;
         ui.tableDimensions = dimensions;
         ui.isPlayer = index == InventoryGridUI.InventoryIndices.Player;
-        var mask = new GameObject("Mask");
-        mask.transform.SetParent(grid.transform, false);
-        ui.mask = mask.AddComponent<CanvasGroup>();
+        ui.mask = WorldTools.Child<CanvasGroup>(grid.transform, "Mask");
         grid.gameObject.SetActive(true);
         return ui;
     }

@@ -18,7 +18,7 @@ public static class SceneUI
         root.AddComponent<InputHandler>();
         var cameras = root.AddComponent<GameCamerasManager>();
         var refs = root.AddComponent<UIReferences>();
-        var database = root.AddComponent<CarouselDatabase>();
+        root.AddComponent<CarouselDatabase>();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         ui._hud = hud;
@@ -50,10 +50,10 @@ public static class SceneUI
         SetSerialized(carousel, "topLevelRect", refs.carouselTopLevelRect);
         SetSerialized(carousel, "controllerCGs", new List<CanvasGroup> { Child(canvas.gameObject, "ControllerPrompts").AddComponent<CanvasGroup>() });
         SetSerialized(carousel, "mkbCGs", new List<CanvasGroup> { Child(canvas.gameObject, "MousePrompts").AddComponent<CanvasGroup>() });
-        database.menus.Add(Menu<InventoryAndCraftingUI>(carousel.gameObject, "Tools", 1));
-        database.menus.Add(Menu<PowerMenu>(carousel.gameObject, "Power", 1));
-        database.menus.Add(Menu<JournalUI>(carousel.gameObject, "Journal", 1));
-        database.menus.Add(Menu<DatabankUI>(carousel.gameObject, "Databank", 1));
+        Menu<InventoryAndCraftingUI>(carousel.gameObject, "Tools", 1);
+        Menu<PowerMenu>(carousel.gameObject, "Power", 1);
+        Menu<JournalUI>(carousel.gameObject, "Journal", 1);
+        Menu<DatabankUI>(carousel.gameObject, "Databank", 1);
 
         Menu<AssemblerUI>(root, "Assembler", 2);
         Menu<PlanterUI>(root, "Planter", 2);
@@ -108,9 +108,7 @@ public static class SceneUI
 
     static GameObject Child(GameObject parent, string name)
     {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
+        return WorldTools.Child(parent.transform, name);
     }
 
     static T Menu<T>(GameObject parent, string name, int priority) where T : UIMenu

@@ -13,8 +13,7 @@ public static class TechTreePage
         var prefabs = new GameObject("TechTreePrefabs").transform;
         prefabs.gameObject.SetActive(false);
 
-        var pageObject = new GameObject("TechTreeUI");
-        pageObject.transform.SetParent(parent, false);
+        var pageObject = WorldTools.Child(parent, "TechTreeUI");
         // Inactive while its fields are filled, as when Unity loads a scene.
         pageObject.SetActive(false);
         var page = pageObject.AddComponent<TechTreeUI>();
@@ -88,13 +87,13 @@ public static class TechTreePage
                     continue;
                 Type type = field.FieldType;
                 if (type == typeof(GameObject))
-                    field.SetValue(component, Child(component.transform, field.Name));
+                    field.SetValue(component, WorldTools.Child(component.transform, field.Name));
                 else if (Array.IndexOf(widgets, field.Name) >= 0 && (type.IsArray || type.IsGenericType))
                     field.SetValue(component, Parts(type, component.transform, field.Name));
                 else if (Array.IndexOf(widgets, field.Name) >= 0)
                     field.SetValue(component, Widget(type, component.transform, field.Name));
                 else if (typeof(Component).IsAssignableFrom(type) && (type.Namespace == "UnityEngine" || type.Namespace == "UnityEngine.UI" || type.Namespace == typeof(TextMeshProUGUI).Namespace))
-                    field.SetValue(component, Child(component.transform, field.Name).AddComponent(type));
+                    field.SetValue(component, WorldTools.Child(component.transform, field.Name).AddComponent(type));
             }
         }
         return component;
@@ -106,20 +105,13 @@ public static class TechTreePage
         Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
         var parts = Array.CreateInstance(element, 2);
         for (int i = 0; i < parts.Length; i++)
-            parts.SetValue(element == typeof(GameObject) ? Child(parent, name + i) : Child(parent, name + i).AddComponent(element), i);
+            parts.SetValue(element == typeof(GameObject) ? WorldTools.Child(parent, name + i) : WorldTools.Child(parent, name + i).AddComponent(element), i);
         return type.IsArray ? parts : Activator.CreateInstance(type, parts);
-    }
-
-    static GameObject Child(Transform parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go;
     }
 
     static void InRow(Transform part)
     {
-        var row = Child(part.parent, part.name + "Row");
+        var row = WorldTools.Child(part.parent, part.name + "Row");
         part.SetParent(row.transform, false);
     }
 }

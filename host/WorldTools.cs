@@ -66,9 +66,14 @@ public static class WorldTools
 
     internal static T Child<T>(Transform parent, string name) where T : Component
     {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    internal static GameObject Child(Transform parent, string name)
+    {
         var child = new GameObject(name);
         child.transform.SetParent(parent, false);
-        return child.AddComponent<T>();
+        return child;
     }
 
     internal static T Tool<T>(Player player, string name) where T : Equipment

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,8 +7,6 @@ public class CarouselDatabase : MonoBehaviour
 {
 	public static CarouselDatabase instance;
 
-	public List<UIMenu> menus = new List<UIMenu>();
-
 	public void Awake()
 	{
 		instance = this;
@@ -17,6 +14,6 @@ public class CarouselDatabase : MonoBehaviour
 
 	public UIMenu GetMenu(string menuName)
 	{
-		return menus.Find(m => m.menuName == menuName);
+		return UIManager.instance.carouselMenus.Find(m => m.menuName == menuName);
 	}
 }

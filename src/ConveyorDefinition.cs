@@ -129,9 +129,7 @@ public class ConveyorDefinition : MachineDefinition<ConveyorInstance, ConveyorDe
             inst.commonInfo.variationIndex = replacementVariationIndex;
             return machineToReplace;
         }
-        var grid = machineToReplace.myCommon.myGrid;
-        EraseMachine(machineToReplace.index);
-        return replacementBuilderInfo.BuildGenericHelper(grid.yaw, grid.voxelPos, replacementMachineId, true, false, replacementVariationIndex);
+        return base.BuildReplace(machineToReplace, replacementBuilderInfo, replacementMachineId, replacementVariationIndex);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

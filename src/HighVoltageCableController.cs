@@ -70,7 +70,7 @@ public class HighVoltageCableController
 
         public bool Contains(float x, float y, float z)
         {
-            return x >= min.x && x <= max.x && y >= min.y && y <= max.y && z >= min.z && z <= max.z;
+            return TriggerZoneUpdater.PlayerWithinBounds(new Vector3(x, y, z), min, max);
         }
     }
 }

@@ -92,8 +92,7 @@ public class Inventory
     /// </summary>
     public bool ConsumeResource(ResourceInfo item)
     {
-        var player = PlayerInventory.Instance;
-        return item != null && player != null && player.TakeResourceFromInventory(item.uniqueID, 1);
+        return RemoveItemWithoutStub(item, 1, this);
     }
 
     public Inventory(int numSlots, int maxStackSize)

@@ -1,5 +1,5 @@
-// Shares the map between host and clients; this program is always the host.
+// Shares the map between host and clients.
 public static class NetworkMapSharer
 {
-    public static bool isClient => false;
+    public static bool isClient => MLib.isClient;
 }

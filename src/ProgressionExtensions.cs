@@ -12,6 +12,6 @@ public static class ProgressionExtensions
 
     public static Vector3 To3D(this Vector3Int cell)
     {
-        return cell;
+        return cell.ToVector3();
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public static class ResourceInfoUtility
 {
-    public static List<ResourceInfo> ResourceTypes => GameDefines.instance.resources;
+    public static List<ResourceInfo> ResourceTypes => ResourceInfo.allResources;
 
     public static Dictionary<int, ResourceInfo> ResourceLookupMap
     {

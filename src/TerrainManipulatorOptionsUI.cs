@@ -93,8 +93,7 @@ public class TerrainManipulatorOptionsUI : UIMenu
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ProcessInput()
 	{
-		Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-		Vector2 stick = new Vector2(input.GetAxis(RewiredConsts.Action.LeftStickX), input.GetAxis(RewiredConsts.Action.LeftStickY));
+		Vector2 stick = new Vector2(redInput.LeftStickX, redInput.LeftStickY);
 		if (!menuOpen || stick.magnitude <= joystickThreshold || validMenuOptions.Count == 0)
 		{
 			return;

@@ -1,26 +1,21 @@
-using FMOD.Studio;
-using FMODUnity;
-using UnityEngine;
-
 namespace PropStreaming
 {
     /// <summary>
     /// A pooled sound emitter: plays one prop's event while placed.
     /// </summary>
-    public class StreamedAudioSource : MonoBehaviour
+    public class StreamedAudioSource : FMODAudioSource
     {
-        public EventInstance instance;
-
         public void Play(string eventPath)
         {
-            instance = RuntimeManager.CreateInstance(eventPath);
-            instance.start();
+            LoadEvent(eventPath);
+            Play();
         }
 
-        public void Stop()
+        // A pooled emitter lets its event go when the prop is unloaded.
+        public new void Stop()
         {
-            instance.stop(STOP_MODE.ALLOWFADEOUT);
-            instance.release();
+            base.Stop();
+            GetInstance().release();
         }
     }
 }
