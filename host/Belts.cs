@@ -19,8 +19,7 @@ public static class Belts
         prefab.gameObject.SetActive(false);
         ConveyorBuilder.prefabReference = prefab;
 
-        if (PBuilderManager.instance == null)
-            new GameObject("PBuilderManager").AddComponent<PBuilderManager>();
+        new GameObject("PBuilderManager").AddComponent<PBuilderManager>();
         var builder = new ConveyorBuilder();
         PBuilderManager.instance.ConveyorBuilder = builder;
         return builder;

@@ -1,17 +1,11 @@
-using System;
-
-// Achievement progress: game events are passed on to whoever tracks achievements.
+// Achievement progress: the store stand-in tracks no achievements, so game events end here.
 public static class Achievements
 {
-    public static event Action<object> onEvent;
-
     public static void TriggerAchievementEvent(ItemUpgradedEvent e)
     {
-        onEvent?.Invoke(e);
     }
 
     public static void TriggerAchievementEvent(ItemConsumedEvent e)
     {
-        onEvent?.Invoke(e);
     }
 }

@@ -29,13 +29,7 @@ public class BaseResourceGridUI : MonoBehaviour
     [NonSerialized]
     public RectTransform selectorParent;
 
-    int _curSelectedSlotIndex = -1;
-
-    public int curSelectedSlotIndex
-    {
-        get => _curSelectedSlotIndex;
-        set => _curSelectedSlotIndex = value;
-    }
+    public int curSelectedSlotIndex { get; set; } = -1;
 
     public int slotCount => resourceSlots.Count;
 

@@ -3,17 +3,7 @@
 /// </summary>
 public class BuildState
 {
-    static BuildState _instance;
-
-    public static BuildState Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new BuildState();
-            return _instance;
-        }
-    }
+    public static BuildState Instance { get; } = new BuildState();
 
     // 0 when the game data has no source-control version.
     public int changelistNumber

@@ -80,20 +80,21 @@ public class CarouselUI : MonoBehaviour
 
 	public void RevealAll()
 	{
-		_isOpen = true;
-		foreach (var cg in controllerCGs)
-			cg.SetCGActive(true);
-		foreach (var cg in mkbCGs)
-			cg.SetCGActive(true);
+		SetAllGroups(true);
 	}
 
 	public void HideAll()
 	{
-		_isOpen = false;
+		SetAllGroups(false);
+	}
+
+	void SetAllGroups(bool open)
+	{
+		_isOpen = open;
 		foreach (var cg in controllerCGs)
-			cg.SetCGActive(false);
+			cg.SetCGActive(open);
 		foreach (var cg in mkbCGs)
-			cg.SetCGActive(false);
+			cg.SetCGActive(open);
 	}
 
 	public void Hide()

@@ -9,17 +9,7 @@ public class ControllerSettingsManager
         public EquipmentControlMode equipmentControlMode;
     }
 
-    static ControllerSettingsManager _instance;
-
-    public static ControllerSettingsManager Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new ControllerSettingsManager();
-            return _instance;
-        }
-    }
+    public static ControllerSettingsManager Instance { get; } = new ControllerSettingsManager();
 
     public Settings settings = new Settings();
 }

@@ -11,11 +11,6 @@ public static class CoreResources
 
     static int IdOf(string name)
     {
-        foreach (var res in ResourceInfo.allResources)
-        {
-            if (res != null && res.name == name)
-                return res.uniqueID;
-        }
-        return -1;
+        return ResourceInfo.Find(name)?.uniqueID ?? -1;
     }
 }

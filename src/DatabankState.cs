@@ -5,17 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public class DatabankState
 {
-    static DatabankState _instance;
-
-    public static DatabankState Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new DatabankState();
-            return _instance;
-        }
-    }
+    public static DatabankState Instance { get; } = new DatabankState();
 
     public List<NarrativeEntryData> allNarrativeEntryData => GameDefines.instance.narrativeEntries;
 }

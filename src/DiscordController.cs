@@ -6,17 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DiscordController
 {
-    static DiscordController _instance;
-
-    public static DiscordController Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new DiscordController();
-            return _instance;
-        }
-    }
+    public static DiscordController Instance { get; } = new DiscordController();
 
     public List<string> pendingInvites = new List<string>();
 

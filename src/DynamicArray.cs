@@ -5,9 +5,6 @@ public static class DynamicArray<T>
     /// </summary>
     public static void Resize(ref T[] array, int length)
     {
-        if (array == null)
-            array = new T[length];
-        else
-            System.Array.Resize(ref array, length);
+        System.Array.Resize(ref array, length);
     }
 }

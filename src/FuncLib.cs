@@ -38,7 +38,7 @@ public static class FuncLib
 
     public static Vector3Int FloorToInt(this Vector3 v)
     {
-        return new Vector3Int(Mathf.FloorToInt(v.x), Mathf.FloorToInt(v.y), Mathf.FloorToInt(v.z));
+        return Vector3Int.FloorToInt(v);
     }
 
     public static Vector3Int FloorToInt(this Vector3Int v)
@@ -48,7 +48,7 @@ public static class FuncLib
 
     public static Vector3Int RoundToInt(this Vector3 v)
     {
-        return new Vector3Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y), Mathf.RoundToInt(v.z));
+        return Vector3Int.RoundToInt(v);
     }
 
     public static Vector3Int ToVector3Int(this Vector3 v)

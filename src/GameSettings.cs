@@ -26,17 +26,7 @@ public class GameSettings
         }
     }
 
-    static GameSettings _instance;
-
-    public static GameSettings Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = new GameSettings();
-            return _instance;
-        }
-    }
+    public static GameSettings Instance { get; } = new GameSettings();
 
     public SceneLoader sceneManager = new SceneLoader();
 

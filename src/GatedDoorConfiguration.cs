@@ -1,6 +1,5 @@
 public class GatedDoorConfiguration : UniqueIdScriptableObject
 {
-    public int id => uniqueID;
 
     // What the gate takes to open: resourcesNeeded[i] in the amount amountsNeeded[i].
     public System.Collections.Generic.List<ResourceInfo> resourcesNeeded = new System.Collections.Generic.List<ResourceInfo>();

@@ -1,4 +1,4 @@
 public interface ITypedMachineList<T>
 {
-    ref T GetInstance(int index);
+    ref T GetIndex(int index);
 }

@@ -72,12 +72,6 @@ public class Inventory
         return true;
     }
 
-    public bool AddItemWithoutStub(ResourceInfo item, int amount, object source)
-    {
-        var player = PlayerInventory.Instance;
-        return item != null && player != null && player.AddResourceToInventory(item.uniqueID, amount);
-    }
-
     /// <summary>
     /// Takes amount of item from the player; false, taking nothing, when they have fewer.
     /// </summary>
@@ -131,25 +125,23 @@ public class Inventory
     // A chest's slot limit leaves the slots past it unused.
     int usableSlots => hasSetLimit ? Math.Min(storageLimit, myStacks.Length) : myStacks.Length;
 
-    int SpaceFor(int resId, int limit = int.MaxValue)
+    int SpaceFor(int resId)
     {
-        int max = Math.Min(maxStackSize, limit);
         int space = 0;
         for (int i = 0; i < usableSlots; i++)
         {
             var stack = myStacks[i];
             if (stack.count == 0)
-                space += max;
+                space += maxStackSize;
             else if (stack.resId == resId)
-                space += Math.Max(0, max - stack.count);
+                space += Math.Max(0, maxStackSize - stack.count);
         }
         return space;
     }
 
     public bool HasSpaceFor(int resId, bool allowPartial, int count)
     {
-        int space = SpaceFor(resId);
-        return allowPartial ? space > 0 : space >= count;
+        return CanTryAdd(resId, allowPartial, count, out _);
     }
 
     public bool CanTryAdd(int resId, bool allowPartial, int count, out int remainder)

@@ -29,8 +29,6 @@ public class InventoryUI : MonoBehaviour
     public MachineTypeEnum machineType;
     [NonSerialized]
     public bool isOpen;
-    [NonSerialized]
-    public State state;
 
     float scrollPosition;
     int invIndexForMachine;
@@ -107,7 +105,8 @@ public class InventoryUI : MonoBehaviour
     public void Refresh(bool hardRefresh = false)
     {
         var slots = resourceGridUI.resourceSlots;
-        while (slots.Count < inventory.NumSlots)
+        int numSlots = inventory.NumSlots;
+        while (slots.Count < numSlots)
         {
             var slot = Instantiate(resourceGridUI.slotPrefab, resourceGridUI.transform);
             int index = slots.Count;
@@ -161,7 +160,6 @@ public class InventoryUI : MonoBehaviour
 
     public void ApplyState(State state)
     {
-        this.state = state;
         isOpen = state == State.selected;
     }
 
@@ -170,8 +168,9 @@ public class InventoryUI : MonoBehaviour
     /// </summary>
     public void SetMaxSelectable(bool showSelectableCount)
     {
+        int activeSlots = GetNumActiveSlots();
         for (int i = 0; i < resourceGridUI.slotCount; i++)
-            resourceGridUI.resourceSlots[i].availableBackground.alpha = showSelectableCount && i < GetNumActiveSlots() ? 1f : 0f;
+            resourceGridUI.resourceSlots[i].availableBackground.alpha = showSelectableCount && i < activeSlots ? 1f : 0f;
     }
 
     public bool IsMouseOverAnySlot()

@@ -8,7 +8,6 @@ public class KeyItemData : UniqueIdScriptableObject
     public int length;
     public List<string> keyItemScenes = new List<string>();
 
-    public int id => uniqueID;
 
     /// <summary>
     /// The current value read as a number and tested for non-zero; a plain key item holds none.

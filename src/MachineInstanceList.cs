@@ -1719,11 +1719,6 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         return false;
     }
 
-    public ref T GetInstance(int index)
-    {
-        return ref myArray[index];
-    }
-
     [MethodImpl(MethodImplOptions.NoInlining)]
     public MachineInstanceRef<T> Add(ref T newObj)
     {

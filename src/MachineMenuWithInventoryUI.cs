@@ -32,7 +32,7 @@ public abstract class MachineMenuWithInventoryUI<T> : MachineMenuUI<T> where T :
     /// </summary>
     public override void Open(in MachineInstanceRef<T> machineRef)
     {
-        machine = ((ITypedMachineList<T>)machineRef.genericRef.list).GetInstance(machineRef.genericRef.index);
+        machine = ((ITypedMachineList<T>)machineRef.genericRef.list).GetIndex(machineRef.genericRef.index);
         curState = State.Default;
         foreach (var ui in GetComponentsInChildren<InventoryUI>(true))
             ui.Set(machine, null);

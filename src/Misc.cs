@@ -4,27 +4,14 @@ using UnityEngine;
 // Shared object pools of the terrain manipulator's effects.
 public static class Misc
 {
-    // Molten-rock effects, made from a prefab as needed.
+    // Molten-rock effects, made from a prefab.
     public class EffectPool
     {
-        public List<RFX1_ParticleGravityPoint> free = new List<RFX1_ParticleGravityPoint>();
-
-        // A pooled effect (or a new one from prefab) under parent, emitting at emitterPosition
-        // towards destinationPosition, and playing.
+        // A new effect from prefab under parent, emitting at emitterPosition towards
+        // destinationPosition, and playing.
         public RFX1_ParticleGravityPoint TakeWithParams(RFX1_ParticleGravityPoint prefab, Transform parent, Vector3 emitterPosition, Vector3 destinationPosition, ParticleSystem source, Transform target)
         {
-            RFX1_ParticleGravityPoint effect;
-
-            if (free.Count > 0)
-            {
-                effect = free[free.Count - 1];
-                free.RemoveAt(free.Count - 1);
-                effect.transform.SetParent(parent, false);
-            }
-            else
-            {
-                effect = Object.Instantiate(prefab, parent);
-            }
+            var effect = Object.Instantiate(prefab, parent);
 
             if (effect.emitterPoint != null)
                 effect.emitterPoint.localPosition = emitterPosition;

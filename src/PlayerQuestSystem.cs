@@ -309,7 +309,7 @@ public class PlayerQuestSystem : MonoBehaviour
 
         hasMinedOreWithPickaxe = false;
         // Quest Menus
-        hasOpenedMenu = new bool[System.Enum.GetValues(typeof(QuestStatusAction.QuestMenus)).Length];
+        ResetOpenMenus();
 
         questStartTimestamps = new Dictionary<int, int>();
         questFinishTimestamps = new Dictionary<int, int>();

@@ -2,5 +2,4 @@ public class ProdTerminalConfig : UniqueIdScriptableObject
 {
     public TechTreeState.ResearchTier tier;
 
-    public int id => uniqueID;
 }

@@ -49,7 +49,6 @@ public class ResourceInfo : Resource
         uniqueID = id;
     }
 
-    public int id => uniqueID;
     // The id inserters hold and filter on.
     public int uniqueIDHash => uniqueID;
     public Sprite Icon => icon;
@@ -64,18 +63,7 @@ public class ResourceInfo : Resource
     /// <summary>
     /// The ingredients of the first recipe that makes this item, or null when none does.
     /// </summary>
-    public List<SchematicsRecipeData.Ingredient> needs
-    {
-        get
-        {
-            foreach (var recipe in GameDefines.instance.schematicsRecipeEntries)
-            {
-                if (recipe.output == this)
-                    return recipe.ingredients;
-            }
-            return null;
-        }
-    }
+    public List<SchematicsRecipeData.Ingredient> needs => SchematicsRecipeData.FirstMaking(this)?.ingredients;
 
     /// <summary>
     /// The first recipe of that crafting method that makes this item, or null.
@@ -88,11 +76,6 @@ public class ResourceInfo : Resource
                 return recipe;
         }
         return null;
-    }
-
-    public int GetId()
-    {
-        return uniqueID;
     }
 
     public Sprite GetSprite()
@@ -182,6 +165,19 @@ public class ResourceInfo : Resource
             }
             return miners;
         }
+    }
+
+    /// <summary>
+    /// The resource with this asset name, or null.
+    /// </summary>
+    public static ResourceInfo Find(string name)
+    {
+        foreach (var res in allResources)
+        {
+            if (res != null && res.name == name)
+                return res;
+        }
+        return null;
     }
 
     public static bool TryGet(int id, out ResourceInfo info)

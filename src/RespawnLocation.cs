@@ -33,12 +33,7 @@ public class RespawnLocation : MonoBehaviour
 
     static int IdOf(string name)
     {
-        foreach (var res in ResourceInfo.allResources)
-        {
-            if (res != null && res.name == name)
-                return res.uniqueID;
-        }
-        return -2;
+        return ResourceInfo.Find(name)?.uniqueID ?? -2;
     }
 
     public void OnEnable()

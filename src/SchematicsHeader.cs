@@ -1,4 +1,3 @@
 public class SchematicsHeader : UniqueIdScriptableObject
 {
-    public int id => uniqueID;
 }

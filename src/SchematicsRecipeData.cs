@@ -27,7 +27,6 @@ public class SchematicsRecipeData : UniqueIdScriptableObject
     // Null when the recipe needs no tech.
     public Unlock requiredUnlock;
 
-    public int id => uniqueID;
 
     // The kind of machine that makes it.
     public CraftingMethod factoryType => craftType;
@@ -52,19 +51,27 @@ public class SchematicsRecipeData : UniqueIdScriptableObject
         return output;
     }
 
+    /// <summary>
+    /// The first recipe whose output is item, or null when none makes it.
+    /// </summary>
+    public static SchematicsRecipeData FirstMaking(ResourceInfo item)
+    {
+        foreach (var recipe in GameDefines.instance.schematicsRecipeEntries)
+        {
+            if (recipe.output == item)
+                return recipe;
+        }
+        return null;
+    }
+
     public List<ProcessedInput> GetProcessedInputs()
     {
         var inputs = new List<ProcessedInput>();
         foreach (var ingredient in ingredients)
         {
-            foreach (var recipe in GameDefines.instance.schematicsRecipeEntries)
-            {
-                if (recipe.output == ingredient.item)
-                {
-                    inputs.Add(new ProcessedInput { recipe = recipe, quantity = ingredient.quantity });
-                    break;
-                }
-            }
+            var recipe = FirstMaking(ingredient.item);
+            if (recipe != null)
+                inputs.Add(new ProcessedInput { recipe = recipe, quantity = ingredient.quantity });
         }
         return inputs;
     }

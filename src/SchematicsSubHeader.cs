@@ -1,4 +1,3 @@
 public class SchematicsSubHeader : UniqueIdScriptableObject
 {
-    public int id => uniqueID;
 }

@@ -29,16 +29,11 @@ public class TechTreeState
     /// </summary>
     public class TechTreeData
     {
-        public List<ResourceInfo> resources => GameDefines.instance.resources;
+        public List<ResourceInfo> resources => ResourceInfo.allResources;
 
         public Resource FindResource(int id)
         {
-            foreach (var res in resources)
-            {
-                if (res != null && res.uniqueID == id)
-                    return res;
-            }
-            return null;
+            return ResourceInfo.Get(id);
         }
 
         /// <summary>
@@ -54,12 +49,7 @@ public class TechTreeState
 
         public Resource FindResourceByName(string name)
         {
-            foreach (var res in resources)
-            {
-                if (res != null && res.name == name)
-                    return res;
-            }
-            return null;
+            return ResourceInfo.Find(name);
         }
 
         /// <summary>

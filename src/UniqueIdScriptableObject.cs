@@ -10,6 +10,7 @@ public class UniqueIdScriptableObject : ScriptableObject
 
     // Some callers spell the id uniqueId; it is the same value.
     public int uniqueId => uniqueID;
+    public int id => uniqueID;
 
     public int GetId()
     {

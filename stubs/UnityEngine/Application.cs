@@ -37,14 +37,15 @@ namespace UnityEngine
         static void Write(string kind, object message, Object context)
         {
             string text = message == null ? "Null" : message.ToString();
+            string line = kind == null ? text : kind + ": " + text;
             lock (s_Lock)
             {
-                Console.Error.WriteLine(kind == null ? text : kind + ": " + text);
+                Console.Error.WriteLine(line);
                 try
                 {
                     string folder = Path.Combine(Application.persistentDataPath, "Logs");
                     Directory.CreateDirectory(folder);
-                    File.AppendAllText(Path.Combine(folder, "Player.log"), (kind == null ? "" : kind + ": ") + text + Environment.NewLine);
+                    File.AppendAllText(Path.Combine(folder, "Player.log"), line + Environment.NewLine);
                 }
                 catch (IOException) { }
                 catch (UnauthorizedAccessException) { }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
 
         internal List<Delegate> Listeners { get { return m_Listeners ?? (m_Listeners = new List<Delegate>()); } }
-        public void RemoveAllListeners() { Listeners.Clear(); }
     }
 
     [Serializable]

@@ -32,7 +32,7 @@ namespace UnityEngine
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
             if (!File.Exists(file)) return null;
             var reader = new Reader(JObject.Parse(File.ReadAllText(file)));
-            var asset = reader.Read(reader.m_Root, systemTypeInstance, false) as Object;
+            var asset = reader.Read(reader.m_Root, systemTypeInstance) as Object;
             if (asset == null) return null;
             if (reader.m_Root["name"] == null) asset.name = Path.GetFileName(path);
             s_Loaded[path] = asset;
@@ -99,7 +99,7 @@ namespace UnityEngine
                     if (o is ScriptableObject so) EngineLoop.Register(so);
             }
 
-            internal object Read(JToken token, Type type, bool byRef)
+            internal object Read(JToken token, Type type)
             {
                 if (token == null || token.Type == JTokenType.Null) return null;
                 if (token is JObject obj)
@@ -112,7 +112,7 @@ namespace UnityEngine
                 if (e != null)
                 {
                     var items = new List<object>();
-                    foreach (JToken item in (JArray)token) items.Add(Read(item, e, byRef));
+                    foreach (JToken item in (JArray)token) items.Add(Read(item, e));
                     IList list = type.IsArray ? Array.CreateInstance(e, items.Count) : (IList)Activator.CreateInstance(type);
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -138,7 +138,7 @@ namespace UnityEngine
                     if (value == null)
                         foreach (FormerlySerializedAsAttribute old in f.GetCustomAttributes<FormerlySerializedAsAttribute>())
                             value = value ?? obj[old.oldName];
-                    if (value != null) f.SetValue(target, Read(value, f.FieldType, UnitySerializer.IsByRef(f)));
+                    if (value != null) f.SetValue(target, Read(value, f.FieldType));
                 }
                 // Engine value types with properties over hidden fields (e.g. integer vectors).
                 if (UnitySerializer.IsUnityValue(type))
@@ -155,7 +155,7 @@ namespace UnityEngine
             object Resolve(string id, Type type)
             {
                 if (m_Made.TryGetValue(id, out object made)) return made;
-                if (m_Ids.TryGetValue(id, out JObject obj)) return Read(obj, type, true);
+                if (m_Ids.TryGetValue(id, out JObject obj)) return Read(obj, type);
                 int hash = id.IndexOf('#');
                 if (hash > 0 && Load(id.Substring(0, hash), typeof(Object)) != null
                     && s_FileIds[id.Substring(0, hash)].TryGetValue(id.Substring(hash + 1), out object other))

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 // G1-G5: the inventory page in the carousel's inventory tab, the chest screen, the slot widgets,
 // the build cursor label and cost rows, core cards, the crafting queue HUD, the craft reminder and
@@ -16,13 +17,6 @@ public class InventoryUITests : ConsoleTest
     InventoryGridUI pageGrid => page.inventoryUI.resourceGridUI;
     InventoryNavigator chest => Object.FindObjectOfType<InventoryNavigator>();
 
-    static void Step(float dt = GameScene.FrameTime)
-    {
-        EngineLoop.Step(dt);
-    }
-
-    static void Press(int action) => TestScene.Press(action);
-
     // One frame with the left stick pushed.
     static void Stick(float x, float y)
     {
@@ -32,13 +26,6 @@ public class InventoryUITests : ConsoleTest
         Step();
         input.SetAxis(RewiredConsts.Action.LeftStickX, 0f);
         input.SetAxis(RewiredConsts.Action.LeftStickY, 0f);
-    }
-
-    static void Tab()
-    {
-        Input.SetKey(KeyCode.Tab, true);
-        Step();
-        Input.SetKey(KeyCode.Tab, false);
     }
 
     static T Part<T>(Component owner, string name) where T : Component
@@ -59,8 +46,7 @@ public class InventoryUITests : ConsoleTest
 
     GenericMachineInstanceRef OpenChest()
     {
-        var def = (StorageChestDefinition)GameDefines.instance.buildableResources.First(b => b.name == "Container");
-        var chestRef = def.BuildGenericHelper(0, Vector3Int.zero, GenericMachinePlopper.GetNextIDForInstance());
+        var chestRef = Build(Def<StorageChestDefinition>("Container"), 0);
         chest.Open(new MachineInstanceRef<ChestInstance> { genericRef = chestRef });
         Step();
         return chestRef;
@@ -190,7 +176,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(0, Count("IronOre"));
         Assert.Equal("", CountText(chest.playerInventoryUI.resourceGridUI, 0));
 
-        Tab();
+        PressKey(KeyCode.Tab);
         Assert.True(chest.otherInventoryUI.GetComponent<CarouselUI>().IsOpen());
         chest.otherInventoryUI.resourceGridUI.container.SelectItem(0);
         Press(RewiredConsts.Action.Throw1);
@@ -205,9 +191,7 @@ public class InventoryUITests : ConsoleTest
         // A right click on the pointed-at chest slot puts one down.
         chest.otherInventoryUI.resourceGridUI.GetSlot(1).OnPointerEnter(null);
         GameState.grabbedResource = new ResourceStack(TestScene.Id("CopperOre"), 3);
-        Input.SetKey(KeyCode.Mouse1, true);
-        Step();
-        Input.SetKey(KeyCode.Mouse1, false);
+        PressKey(KeyCode.Mouse1);
         Assert.Equal(1, ChestCount(chestRef, "CopperOre"));
         Assert.Equal(2, GameState.grabbedResource.count);
         GameState.grabbedResource = ResourceStack.NULL;
@@ -217,7 +201,7 @@ public class InventoryUITests : ConsoleTest
         // One back out of the chest and into the player's inventory.
         Press(RewiredConsts.Action.Throw1);
         Assert.Equal(4, ChestCount(chestRef, "IronOre"));
-        Tab();
+        PressKey(KeyCode.Tab);
         chest.playerInventoryUI.resourceGridUI.container.SelectItem(0);
         Press(RewiredConsts.Action.Throw);
         Assert.Equal(1, Count("IronOre"));
@@ -263,7 +247,7 @@ public class InventoryUITests : ConsoleTest
         var chestRef = OpenChest();
         var inventory = chestRef.GetInventory();
         var grid = chest.otherInventoryUI.resourceGridUI;
-        Tab();
+        PressKey(KeyCode.Tab);
 
         chest.StorageLimitSetCommand();
         Input.mouseScrollDelta = new Vector2(0f, 3f);

@@ -4,6 +4,7 @@ using System.Linq;
 using MachineMatrices;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 using SmelterPower = MachineInstanceList<SmelterInstance, SmelterDefinition>.PowerGroup.PowerManager;
 
@@ -14,19 +15,9 @@ public class MachineTests
 {
     readonly GameScene scene = TestScene.Load();
 
-    static T Def<T>(string name) where T : BuilderInfo
-    {
-        return (T)GameDefines.instance.buildableResources.First(b => b.name == name);
-    }
-
     static StorageChestDefinition Chest => Def<StorageChestDefinition>("Container");
 
     static SmelterDefinition Smelter => Def<SmelterDefinition>("Smelter");
-
-    static GenericMachineInstanceRef Build(BuilderInfo info, int x, int yaw = 0)
-    {
-        return info.BuildGenericHelper(yaw, new Vector3Int(x, 0, 0), GenericMachinePlopper.GetNextIDForInstance());
-    }
 
     // D1
     [Fact]

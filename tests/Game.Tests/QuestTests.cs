@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // C1-C5: the quest line of src/Resources run by the scene's quest system through the console and the
 // frame loop; the condition rules (logic, belts, counts, build events, trigger boxes), trigger zones,
@@ -23,12 +24,7 @@ public class QuestTests
             EngineLoop.Step(dt);
     }
 
-    static BuilderInfo Smelter => GameDefines.instance.buildableResources.First(b => b.name == "Smelter");
-
-    static GenericMachineInstanceRef Build(BuilderInfo info, int x, int variant = -1)
-    {
-        return info.BuildGenericHelper(0, new Vector3Int(x, 0, 0), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
-    }
+    static BuilderInfo Smelter => Def<BuilderInfo>("Smelter");
 
     // C1
     [Fact]
@@ -244,7 +240,7 @@ public class QuestTests
         zoneObject.AddComponent<PlayerTriggerZone>().zoneTag = "SmelterBay";
         Step();
 
-        Build(Smelter, x, 0);
+        Build(Smelter, x, variant: 0);
         Assert.Equal(inside, Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
         Step();
         Assert.False(Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));

@@ -3,6 +3,7 @@ using FMODUnity;
 using Techtonica.UI;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // J1 cycle options, J2 hover state and summary, J3 box replace, J4 cancel, J5 group matching and
 // display names; J11 the replace cursor and its option tiles.
@@ -20,8 +21,6 @@ public class ReplaceToolTests
     static Rewired.Player Buttons => Rewired.ReInput.players.GetPlayer(0);
 
     static ReplaceModeCursorUI Display => ReplaceModeCursorUI.Instance;
-
-    static void Step() => EngineLoop.Step(GameScene.FrameTime);
 
     // The replace tool in hand, looking at machine (the look detector's target), one frame on.
     ReplaceTool HoldLookingAt(GenericMachineInstanceRef machine)

@@ -32,19 +32,43 @@ public static class TestScene
         return string.Join("\n", Terminal.Shell.Buffer.Skip(from).Select(item => item.message));
     }
 
+    public static void Step(float dt = GameScene.FrameTime)
+    {
+        EngineLoop.Step(dt);
+    }
+
     // One frame with the Rewired button down, then one with it let go.
     public static void Press(int action)
     {
         var input = Rewired.ReInput.players.GetPlayer(0);
         input.SetButton(action, true);
-        EngineLoop.Step(GameScene.FrameTime);
+        Step();
         input.SetButton(action, false);
-        EngineLoop.Step(GameScene.FrameTime);
+        Step();
+    }
+
+    // One frame with the key down; it is let go after the frame.
+    public static void PressKey(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Step();
+        Input.SetKey(key, false);
     }
 
     public static int Id(string resourceName)
     {
         return GameDefines.instance.resources.Find(r => r.name == resourceName).uniqueID;
+    }
+
+    public static T Def<T>(string name) where T : BuilderInfo
+    {
+        return (T)GameDefines.instance.buildableResources.First(b => b.name == name);
+    }
+
+    // Builds the machine at (x, 0, 0) through its definition's build call.
+    public static GenericMachineInstanceRef Build(BuilderInfo info, int x, int yaw = 0, int variant = -1)
+    {
+        return info.BuildGenericHelper(yaw, new Vector3Int(x, 0, 0), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
     }
 }
 

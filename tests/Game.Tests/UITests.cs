@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
+using static TestScene;
 
 // I1-I5: the UI framework in the program's scene: the UIManager's menu stack, pause, machine
 // menus, the carousel, the compass, the quit popup, credits, the code window, player audio and
@@ -12,13 +13,6 @@ public class UITests
 {
     readonly GameScene scene = TestScene.Load();
     readonly UIManager ui = UIManager.instance;
-
-    static void Step(float dt = GameScene.FrameTime)
-    {
-        EngineLoop.Step(dt);
-    }
-
-    static void Press(int action) => TestScene.Press(action);
 
     static GenericMachineInstanceRef Machine(MachineTypeEnum type, uint id)
     {
@@ -291,9 +285,7 @@ public class UITests
         scene.player.cheats.IsCheatConsoleOpen = false;
         ui.pauseMenu.SetState(true);
 
-        Input.SetKey(RTInput.CHAT_OPEN, true);
-        Step();
-        Input.SetKey(RTInput.CHAT_OPEN, false);
+        PressKey(RTInput.CHAT_OPEN);
         Assert.False(ui.pauseMenuOpen);
         Assert.Equal(1f, inputGroup.alpha);
         Assert.Equal(0f, buttonGroup.alpha);

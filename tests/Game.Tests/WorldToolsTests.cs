@@ -4,6 +4,7 @@ using FMODUnity;
 using PropStreaming;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // K1 prop streaming; K2 scanner; K3 shovel, stilts, sonar map, resource radar, ore deposit ping;
 // K4 deferred collider component installer.
@@ -12,8 +13,6 @@ public class WorldToolsTests
     readonly GameScene scene = TestScene.Load();
 
     Player player => scene.player;
-
-    static void Step(float dt = GameScene.FrameTime) => EngineLoop.Step(dt);
 
     // Holds the tool in hand, as the equipment does when the player picks it.
     T Equip<T>() where T : Equipment

@@ -20,7 +20,6 @@ namespace UnityEngine
             m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
         }
 
-        public static Matrix4x4 zero => new Matrix4x4();
         public static Matrix4x4 identity => new Matrix4x4(new Vector4(1f, 0f, 0f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 1f, 0f), new Vector4(0f, 0f, 0f, 1f));
 
         public float this[int row, int column]
@@ -74,81 +73,6 @@ namespace UnityEngine
 
         // The rotation part, with any scale divided out of the axes.
         public Quaternion rotation => Quaternion.LookRotation(GetColumn(2), GetColumn(1));
-
-        // General inverse by cofactors; a singular matrix gives the zero matrix.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                float[] m = ToArray();
-                Matrix4x4 res = new Matrix4x4();
-                float det = 0f;
-                for (int c = 0; c < 4; c++)
-                    det += m[c * 4] * Cof(m, 0, c);
-                if (det == 0f)
-                    return zero;
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        res[c, r] = Cof(m, r, c) / det;
-                return res;
-            }
-        }
-
-        private float[] ToArray()
-        {
-            float[] a = new float[16];
-            for (int i = 0; i < 16; i++)
-                a[i] = this[i];
-            return a;
-        }
-
-        // Cofactor of entry (row, col) of the column-major array m.
-        private static float Cof(float[] m, int row, int col)
-        {
-            float[] s = new float[9];
-            int k = 0;
-            for (int c = 0; c < 4; c++)
-            {
-                if (c == col) continue;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == row) continue;
-                    s[k++] = m[r + c * 4];
-                }
-            }
-            // s is a column-major 3x3
-            float d = s[0] * (s[4] * s[8] - s[7] * s[5]) - s[3] * (s[1] * s[8] - s[7] * s[2]) + s[6] * (s[1] * s[5] - s[4] * s[2]);
-            return ((row + col) & 1) == 0 ? d : -d;
-        }
-
-        // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-            float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-            float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
-
-        // Affine transform of a point (ignores the bottom row).
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(
-                m00 * p.x + m01 * p.y + m02 * p.z + m03,
-                m10 * p.x + m11 * p.y + m12 * p.z + m13,
-                m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        // Transforms a direction (no translation).
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {

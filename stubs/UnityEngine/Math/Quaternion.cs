@@ -53,47 +53,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        // Euler angles in degrees, each in [0, 360), inverse of Euler().
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                Quaternion q = Normalize(this);
-                // rotation matrix entries that hold the angles of R = Ry * Rx * Rz
-                float m12 = 2f * (q.y * q.z - q.w * q.x);
-                float sx = Mathf.Clamp(-m12, -1f, 1f);
-                float ex, ey, ez;
-                ex = (float)Math.Asin(sx);
-                if (Math.Abs(sx) < 0.99999f)
-                {
-                    float m02 = 2f * (q.x * q.z + q.w * q.y);
-                    float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-                    float m10 = 2f * (q.x * q.y + q.w * q.z);
-                    float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-                    ey = (float)Math.Atan2(m02, m22);
-                    ez = (float)Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    // gimbal lock: X is +-90 degrees, put the whole remaining turn into Y
-                    float m20 = 2f * (q.x * q.z - q.w * q.y);
-                    float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                    ey = (float)Math.Atan2(-m20, m00);
-                    ez = 0f;
-                }
-                return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-
-        private static float Wrap360(float deg)
-        {
-            deg %= 360f;
-            if (deg < 0f)
-                deg += 360f;
-            return deg >= 360f ? 0f : deg + 0f; // + 0f turns -0 into 0
-        }
-
         // Rotation that maps +Z to forward and +Y as close as possible to upwards.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
