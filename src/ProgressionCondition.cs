@@ -82,7 +82,7 @@ public abstract class SimpleIfCondition : ProgressionCondition
     }
 
     /// <summary>
-    /// Whether this condition is about opening the given menu; menu conditions say so.
+    /// Whether this condition is about opening the given menu; none says so unless it overrides this.
     /// </summary>
     public virtual bool CaresAboutMenu(QuestStatusAction.QuestMenus menu)
     {
