@@ -90,7 +90,9 @@ public static class TerrainTool
         tunnel.blackHoleTarget = tool.tipPt;
         tunnel.blackHoleAudio = WorldTools.Child<StudioEventEmitter>(tool.tipPt, "BlackHoleAudio");
 
+        // In hand and switched on, as the equipment switch hands a tool over.
         player.equipment.current = tool;
+        tool.TurnOn();
 
         // HUD: the heat and coolant gauge and the mode menu.
         // Inactive while its fields are filled, so that Awake sees them.

@@ -75,12 +75,8 @@ public class TerrainManipulatorTests
         Assert.Same(tool, ActiveEquipment.GetEquipment<TerrainManipulator>());
         var start = Solid();
 
-        // Off, the tool does nothing.
-        Step();
-        Assert.False(tool.isUsing);
-        Assert.Equal(start, Solid());
-
-        tool.TurnOn();
+        // The scene switches it on, as the equipment switch does.
+        Assert.True(tool.isOn);
         PressKey(KeyCode.Alpha2);
         Assert.Equal(Mode.Subtract, tool.currentMode);
         Assert.True(tool.isUsing);
