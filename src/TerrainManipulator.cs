@@ -530,6 +530,7 @@ public partial class TerrainManipulator : Equipment
     public void StopUsing()
     {
         isUsing = false;
+        currentManipulatorMode.OnStopUsing();
 
         if (Application.isMobilePlatform || _player.prefGlobal.GetSetting<bool>("mobileControls"))
             FMODUnity.RuntimeManager.PlayOneShot(AudioSystemEntity.UNPRESS_BUTTON);

@@ -210,6 +210,32 @@ public class TerrainManipulatorTests
         Assert.Equal(heatAfter, tool._heatUsed);
     }
 
+    // The aim leaving the ground stops use and runs the mode's stop: the dig starts over, and the
+    // tunnel's next box is the one then aimed at.
+    [Fact]
+    public void StoppingUseStartsTheModeOver()
+    {
+        tool.SetCurrentMode(Mode.Subtract);
+        Step();
+        Assert.True(tool.subtractMode.currentProgress > 0f);
+        Aim(Vector3.back);
+        Assert.False(tool.isUsing);
+        Assert.Equal(0f, tool.subtractMode.currentProgress);
+
+        tool.SetCurrentMode(Mode.Tunnel);
+        Aim(Vector3.forward);
+        Aim(Vector3.back);
+        Aim(new Vector3(-1f, 5.6f, 204f) - scene.player.cam.transform.position);
+        Assert.Equal(new Vector3Int(-2, 6, 206), tool.tunnelMode.lockedMin);
+        Assert.Equal(new Vector3Int(1, 9, 209), tool.tunnelMode.lockedMax);
+    }
+
+    void Aim(Vector3 direction)
+    {
+        scene.player.transform.rotation = Quaternion.LookRotation(direction);
+        Step();
+    }
+
     [Fact]
     public void TunnelModeDigsItsBoxOnTheFirstFrameOfUse()
     {
