@@ -2,6 +2,7 @@
 // status panel, and the HUD parts the tool reports to (the hotbar on the toolbar, the inventory
 // messages, the gamepad's multi-tap overlay), with their serialized fields filled as the game's
 // scene holds them; and the player's camera rig and first-person controller, which the tool reads.
+using System.Linq;
 using TMPro;
 using Techtonica.UI;
 using UnityEngine;
@@ -19,9 +20,9 @@ public static class Replacing
         var hud = UIReferences.instance.transform;
         UIReferences.instance.toolbarUI.gameObject.AddComponent<PlayerHotbar>();
         WorldTools.Child<InventoryDisplay>(hud, "InventoryDisplay");
-        // Buttons 0 and 1: use and cancel.
+        // Buttons 0 and 1: use and cancel; 2 to 6: the terrain manipulator's five sizes.
         var multiTap = WorldTools.Child<MapMultiTapControllerInput>(hud, "MultiTapControllerInput");
-        multiTap.buttons = new[] { new MultiTapControllerButton(), new MultiTapControllerButton() };
+        multiTap.buttons = Enumerable.Range(0, 7).Select(i => new MultiTapControllerButton()).ToArray();
 
         var cursor = WorldTools.Child<ReplaceModeCursorUI>(hud, "ReplaceModeCursor");
         cursor.header = Part(cursor.transform, "Header");

@@ -90,6 +90,8 @@ public class TerrainManipulatorTests
         // Special with the tool button steps the size: 2x2x2 to 4x4x4.
         PressWith(Player.ACTION_SPECIAL);
         Assert.Equal(new Vector3Int(4, 4, 4), tool.subtractMode.currentDimensions);
+        // The gamepad overlay shows the five sizes on its buttons 2 to 6.
+        Assert.Equal(Statics.RemoveVoxelIcon_9x9, MapMultiTapControllerInput.Instance.buttons[6].stateData.overlaySprite);
         DigOnce();
         Assert.Equal(start - 8 - 64, Solid());
 
