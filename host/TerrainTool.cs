@@ -22,6 +22,11 @@ public static class TerrainTool
         var map = terrainObject.AddComponent<TerrainMap>();
         terrainObject.AddComponent<LowPolifyVoxeland>().UseLowPolyMesh = true;
         terrainObject.AddComponent<ExtractModeVolume>();
+        // The ground's material (1); voxel 0 is empty.
+        var rock = ScriptableObject.CreateInstance<VoxelMaterial>();
+        rock.name = "Rock";
+        rock.shovelSelection = new VoxelMaterial.ShovelSelection { minimapColor = new Color(0.5f, 0.5f, 0.5f, 1f) };
+        terrainObject.AddComponent<VoxelMaterialManager>().info = new[] { null, rock };
 
         // Owning the tool unlocks its modes; heat capacity 100.
         var toolResource = gd.resources.Find(r => r.name == "TerrainManipulator");

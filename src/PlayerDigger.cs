@@ -28,4 +28,25 @@ public class PlayerDigger : MonoBehaviour
     }
 
     public ShovelHit shovelHit;
+
+    // As the shovel swings: where the view ray meets the voxel terrain within the shovel's range,
+    // the face hit and the voxel behind it. Nothing is recorded when it meets none.
+    public void TraceShovelHit(Shovel shovel)
+    {
+        var hit = LookDetector.Hit;
+        if (hit.collider == null || hit.distance > shovel.maxRange || !hit.collider.TryGetComponent(out TerrainMap map))
+            return;
+
+        var voxel = Vector3Int.FloorToInt(hit.point - hit.normal * 0.5f);
+        // Two edges of the face with u x v along the normal; the triangle is half the face.
+        var u = new Vector3(hit.normal.z, hit.normal.x, hit.normal.y);
+        var v = Vector3.Cross(hit.normal, u);
+        var corner = voxel + (Vector3.one + hit.normal - u - v) * 0.5f;
+        shovelHit = new ShovelHit
+        {
+            point = hit.point,
+            triangle = new Triangle { a = corner, b = corner + u, c = corner + v },
+            material = VoxelMaterialManager.GetFullInfoByCoord(voxel, map).material
+        };
+    }
 }

@@ -49,7 +49,11 @@ public class Shovel : Equipment
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void OnSwing() => audioSource.PlayOneShot(currentLoad == null ? SWING_EVENT : SWING_EVENT_DIRT, Player.WorldPosition);
+    public void OnSwing()
+    {
+        physicsDigger.TraceShovelHit(this);
+        audioSource.PlayOneShot(currentLoad == null ? SWING_EVENT : SWING_EVENT_DIRT, Player.WorldPosition);
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnImpact() => StartCoroutine(DelayedRubbleSpawn());

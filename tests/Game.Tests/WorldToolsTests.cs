@@ -140,24 +140,30 @@ public class WorldToolsTests
         Press();
         Assert.Equal(3, shovel.controller.currentMode);
 
+        // Swung at empty air, nothing is hit.
         RuntimeManager.PlayedOneShots.Clear();
         shovel.OnSwing();
         Assert.Equal(Equipment.SWING_EVENT, RuntimeManager.PlayedOneShots.Last());
+        Assert.Null(shovel.physicsDigger.shovelHit.material);
 
-        var material = ScriptableObject.CreateInstance<VoxelMaterial>();
-        material.shovelSelection = new VoxelMaterial.ShovelSelection();
-        var hitPoint = new Vector3(0f, 0f, 2f);
-        shovel.physicsDigger.shovelHit = new PlayerDigger.ShovelHit { point = hitPoint, material = material, triangle = new PlayerDigger.Triangle { a = hitPoint, b = hitPoint + Vector3.right, c = hitPoint + Vector3.forward } };
+        // Swung at the ground 2 ahead: the hit is where the view meets its face, of its material.
+        player.transform.position = new Vector3(0f, 0f, 202f);
+        Look(Vector3.forward);
+        shovel.OnSwing();
+        var hit = shovel.physicsDigger.shovelHit;
+        Assert.Equal("Rock", hit.material.name);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1.6f, 204f), hit.point) < 1e-4f);
+        Assert.True(Vector3.Distance(Vector3.back, hit.triangle.BuildPlane().up) < 1e-4f);
         shovel.OnImpact();
         Assert.False(player.fireFx.rubbleImpactParticles.isPlaying);
         Step();
         Assert.Equal(Equipment.IMPACT_SOUND, RuntimeManager.PlayedOneShots.Last());
         Assert.True(player.fireFx.rubbleImpactParticles.isPlaying);
-        Assert.Equal(hitPoint, player.fireFx.rubbleImpactParticles.transform.position);
+        Assert.Equal(hit.point, player.fireFx.rubbleImpactParticles.transform.position);
         Assert.True(player.fireFx.dirtTopParticles.isPlaying);
 
         // With a load the swing sounds of dirt and no rubble bursts.
-        shovel.currentLoad = material;
+        shovel.currentLoad = hit.material;
         player.fireFx.rubbleImpactParticles.Stop();
         shovel.OnSwing();
         Assert.Equal(Equipment.SWING_EVENT_DIRT, RuntimeManager.PlayedOneShots.Last());
