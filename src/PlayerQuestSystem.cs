@@ -460,6 +460,8 @@ public class PlayerQuestSystem : MonoBehaviour
                     }
 
                     currentList.Add(progressingOnQuest);
+                    // Locked by the dependency's status from the start, as on each later status change.
+                    progressingOnQuest.ChangeLockBecauseOfQuest(dependencyQuest.GetQuestStatus());
                 }
             }
         }

@@ -175,7 +175,7 @@ public class QuestData : UniqueIdScriptableObject
             if (condition is LogicalCondition && !foundTrueLogical) {
                 containsLogicalCondition = true;
 
-                if (condition.Evaluate(_startConditions)) {
+                if (!condition.dormant && condition.Evaluate(_startConditions)) {
                     foundTrueLogical = true;
                 }
             }
@@ -192,7 +192,7 @@ public class QuestData : UniqueIdScriptableObject
                 return false;
             }
 
-            if (!condition.Evaluate(_startConditions)) {
+            if (condition.dormant || !condition.Evaluate(_startConditions)) {
                 return false;
             }
         }
@@ -212,7 +212,7 @@ public class QuestData : UniqueIdScriptableObject
             if (condition is LogicalCondition && !foundTrueLogical) {
                 containsLogicalCondition = true;
 
-                if (condition.Evaluate(endConditions)) {
+                if (!condition.dormant && condition.Evaluate(endConditions)) {
                     foundTrueLogical = true;
                 }
             }
@@ -227,7 +227,7 @@ public class QuestData : UniqueIdScriptableObject
                 return false;
             }
 
-            if (!condition.Evaluate(endConditions)) {
+            if (condition.dormant || !condition.Evaluate(endConditions)) {
                 return false;
             }
         }

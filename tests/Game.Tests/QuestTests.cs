@@ -85,6 +85,18 @@ public class QuestTests
         Assert.Equal("Smelt Iron", Assert.Single(loaded.shownQuests).title);
     }
 
+    [Fact]
+    public void DormantConditionIsNotMetUntilItWakes()
+    {
+        var gather = Quest("Gather Iron Ore");
+        gather.endConditions[0].dormant = true;
+        scene.Type("add IronOre 5");
+        Assert.True(Quests.IsQuestActive(gather));
+        gather.endConditions[0].WakeUp();
+        Step();
+        Assert.True(Quests.IsQuestCompleted(gather));
+    }
+
     // C3: And, Or and Not read their operands' progress by index.
     [Theory]
     [InlineData(true, true, true, true, false)]
