@@ -30,11 +30,15 @@ public class QuestProgressionCondition : ProgressionCondition
 
     /// <summary>
     /// Goes dormant unless the current status shares a bit with the status this condition waits
-    /// for.
+    /// for; waking sets it up again, so a timer counts from the status change.
     /// </summary>
     public void ChangeLockBecauseOfQuest(QuestStatus currentStatus)
     {
         dormant = !((currentStatus & unlockWhenQuestIsStatus) != 0);
+        if (!dormant)
+        {
+            Init();
+        }
     }
 
     public override string name => "Quest Condition Unknown";
@@ -72,13 +76,18 @@ public class OnQuestNotCompletedTimer : QuestProgressionCondition
 
     public override QuestStatus unlockWhenQuestIsStatus => QuestStatus.Active;
 
+    public override void Init()
+    {
+        currentTimer = timerDuration;
+    }
+
     /// <summary>
-    /// Each call subtracts one fixed timestep, so it must run once per physics step for the timer
-    /// to track real seconds.
+    /// Each call subtracts the frame's time, so it must run once per frame for the timer to track
+    /// seconds.
     /// </summary>
     public override bool Evaluate(List<ProgressionCondition> otherConditions)
     {
-        currentTimer -= Time.fixedDeltaTime;
+        currentTimer -= Time.deltaTime;
         return currentTimer <= 0 && quest.GetQuestStatus() != QuestProgressionCondition.QuestStatus.Completed;
     }
 
@@ -110,12 +119,17 @@ public class OnQuestAfterCompletedTimer : QuestProgressionCondition
 
     public override QuestStatus unlockWhenQuestIsStatus => QuestStatus.Completed;
 
+    public override void Init()
+    {
+        currentTimer = timerDuration;
+    }
+
     /// <summary>
-    /// Decrements on every call, so evaluating twice in one step halves the wait.
+    /// Decrements on every call, so evaluating twice in one frame halves the wait.
     /// </summary>
     public override bool Evaluate(List<ProgressionCondition> otherConditions)
     {
-        currentTimer -= Time.fixedDeltaTime;
+        currentTimer -= Time.deltaTime;
         return currentTimer <= 0;
 
     }

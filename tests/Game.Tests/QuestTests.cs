@@ -85,6 +85,28 @@ public class QuestTests
         Assert.Equal("Smelt Iron", Assert.Single(loaded.shownQuests).title);
     }
 
+    // C3: a timer counts its duration from the status of its quest that wakes it, and stays dormant,
+    // so unmet, before.
+    [Fact]
+    public void QuestTimersCountFromTheStatusThatWakesThem()
+    {
+        var smelt = Quest("Smelt Iron");
+        var canary = Quest("Find the Canary Key");
+        smelt.endConditions[0] = new OnQuestNotCompletedTimer { quest = smelt, timerDuration = 5 };
+        canary.startConditions[0] = new OnQuestAfterCompletedTimer { quest = smelt, timerDuration = 5 };
+        Quests.SetupQuestProgressionDependencies();
+
+        scene.Type("add IronOre 5");
+        Step(290);
+        Assert.True(Quests.IsQuestActive(smelt));
+        Step(20);
+        Assert.True(Quests.IsQuestCompleted(smelt));
+        Step(280);
+        Assert.True(Quests.IsQuestUnstarted(canary));
+        Step(20);
+        Assert.True(Quests.IsQuestActive(canary));
+    }
+
     [Fact]
     public void DormantConditionIsNotMetUntilItWakes()
     {
