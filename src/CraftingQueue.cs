@@ -33,6 +33,8 @@ public class CraftingQueue : MonoBehaviour
             return false;
         craftQueue.Add(new QueuedCraft { recipe = recipe, amt = amt });
         InventoryCrafting.numCombinations[recipe.output] += amt;
+        for (int i = 0; i < amt; i++)
+            PlayerQuestSystem.instance.IncrementInitiatedResourceCrafting(recipe.output.uniqueID);
         return true;
     }
 

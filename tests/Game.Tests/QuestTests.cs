@@ -194,7 +194,7 @@ public class QuestTests
         Assert.True(selected.Evaluate(null));
     }
 
-    // The player's crafting queue counts started and finished crafts for the crafting conditions.
+    // The player's crafting queue counts started and finished crafts for the crafting conditions and the quest system.
     [Fact]
     public void HandCraftingCountsForTheCraftingConditions()
     {
@@ -203,10 +203,11 @@ public class QuestTests
         BasicCraftingSelfOverload.itemsCrafted.Clear();
         var initiated = new HasInitiatedCraftingResourceXTimes { info = recipe.output, amount = 2 };
         var crafted = new HasCraftedResourceXTimes { info = recipe.output, amount = 2 };
-        Assert.False(initiated.Evaluate(null));
+        var questInitiated = new InitiateCraftResourceQuestCondition { resourceInfo = recipe.output, amount = 2 };
+        Assert.False(initiated.Evaluate(null) || questInitiated.Evaluate(null));
 
         scene.player.CraftingQueue.Enqueue(recipe, 2);
-        Assert.True(initiated.Evaluate(null));
+        Assert.True(initiated.Evaluate(null) && questInitiated.Evaluate(null));
         Step(1, recipe.duration);
         Assert.False(crafted.Evaluate(null));
         Assert.Equal(1f, crafted.Progress(null));
