@@ -362,6 +362,9 @@ public class TechTreeUI : CarouselMenu
 		Unlock unlock = sidebarUI.CurrentUnlock;
 		if (unlock == null || TechTreeState.Instance.GetUnlockState(unlock) != TechTreeState.UnlockState.Unaffordable)
 			return;
+		// The quest system hears of the shortfall; the player's cost is the one tried, as a purchase records it.
+		PlayerInfo.FindLocalPlayerInfo().cost = unlock.coresNeeded;
+		PlayerQuestSystem.instance.OnNeedsMoreCores();
 		int index = coreTypesToDisplay.Distinct().ToList().IndexOf(unlock.coreTypeNeeded);
 		if (index < 0)
 			return;

@@ -86,6 +86,21 @@ public class TechTreeTests : ConsoleTest
         Assert.All(page.gridUI.techTreeNodes, node => Assert.Equal(Color.green, node.nodeNameText.color));
     }
 
+    // A press on a node the player can't afford records its cost for the core conditions.
+    [Fact]
+    public void PressOnAnUnaffordableNodeMeetsTheCoreConditions()
+    {
+        var page = UIManager.instance.techTreeMenu;
+        UIReferences.instance.CarouselUI.OpenCarouselMenu(page);
+        Run("takecores");
+        // The local player's info outlives a scene: no research tried yet.
+        PlayerInfo.FindLocalPlayerInfo().cost = 0;
+        Assert.False(new OnNeedMoreCores().Evaluate(null) || new OnCoreBalanceNegative().Evaluate(null));
+
+        Press(page.gridUI.techTreeNodes[0], 1.5f);
+        Assert.True(new OnNeedMoreCores().Evaluate(null) && new OnCoreBalanceNegative().Evaluate(null));
+    }
+
     [Fact]
     public void UnlockStatesFollowCoresDependenciesAndTiers()
     {
