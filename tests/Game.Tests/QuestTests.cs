@@ -263,49 +263,39 @@ public class QuestTests
         Assert.True(condition.Evaluate(null));
     }
 
-    // A machine built this frame (as variant 0) counts inside a tagged zone's box at the place it was built.
+    // A machine built this frame (as variant 0) counts inside the scene's smelter bay at the place it was built.
     [Theory]
     [InlineData(10, true)]
     [InlineData(30, false)]
     public void BuildWithinTriggerBoxUsesTheBuiltPosition(int x, bool inside)
     {
-        var zoneObject = new GameObject("SmelterBay");
-        zoneObject.transform.position = new Vector3(12f, 0f, 0f);
-        zoneObject.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
-        zoneObject.AddComponent<PlayerTriggerZone>().zoneTag = "SmelterBay";
-        Step();
-
         Build(Smelter, x, variant: 0);
         Assert.Equal(inside, Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
         Step();
         Assert.False(Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
     }
 
-    // C4
+    // C4: the player starts in the scene's start cave.
     [Fact]
-    public void ZoneSeesThePlayerEnterAndLeave()
+    public void StartCaveSeesThePlayerLeaveAndEnter()
     {
-        var zone = new GameObject("Cave").AddComponent<ProtectionZone>();
-        zone.zoneTag = "StartCave";
-        zone.boxColliderCoords.backBottomLeft = new Vector3Int(20, 0, 20);
-        zone.boxColliderCoords.frontTopRight = new Vector3Int(24, 4, 24);
         var entered = new OnEnterTriggerZone { tag = "StartCave" };
         var exited = new OnExitedTriggerZone { tag = "StartCave" };
-        Step();
-        Assert.False(zone.playerInZone || entered.Evaluate(null));
-        Assert.True(TriggerZoneManager.Instance.TryGetExclusionZone("StartCave", out var exclusion));
-        Assert.Same(zone, exclusion.zone);
-        Assert.Same(zone, Assert.Single(Quests.triggerZonesWithTags["StartCave"]));
-
-        scene.player.transform.position = new Vector3(22f, 1f, 24f);
-        Step();
-        Assert.True(zone.playerInZone && entered.Evaluate(null));
+        Assert.True(TriggerZoneManager.Instance.TryGetExclusionZone("StartCave", out var cave));
+        Assert.Same(cave.zone, Assert.Single(Quests.triggerZonesWithTags["StartCave"]));
+        Assert.True(cave.zone.playerInZone && entered.Evaluate(null));
         Assert.False(exited.Evaluate(null));
 
-        scene.player.transform.position = new Vector3(22f, 1f, 24.5f);
-        Step();
-        Assert.False(zone.playerInZone || entered.Evaluate(null));
+        scene.Type("tp Crowbar");
+        Assert.False(cave.zone.playerInZone || entered.Evaluate(null));
         Assert.True(exited.Evaluate(null));
+
+        scene.player.transform.position = new Vector3(6f, 1f, 6f);
+        Step();
+        Assert.True(cave.zone.playerInZone && entered.Evaluate(null));
+        scene.player.transform.position = new Vector3(6f, 1f, 6.5f);
+        Step();
+        Assert.False(cave.zone.playerInZone);
     }
 
     [Theory]
