@@ -87,7 +87,7 @@ public class GameScene
         Belts.Add();
         // The replace tool (a player child), its HUD and the HUD parts it reports to.
         Replacing.Add(player);
-        // The trigger zones.
+        // The trigger zones, the quests' tips and signals, and the quest highlight.
         QuestGuidance.Add(scene.questSystem, player);
 
         // First frame: the scene's Start messages run (the console registers its builtins and hides).

@@ -308,28 +308,33 @@ public class QuestTests
         Assert.Equal(inside, TriggerZoneUpdater.PlayerWithinBounds(new Vector3(x, y, z), Vector3.zero, new Vector3(4f, 4f, 4f)));
     }
 
-    // C5
+    // C5: the scene's tips show in their zones while their quest is current and go when it completes,
+    // the signals' markers follow the current quest, and highlighting the shown quest points at the
+    // quest tracker.
     [Fact]
-    public void MarkerAndTipFollowTheQuestAndDefinesFindConditions()
+    public void SceneTipsSignalsAndHighlightFollowTheQuestLine()
     {
-        var gather = Quest("Gather Iron Ore");
-        var marker = new GameObject("Marker");
-        var signal = new GameObject("Signal").AddComponent<QuestSignal>();
-        signal.quest = gather;
-        signal.hudMarker = marker;
-        var tip = new GameObject("Tip").AddComponent<TutorialTip>();
-        tip.useQuestActive = true;
-        tip.quest = gather;
-        tip.destroyOnQuestCompletion = true;
-        tip.destroyQuest = gather;
+        TutorialTip Tip(string title) => Object.FindObjectsOfType<TutorialTip>().First(tip => tip.quest.title == title);
+        var gatherTip = Tip("Gather Iron Ore");
+        var smeltTip = Tip("Smelt Iron");
+        var marker = Object.FindObjectsOfType<QuestSignal>().First(signal => signal.quest.title == "Gather Iron Ore").hudMarker;
         Step(2, 1f);
-        Assert.True(marker.activeSelf);
-        Assert.True(tip.isVisible);
+        Assert.True(gatherTip.isVisible && marker.activeSelf);
+        scene.Type("tp Crowbar");
+        Assert.False(gatherTip.isVisible);
 
         scene.Type("add IronOre 5");
         Step();
-        Assert.False(marker.activeSelf);
-        Assert.True(tip == null);
+        Assert.True(gatherTip == null);
+        Assert.False(marker.activeSelf || smeltTip.isVisible);
+        scene.player.transform.position = new Vector3(12f, 0f, 0f);
+        Step();
+        Assert.True(smeltTip.isVisible);
+
+        Quests._highlightedQuest = 0;
+        Step();
+        Assert.Same(QuestIconDatabase.instance._highlightList[0], Quests._highlightedElement);
+        Assert.True(Quests.IsQuestActive(Quest("Smelt Iron")));
 
         var defines = TutorialDefines.instance;
         Assert.Same(defines, Quests.tutorialDefines);
