@@ -85,6 +85,40 @@ public class QuestTests
         Assert.Equal("Smelt Iron", Assert.Single(loaded.shownQuests).title);
     }
 
+    // C3: a timer counts its duration from the status of its quest that wakes it, and stays dormant,
+    // so unmet, before.
+    [Fact]
+    public void QuestTimersCountFromTheStatusThatWakesThem()
+    {
+        var smelt = Quest("Smelt Iron");
+        var canary = Quest("Find the Canary Key");
+        smelt.endConditions[0] = new OnQuestNotCompletedTimer { quest = smelt, timerDuration = 5 };
+        canary.startConditions[0] = new OnQuestAfterCompletedTimer { quest = smelt, timerDuration = 5 };
+        Quests.SetupQuestProgressionDependencies();
+
+        scene.Type("add IronOre 5");
+        Step(290);
+        Assert.True(Quests.IsQuestActive(smelt));
+        Step(20);
+        Assert.True(Quests.IsQuestCompleted(smelt));
+        Step(280);
+        Assert.True(Quests.IsQuestUnstarted(canary));
+        Step(20);
+        Assert.True(Quests.IsQuestActive(canary));
+    }
+
+    [Fact]
+    public void DormantConditionIsNotMetUntilItWakes()
+    {
+        var gather = Quest("Gather Iron Ore");
+        gather.endConditions[0].dormant = true;
+        scene.Type("add IronOre 5");
+        Assert.True(Quests.IsQuestActive(gather));
+        gather.endConditions[0].WakeUp();
+        Step();
+        Assert.True(Quests.IsQuestCompleted(gather));
+    }
+
     // C3: And, Or and Not read their operands' progress by index.
     [Theory]
     [InlineData(true, true, true, true, false)]
@@ -160,7 +194,7 @@ public class QuestTests
         Assert.True(selected.Evaluate(null));
     }
 
-    // The player's crafting queue counts started and finished crafts for the crafting conditions.
+    // The player's crafting queue counts started and finished crafts for the crafting conditions and the quest system.
     [Fact]
     public void HandCraftingCountsForTheCraftingConditions()
     {
@@ -169,10 +203,11 @@ public class QuestTests
         BasicCraftingSelfOverload.itemsCrafted.Clear();
         var initiated = new HasInitiatedCraftingResourceXTimes { info = recipe.output, amount = 2 };
         var crafted = new HasCraftedResourceXTimes { info = recipe.output, amount = 2 };
-        Assert.False(initiated.Evaluate(null));
+        var questInitiated = new InitiateCraftResourceQuestCondition { resourceInfo = recipe.output, amount = 2 };
+        Assert.False(initiated.Evaluate(null) || questInitiated.Evaluate(null));
 
         scene.player.CraftingQueue.Enqueue(recipe, 2);
-        Assert.True(initiated.Evaluate(null));
+        Assert.True(initiated.Evaluate(null) && questInitiated.Evaluate(null));
         Step(1, recipe.duration);
         Assert.False(crafted.Evaluate(null));
         Assert.Equal(1f, crafted.Progress(null));
@@ -228,49 +263,39 @@ public class QuestTests
         Assert.True(condition.Evaluate(null));
     }
 
-    // A machine built this frame (as variant 0) counts inside a tagged zone's box at the place it was built.
+    // A machine built this frame (as variant 0) counts inside the scene's smelter bay at the place it was built.
     [Theory]
     [InlineData(10, true)]
     [InlineData(30, false)]
     public void BuildWithinTriggerBoxUsesTheBuiltPosition(int x, bool inside)
     {
-        var zoneObject = new GameObject("SmelterBay");
-        zoneObject.transform.position = new Vector3(12f, 0f, 0f);
-        zoneObject.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
-        zoneObject.AddComponent<PlayerTriggerZone>().zoneTag = "SmelterBay";
-        Step();
-
         Build(Smelter, x, variant: 0);
         Assert.Equal(inside, Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
         Step();
         Assert.False(Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
     }
 
-    // C4
+    // C4: the player starts in the scene's start cave.
     [Fact]
-    public void ZoneSeesThePlayerEnterAndLeave()
+    public void StartCaveSeesThePlayerLeaveAndEnter()
     {
-        var zone = new GameObject("Cave").AddComponent<ProtectionZone>();
-        zone.zoneTag = "StartCave";
-        zone.boxColliderCoords.backBottomLeft = new Vector3Int(20, 0, 20);
-        zone.boxColliderCoords.frontTopRight = new Vector3Int(24, 4, 24);
         var entered = new OnEnterTriggerZone { tag = "StartCave" };
         var exited = new OnExitedTriggerZone { tag = "StartCave" };
-        Step();
-        Assert.False(zone.playerInZone || entered.Evaluate(null));
-        Assert.True(TriggerZoneManager.Instance.TryGetExclusionZone("StartCave", out var exclusion));
-        Assert.Same(zone, exclusion.zone);
-        Assert.Same(zone, Assert.Single(Quests.triggerZonesWithTags["StartCave"]));
-
-        scene.player.transform.position = new Vector3(22f, 1f, 24f);
-        Step();
-        Assert.True(zone.playerInZone && entered.Evaluate(null));
+        Assert.True(TriggerZoneManager.Instance.TryGetExclusionZone("StartCave", out var cave));
+        Assert.Same(cave.zone, Assert.Single(Quests.triggerZonesWithTags["StartCave"]));
+        Assert.True(cave.zone.playerInZone && entered.Evaluate(null));
         Assert.False(exited.Evaluate(null));
 
-        scene.player.transform.position = new Vector3(22f, 1f, 24.5f);
-        Step();
-        Assert.False(zone.playerInZone || entered.Evaluate(null));
+        scene.Type("tp Crowbar");
+        Assert.False(cave.zone.playerInZone || entered.Evaluate(null));
         Assert.True(exited.Evaluate(null));
+
+        scene.player.transform.position = new Vector3(6f, 1f, 6f);
+        Step();
+        Assert.True(cave.zone.playerInZone && entered.Evaluate(null));
+        scene.player.transform.position = new Vector3(6f, 1f, 6.5f);
+        Step();
+        Assert.False(cave.zone.playerInZone);
     }
 
     [Theory]
@@ -283,28 +308,33 @@ public class QuestTests
         Assert.Equal(inside, TriggerZoneUpdater.PlayerWithinBounds(new Vector3(x, y, z), Vector3.zero, new Vector3(4f, 4f, 4f)));
     }
 
-    // C5
+    // C5: the scene's tips show in their zones while their quest is current and go when it completes,
+    // the signals' markers follow the current quest, and highlighting the shown quest points at the
+    // quest tracker.
     [Fact]
-    public void MarkerAndTipFollowTheQuestAndDefinesFindConditions()
+    public void SceneTipsSignalsAndHighlightFollowTheQuestLine()
     {
-        var gather = Quest("Gather Iron Ore");
-        var marker = new GameObject("Marker");
-        var signal = new GameObject("Signal").AddComponent<QuestSignal>();
-        signal.quest = gather;
-        signal.hudMarker = marker;
-        var tip = new GameObject("Tip").AddComponent<TutorialTip>();
-        tip.useQuestActive = true;
-        tip.quest = gather;
-        tip.destroyOnQuestCompletion = true;
-        tip.destroyQuest = gather;
+        TutorialTip Tip(string title) => Object.FindObjectsOfType<TutorialTip>().First(tip => tip.quest.title == title);
+        var gatherTip = Tip("Gather Iron Ore");
+        var smeltTip = Tip("Smelt Iron");
+        var marker = Object.FindObjectsOfType<QuestSignal>().First(signal => signal.quest.title == "Gather Iron Ore").hudMarker;
         Step(2, 1f);
-        Assert.True(marker.activeSelf);
-        Assert.True(tip.isVisible);
+        Assert.True(gatherTip.isVisible && marker.activeSelf);
+        scene.Type("tp Crowbar");
+        Assert.False(gatherTip.isVisible);
 
         scene.Type("add IronOre 5");
         Step();
-        Assert.False(marker.activeSelf);
-        Assert.True(tip == null);
+        Assert.True(gatherTip == null);
+        Assert.False(marker.activeSelf || smeltTip.isVisible);
+        scene.player.transform.position = new Vector3(12f, 0f, 0f);
+        Step();
+        Assert.True(smeltTip.isVisible);
+
+        Quests._highlightedQuest = 0;
+        Step();
+        Assert.Same(QuestIconDatabase.instance._highlightList[0], Quests._highlightedElement);
+        Assert.True(Quests.IsQuestActive(Quest("Smelt Iron")));
 
         var defines = TutorialDefines.instance;
         Assert.Same(defines, Quests.tutorialDefines);
