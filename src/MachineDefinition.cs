@@ -171,7 +171,8 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
 
     /// <summary>
     /// Builds an instance at gridMinInt with the given yaw and instance id and adds it to the list.
-    /// Cells already taken make the build fail (a default ref) unless forceBuild or ignoreVoxels.
+    /// Cells already taken by any machine make the build fail (a default ref) unless forceBuild or
+    /// ignoreVoxels.
     /// A build tells the machine lists, the quest conditions and the quest system.
     /// </summary>
     public override GenericMachineInstanceRef BuildGenericHelper(int rotation, Vector3Int gridMinInt, uint machineId, bool forceBuild = false, bool ignoreVoxels = false, int variationIndex = -1)
@@ -208,7 +209,7 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
             cells.Add(point.ToInt3() + common.myGrid.center.ToInt3());
         if (!forceBuild && !ignoreVoxels)
             foreach (var cell in cells)
-                if (listOfMachines.ContainsKey(cell))
+                if (GameDefines.instance.buildableResources.Exists(b => b is IMachineDefinition def && def.listOfMachines.ContainsKey(cell)))
                     return default;
 
         // A full list stores nothing and gives a default ref.

@@ -119,6 +119,14 @@ public class MachineTests
         }
     }
 
+    // A cell taken by a machine of any definition refuses a build.
+    [Fact]
+    public void TakenCellsRefuseBuildsOfEveryDefinition()
+    {
+        Build(Smelter, 10);
+        Assert.False(Chest.BuildGenericHelper(0, new Vector3Int(11, 1, 1), GenericMachinePlopper.GetNextIDForInstance()).isValid);
+    }
+
     // D2
     [Theory]
     [InlineData(BuilderInfo.BuildMode.Default, BuilderInfo.BuilderType.DrillBuilder, "DrillOverlapBuilder")]
