@@ -266,9 +266,10 @@ public abstract class MachineDefinition<T, V> : BuilderInfo, IMachineDefinition
             return;
         ref var inst = ref list.GetIndex(index);
         OnDeconstruct(ref inst);
-        foreach (var point in inst.myCommon.myGrid.allCarryingRelativePoints ?? new List<Vector3Int>())
-            listOfMachines.Remove(point.ToInt3() + inst.myCommon.myGrid.center.ToInt3());
+        // The cells go from the definition that built the machine, which may be another of this list's.
         var info = inst.myCommon.myBuilderInfo;
+        foreach (var point in inst.myCommon.myGrid.allCarryingRelativePoints ?? new List<Vector3Int>())
+            ((IMachineDefinition)info).listOfMachines.Remove(point.ToInt3() + inst.myCommon.myGrid.center.ToInt3());
         list.Destroy(index, inst.myCommon.ID, false);
         ObjectErasedEventController.RaiseErased();
         var quests = PlayerQuestSystem.instance;

@@ -119,12 +119,17 @@ public class MachineTests
         }
     }
 
-    // A cell taken by a machine of any definition refuses a build.
+    // A cell taken by a machine of any definition refuses a build; erasing through the list's
+    // definition (as the replace tool does) frees the cell of a machine another definition built.
     [Fact]
-    public void TakenCellsRefuseBuildsOfEveryDefinition()
+    public void TakenCellsRefuseBuildsOfEveryDefinitionUntilErased()
     {
         Build(Smelter, 10);
         Assert.False(Chest.BuildGenericHelper(0, new Vector3Int(11, 1, 1), GenericMachinePlopper.GetNextIDForInstance()).isValid);
+
+        var mk2 = Def<StorageChestDefinition>("ContainerMKII");
+        Chest.EraseMachine(Build(mk2, 5).index);
+        Assert.True(Build(mk2, 5).IsValidInstance());
     }
 
     // D2
