@@ -85,6 +85,8 @@ public class GameScene
         new GameObject("MachineManager").AddComponent<MachineManager>();
         // Belts: the item visuals' manager, the belt prefab and the belt placement tool.
         Belts.Add();
+        // The machine placement tool, which the machines' definitions choose.
+        PBuilderManager.instance.MachineInstanceBuilder = new MachineInstanceDefaultBuilder();
         // The replace tool (a player child), its HUD and the HUD parts it reports to.
         Replacing.Add(player);
 

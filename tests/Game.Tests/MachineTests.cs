@@ -148,6 +148,12 @@ public class MachineTests
     }
 
     [Fact]
+    public void MachinesChooseTheScenesMachineBuilder()
+    {
+        Assert.All(new BuilderInfo[] { Smelter, Chest }, b => Assert.IsType<MachineInstanceDefaultBuilder>(b.GetBuilder()));
+    }
+
+    [Fact]
     public void BuilderSettingsRotationAndVariants()
     {
         Assert.Equal(1f, Chest.amountPerUnitPrice);
