@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds one machine list per machine type, indexed by (int)MachineTypeEnum, and runs the
-/// simulation tick on every list each frame. The scene holds one; instance is the latest awake.
+/// simulation tick on every list each frame, then raises the refresher's events. The scene holds
+/// one; instance is the latest awake.
 /// </summary>
 public class MachineManager : MonoBehaviour
 {
@@ -39,6 +40,7 @@ public class MachineManager : MonoBehaviour
     {
         foreach (var list in machineLists)
             list?.UpdateAll(true, false);
+        MachineRefresher.RefreshAll(ref machineLists, Time.deltaTime);
     }
 
     public IMachineList GetMachineList(MachineTypeEnum type)

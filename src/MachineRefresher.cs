@@ -18,4 +18,16 @@ public static class MachineRefresher
     /// Seconds after a special rebuild during which a machine's collider is still rebuilt.
     /// </summary>
     public static float timeBeforeRebuildDynamicCollisionWhilePreviouslyPlowed = 2f;
+
+    /// <summary>
+    /// The machine manager's frame after it ticks the lists: the player's distance, the map check
+    /// and the proximity lists, then the visuals pass.
+    /// </summary>
+    public static void RefreshAll(ref IMachineList[] machineLists, float dt)
+    {
+        OnUpdatePlayerDist?.Invoke();
+        OnMapRefreshCheck?.Invoke(ref machineLists);
+        OnMapRefresh?.Invoke(false, false);
+        OnMasterUpdate?.Invoke(MachineGpuiUpdateType.Everything, MachineGpuiUpdateType.None, dt);
+    }
 }

@@ -235,6 +235,16 @@ public class MachineTests
         Assert.True(list.shouldUpdatePlayerDistThisFrame);
     }
 
+    // The manager's frame raises the refresher's events: the list follows the player.
+    [Fact]
+    public void ManagerFrameRefreshesThePlayerDistance()
+    {
+        Build(Smelter, 0);
+        scene.player.transform.position = new Vector3(5f, 0f, 0f);
+        EngineLoop.Step(GameScene.FrameTime);
+        Assert.Equal(scene.player.GetHologramOrigin(), Smelter.GetTypedList().playerPos);
+    }
+
     [Fact]
     public void GpuiLayersComeFromTheDefinitionAndTheSceneMaterials()
     {
