@@ -48,14 +48,16 @@ public interface IMachineInstance<T, V> : IMachineInstance<T>
     void UpdateMachine(ref StreamedMachineData<T, V> visData, bool shouldElapseTime, out bool wasJustRebuilt);
 
     /// <summary>
-    /// Empties the machine's inventories when it is removed without the erase animation. There is
-    /// no world to drop into here, so the contents are taken out and lost.
+    /// Empties the machine's inventories into the player's when it is removed without the erase
+    /// animation, as a belt's deconstruct gives back its items.
     /// </summary>
     void DropResources()
     {
         if (myCommon.resHolders == null)
             return;
         foreach (var inv in myCommon.resHolders)
-            inv?.TakeAll();
+            if (inv != null)
+                foreach (var stack in inv.TakeAll())
+                    PlayerInventory.Instance.AddResourceToInventory(stack.resId, stack.count);
     }
 }

@@ -60,11 +60,12 @@ public class MachineTests
             var savedSmelter = Assert.Single(save.MachineLists[(int)MachineTypeEnum.SMELTER]);
             Assert.Equal((90, (int)smelter.instanceId, smelter.index), (savedSmelter.yaw, savedSmelter.id, savedSmelter.indexInArray));
 
-            // Erasing drops what the chest held.
+            // Erasing gives what the chest held back to the player.
             var contents = chest.myCommon.resHolders[0];
             contents.TryAdd(TestScene.Id("IronOre"), true, 5, out _);
             chest.list.GetSourceDef().EraseMachine(chest.index);
             Assert.True(contents.isEmpty);
+            Assert.Equal(5, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronOre")));
             Assert.False(chest.IsValidInstance());
             Assert.True(chest2.IsValidInstance());
             Assert.Equal((1, 2), (erasedEvents, lastErasedCount));

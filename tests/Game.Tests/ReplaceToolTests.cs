@@ -61,6 +61,7 @@ public class ReplaceToolTests
         // In the box but in no replace group: it stays.
         Build("Smelter", 2);
         PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 10);
+        first.myCommon.resHolders[0].TryAdd(TestScene.Id("IronOre"), true, 5, out _);
         var tool = HoldLookingAt(first);
         tool.OnPress();
 
@@ -76,8 +77,9 @@ public class ReplaceToolTests
 
         var built = GenericMachineInstanceRef.AllDatabaseMachineRefs.Select(m => (m.myCommon.myBuilderInfo.name, m.myCommon.myGrid.voxelPos.x)).OrderBy(m => m.x);
         Assert.Equal(new[] { ("ContainerMKII", 0), ("Smelter", 2), ("ContainerMKII", 6) }, built);
-        // Three iron ingots a machine.
+        // Three iron ingots a machine; the old chest's contents go back to the player.
         Assert.Equal(4, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
+        Assert.Equal(5, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronOre")));
         Assert.Equal(ReplaceTool.EState.OverValidMachine_HasReplacements, tool.State);
     }
 
