@@ -15,5 +15,21 @@ public class LookDetector : MonoBehaviour
         var view = Player.instance.cam.transform;
         ray = new Ray(view.position, view.forward);
         Physics.Raycast(ray.origin, ray.direction, out Hit);
+
+        // The machine whose cells the ray meets first; none when it meets no machine.
+        CurrentMachine = GenericMachineInstanceRef.NULL;
+        float nearest = float.PositiveInfinity;
+        foreach (var machine in GenericMachineInstanceRef.AllDatabaseMachineRefs)
+        {
+            var common = machine.myCommon;
+            var cells = GridSpreadHelpers.CalculateCurrentCellBoundsInt(machine.TypeEnum, ref common);
+            var box = new Bounds();
+            box.SetMinMax((Vector3)cells.min * GameLimits.gridElementSize, (Vector3)cells.max * GameLimits.gridElementSize);
+            if (box.IntersectRay(ray, out var distance) && distance < nearest)
+            {
+                nearest = distance;
+                CurrentMachine = machine;
+            }
+        }
     }
 }

@@ -13,22 +13,31 @@ public class ReplaceToolTests
 
     static BuilderInfo Def(string name) => (BuilderInfo)GameDefines.instance.resources.First(r => r.name == name);
 
+    // Built one voxel up, at the height of the player's eyes.
     static GenericMachineInstanceRef Build(string name, int x, int variant = -1)
     {
-        return Def(name).BuildGenericHelper(0, new Vector3Int(x, 0, 40), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
+        return Def(name).BuildGenericHelper(0, new Vector3Int(x, 1, 40), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
     }
 
     static Rewired.Player Buttons => Rewired.ReInput.players.GetPlayer(0);
 
     static ReplaceModeCursorUI Display => ReplaceModeCursorUI.Instance;
 
-    // The replace tool in hand, looking at machine (the look detector's target), one frame on.
+    // The player stands at x looking along +z (at the machines built at x); the tool, which runs
+    // before the look detector, sees it the frame after.
+    void LookFrom(float x)
+    {
+        scene.player.transform.position = new Vector3(x, 0f, 0f);
+        Step();
+        Step();
+    }
+
+    // The replace tool in hand (as the equipment switch puts it), looking at machine.
     ReplaceTool HoldLookingAt(GenericMachineInstanceRef machine)
     {
         var tool = scene.player.GetComponentInChildren<ReplaceTool>();
         scene.player.equipment.current = tool;
-        LookDetector.CurrentMachine = machine;
-        Step();
+        LookFrom(machine == GenericMachineInstanceRef.NULL ? -5f : machine.myCommon.myGrid.voxelPos.x + 0.5f);
         return tool;
     }
 
@@ -51,6 +60,10 @@ public class ReplaceToolTests
         tool.OnPress();
         Step();
         Assert.Equal(0, tool.SelectedReplacementIndex);
+
+        // Looking past every machine: none.
+        LookFrom(-5f);
+        Assert.Equal(GenericMachineInstanceRef.NULL, LookDetector.CurrentMachine);
     }
 
     [Fact]
@@ -69,8 +82,7 @@ public class ReplaceToolTests
         Buttons.SetButton(Player.ACTION_SPECIAL, true);
         Step();
         Assert.Equal(ReplaceTool.EState.Active, tool.State);
-        LookDetector.CurrentMachine = second;
-        Step();
+        LookFrom(6.5f);
         Assert.Equal(new[] { first, second }.ToHashSet(), tool._machinesToReplace);
         Buttons.SetButton(Player.ACTION_SPECIAL, false);
         Step();

@@ -36,6 +36,29 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 
+        // Slab test: the distance along the ray to where it enters the box (0 from inside).
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float tMin = 0f, tMax = float.PositiveInfinity;
+            Vector3 lo = min, hi = max;
+            distance = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i];
+                if (Math.Abs(d) < 1e-9f)
+                {
+                    if (o < lo[i] || o > hi[i]) return false;
+                    continue;
+                }
+                float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
+                tMin = Math.Max(tMin, Math.Min(t1, t2));
+                tMax = Math.Min(tMax, Math.Max(t1, t2));
+                if (tMin > tMax) return false;
+            }
+            distance = tMin;
+            return true;
+        }
+
         public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
         public override bool Equals(object other) { return other is Bounds b && Equals(b); }
         public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
