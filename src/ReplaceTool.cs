@@ -143,6 +143,21 @@ public class ReplaceTool : Equipment
     public IEnumerable<int> EligibleIndices => CurrentReplaceGroup != null ? CurrentReplaceGroup.EligibleIndices : Enumerable.Empty<int>();
 
     /// <summary>
+    /// How many of the option's ingredients the player lacks to replace count machines with it, of
+    /// needed in all; the charge is the ingredients of the option's item, per machine.
+    /// </summary>
+    public static int GetMissingIngredients(ReplaceGroup.ReplaceOption option, int count, out int needed)
+    {
+        int missing = needed = 0;
+        foreach (var need in option.requiredItem.needs.EmptyIfNull())
+        {
+            needed += need.quantity * count;
+            missing += Mathf.Max(0, need.quantity * count - Inventory.instance.GetCount(need.item));
+        }
+        return missing;
+    }
+
+    /// <summary>
     /// Entering box mode anchors the box at the machine under the crosshair.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -554,6 +569,13 @@ public class ReplaceTool : Equipment
         if (!Inventory.instance.CanAddItemWithoutStub(selection.requiredItem))
         {
             InventoryDisplay.instance.InventoryIsFull();
+            return;
+        }
+
+        // Stops, with the use error, when the player can't pay the charge; nothing is taken then.
+        if (GetMissingIngredients(selection, _machinesToReplace.Count, out _) > 0)
+        {
+            ShowUseError();
             return;
         }
 

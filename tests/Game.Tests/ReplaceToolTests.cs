@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
 using Techtonica.UI;
@@ -41,6 +42,19 @@ public class ReplaceToolTests
         return tool;
     }
 
+    // With both buttons held, looks over from the machine looked at to x and lets the special
+    // button go: the machines the box held.
+    HashSet<GenericMachineInstanceRef> BoxDragTo(ReplaceTool tool, float x)
+    {
+        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
+        Buttons.SetButton(Player.ACTION_SPECIAL, true);
+        LookFrom(x);
+        var box = tool._machinesToReplace.ToHashSet();
+        Buttons.SetButton(Player.ACTION_SPECIAL, false);
+        Step();
+        return box;
+    }
+
     [Fact]
     public void PressCyclesTheOptionsOfTheLookedAtMachinesGroup()
     {
@@ -54,8 +68,8 @@ public class ReplaceToolTests
         Assert.Equal(1, tool.SelectedReplacementIndex);
         Assert.Equal("Container MKII", Display.labelSelectedOption.text);
         Assert.Equal((true, false), (Display.uiItems[1].m_showWhenSelected[0].activeSelf, Display.uiItems[0].m_showWhenSelected[0].activeSelf));
-        // None of the option's item in the inventory for the one machine.
-        Assert.Equal("Missing: 1 / 1", Display.contentMissingLabel.text);
+        // None of the three iron ingots the option takes for the one machine.
+        Assert.Equal("Missing: 3 / 3", Display.contentMissingLabel.text);
 
         tool.OnPress();
         Step();
@@ -73,19 +87,22 @@ public class ReplaceToolTests
         var second = Build("Container", 6);
         // In the box but in no replace group: it stays.
         Build("Smelter", 2);
-        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 10);
         first.myCommon.resHolders[0].TryAdd(TestScene.Id("IronOre"), true, 5, out _);
         var tool = HoldLookingAt(first);
         tool.OnPress();
 
-        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
-        Buttons.SetButton(Player.ACTION_SPECIAL, true);
-        Step();
-        Assert.Equal(ReplaceTool.EState.Active, tool.State);
-        LookFrom(6.5f);
-        Assert.Equal(new[] { first, second }.ToHashSet(), tool._machinesToReplace);
-        Buttons.SetButton(Player.ACTION_SPECIAL, false);
-        Step();
+        // One iron ingot for a charge of six: nothing is replaced, the use error and what one
+        // machine lacks show.
+        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 1);
+        Assert.Equal(new[] { first, second }.ToHashSet(), BoxDragTo(tool, 6.5f));
+        Assert.True(first.IsValidInstance() && second.IsValidInstance());
+        Assert.Equal(1, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
+        Assert.Equal(InventoryDisplay.CANNOT_USE, InventoryDisplay.instance.message);
+        Assert.Equal("Missing: 2 / 3", Display.contentMissingLabel.text);
+
+        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 9);
+        LookFrom(0.5f);
+        Assert.Equal(new[] { first, second }.ToHashSet(), BoxDragTo(tool, 6.5f));
 
         var built = GenericMachineInstanceRef.AllDatabaseMachineRefs.Select(m => (m.myCommon.myBuilderInfo.name, m.myCommon.myGrid.voxelPos.x)).OrderBy(m => m.x);
         Assert.Equal(new[] { ("ContainerMKII", 0), ("Smelter", 2), ("ContainerMKII", 6) }, built);

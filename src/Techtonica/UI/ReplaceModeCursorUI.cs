@@ -110,12 +110,13 @@ public class ReplaceModeCursorUI : MonoBehaviour
 
 	/// <summary>
 	/// Shows what the machines turn into and how many; the missing line shows when the inventory
-	/// holds fewer of the option's item than there are machines.
+	/// holds fewer of the ingredients that replacing them takes than it needs.
 	/// </summary>
 	public void UpdateSummary(GenericMachineInstanceRef machine, ReplaceTool.ChangeState state)
 	{
 		var option = state.OutputOption;
-		var missing = state.OutputCount - state.OutputInInventory;
+		int needed = 0;
+		var missing = option != null ? ReplaceTool.GetMissingIngredients(option, state.OutputCount, out needed) : 0;
 		statusPanel.SetActive(option != null);
 		contentMissingInInventory.SetActive(option != null && missing > 0);
 
@@ -125,7 +126,7 @@ public class ReplaceModeCursorUI : MonoBehaviour
 		statusReplacement.Icon.sprite = option.GetDisplayIcon();
 		statusReplacement.CountLabel.text = state.OutputCount.ToString();
 		statusReplacement.CountLabel.color = missing > 0 ? _replacementCountErrorColour : Color.white;
-		contentMissingLabel.text = string.Format(MISSING_TEXT, missing, state.OutputCount);
+		contentMissingLabel.text = string.Format(MISSING_TEXT, missing, needed);
 	}
 
 	// A refused press: the message shows in place of the selected option's name.
