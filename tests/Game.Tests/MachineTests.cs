@@ -60,11 +60,12 @@ public class MachineTests
             var savedSmelter = Assert.Single(save.MachineLists[(int)MachineTypeEnum.SMELTER]);
             Assert.Equal((90, (int)smelter.instanceId, smelter.index), (savedSmelter.yaw, savedSmelter.id, savedSmelter.indexInArray));
 
-            // Erasing drops what the chest held.
+            // Erasing gives what the chest held back to the player.
             var contents = chest.myCommon.resHolders[0];
             contents.TryAdd(TestScene.Id("IronOre"), true, 5, out _);
             chest.list.GetSourceDef().EraseMachine(chest.index);
             Assert.True(contents.isEmpty);
+            Assert.Equal(5, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronOre")));
             Assert.False(chest.IsValidInstance());
             Assert.True(chest2.IsValidInstance());
             Assert.Equal((1, 2), (erasedEvents, lastErasedCount));
@@ -119,6 +120,19 @@ public class MachineTests
         }
     }
 
+    // A cell taken by a machine of any definition refuses a build; erasing through the list's
+    // definition (as the replace tool does) frees the cell of a machine another definition built.
+    [Fact]
+    public void TakenCellsRefuseBuildsOfEveryDefinitionUntilErased()
+    {
+        Build(Smelter, 10);
+        Assert.False(Chest.BuildGenericHelper(0, new Vector3Int(11, 1, 1), GenericMachinePlopper.GetNextIDForInstance()).isValid);
+
+        var mk2 = Def<StorageChestDefinition>("ContainerMKII");
+        Chest.EraseMachine(Build(mk2, 5).index);
+        Assert.True(Build(mk2, 5).IsValidInstance());
+    }
+
     // D2
     [Theory]
     [InlineData(BuilderInfo.BuildMode.Default, BuilderInfo.BuilderType.DrillBuilder, "DrillOverlapBuilder")]
@@ -132,6 +146,12 @@ public class MachineTests
             field.SetValue(manager, new MachineInstanceDefaultBuilder());
         Chest.builderType = type;
         Assert.Same(typeof(PBuilderManager).GetField(expected).GetValue(manager), Chest.GetBuilder(mode));
+    }
+
+    [Fact]
+    public void MachinesChooseTheScenesMachineBuilder()
+    {
+        Assert.All(new BuilderInfo[] { Smelter, Chest }, b => Assert.IsType<MachineInstanceDefaultBuilder>(b.GetBuilder()));
     }
 
     [Fact]
@@ -214,6 +234,16 @@ public class MachineTests
         scene.player.transform.position += new Vector3(2f, 0f, 0f);
         list.UpdatePlayerPos();
         Assert.True(list.shouldUpdatePlayerDistThisFrame);
+    }
+
+    // The manager's frame raises the refresher's events: the list follows the player.
+    [Fact]
+    public void ManagerFrameRefreshesThePlayerDistance()
+    {
+        Build(Smelter, 0);
+        scene.player.transform.position = new Vector3(5f, 0f, 0f);
+        EngineLoop.Step(GameScene.FrameTime);
+        Assert.Equal(scene.player.GetHologramOrigin(), Smelter.GetTypedList().playerPos);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
 using Techtonica.UI;
@@ -13,23 +14,45 @@ public class ReplaceToolTests
 
     static BuilderInfo Def(string name) => (BuilderInfo)GameDefines.instance.resources.First(r => r.name == name);
 
+    // Built one voxel up, at the height of the player's eyes.
     static GenericMachineInstanceRef Build(string name, int x, int variant = -1)
     {
-        return Def(name).BuildGenericHelper(0, new Vector3Int(x, 0, 40), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
+        return Def(name).BuildGenericHelper(0, new Vector3Int(x, 1, 40), GenericMachinePlopper.GetNextIDForInstance(), variationIndex: variant);
     }
 
     static Rewired.Player Buttons => Rewired.ReInput.players.GetPlayer(0);
 
     static ReplaceModeCursorUI Display => ReplaceModeCursorUI.Instance;
 
-    // The replace tool in hand, looking at machine (the look detector's target), one frame on.
+    // The player stands at x looking along +z (at the machines built at x); the tool, which runs
+    // before the look detector, sees it the frame after.
+    void LookFrom(float x)
+    {
+        scene.player.transform.position = new Vector3(x, 0f, 0f);
+        Step();
+        Step();
+    }
+
+    // The replace tool in hand (as the equipment switch puts it), looking at machine.
     ReplaceTool HoldLookingAt(GenericMachineInstanceRef machine)
     {
         var tool = scene.player.GetComponentInChildren<ReplaceTool>();
         scene.player.equipment.current = tool;
-        LookDetector.CurrentMachine = machine;
-        Step();
+        LookFrom(machine == GenericMachineInstanceRef.NULL ? -5f : machine.myCommon.myGrid.voxelPos.x + 0.5f);
         return tool;
+    }
+
+    // With both buttons held, looks over from the machine looked at to x and lets the special
+    // button go: the machines the box held.
+    HashSet<GenericMachineInstanceRef> BoxDragTo(ReplaceTool tool, float x)
+    {
+        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
+        Buttons.SetButton(Player.ACTION_SPECIAL, true);
+        LookFrom(x);
+        var box = tool._machinesToReplace.ToHashSet();
+        Buttons.SetButton(Player.ACTION_SPECIAL, false);
+        Step();
+        return box;
     }
 
     [Fact]
@@ -45,12 +68,16 @@ public class ReplaceToolTests
         Assert.Equal(1, tool.SelectedReplacementIndex);
         Assert.Equal("Container MKII", Display.labelSelectedOption.text);
         Assert.Equal((true, false), (Display.uiItems[1].m_showWhenSelected[0].activeSelf, Display.uiItems[0].m_showWhenSelected[0].activeSelf));
-        // None of the option's item in the inventory for the one machine.
-        Assert.Equal("Missing: 1 / 1", Display.contentMissingLabel.text);
+        // None of the three iron ingots the option takes for the one machine.
+        Assert.Equal("Missing: 3 / 3", Display.contentMissingLabel.text);
 
         tool.OnPress();
         Step();
         Assert.Equal(0, tool.SelectedReplacementIndex);
+
+        // Looking past every machine: none.
+        LookFrom(-5f);
+        Assert.Equal(GenericMachineInstanceRef.NULL, LookDetector.CurrentMachine);
     }
 
     [Fact]
@@ -60,24 +87,28 @@ public class ReplaceToolTests
         var second = Build("Container", 6);
         // In the box but in no replace group: it stays.
         Build("Smelter", 2);
-        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 10);
+        first.myCommon.resHolders[0].TryAdd(TestScene.Id("IronOre"), true, 5, out _);
         var tool = HoldLookingAt(first);
         tool.OnPress();
 
-        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
-        Buttons.SetButton(Player.ACTION_SPECIAL, true);
-        Step();
-        Assert.Equal(ReplaceTool.EState.Active, tool.State);
-        LookDetector.CurrentMachine = second;
-        Step();
-        Assert.Equal(new[] { first, second }.ToHashSet(), tool._machinesToReplace);
-        Buttons.SetButton(Player.ACTION_SPECIAL, false);
-        Step();
+        // One iron ingot for a charge of six: nothing is replaced, the use error and what one
+        // machine lacks show.
+        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 1);
+        Assert.Equal(new[] { first, second }.ToHashSet(), BoxDragTo(tool, 6.5f));
+        Assert.True(first.IsValidInstance() && second.IsValidInstance());
+        Assert.Equal(1, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
+        Assert.Equal(InventoryDisplay.CANNOT_USE, InventoryDisplay.instance.message);
+        Assert.Equal("Missing: 2 / 3", Display.contentMissingLabel.text);
+
+        PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 9);
+        LookFrom(0.5f);
+        Assert.Equal(new[] { first, second }.ToHashSet(), BoxDragTo(tool, 6.5f));
 
         var built = GenericMachineInstanceRef.AllDatabaseMachineRefs.Select(m => (m.myCommon.myBuilderInfo.name, m.myCommon.myGrid.voxelPos.x)).OrderBy(m => m.x);
         Assert.Equal(new[] { ("ContainerMKII", 0), ("Smelter", 2), ("ContainerMKII", 6) }, built);
-        // Three iron ingots a machine.
+        // Three iron ingots a machine; the old chest's contents go back to the player.
         Assert.Equal(4, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
+        Assert.Equal(5, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronOre")));
         Assert.Equal(ReplaceTool.EState.OverValidMachine_HasReplacements, tool.State);
     }
 
