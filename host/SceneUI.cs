@@ -72,6 +72,15 @@ public static class SceneUI
         ui.nonMenuCanvases.Add(compass.myCanvas);
         ui.topLevelRects.Add(compass.topLevelRect);
 
+        // The code entry window, then the quit popup: the popup's Update turns the Rewired maps
+        // back on after the window turns them off while the cursor shows. Pause's Quit opens it.
+        TechTreePage.Widget<CodeProcessorWindow>(root.transform, "CodeWindow").SetCodeEntryWindow(false);
+        var popup = TechTreePage.Widget<ConfirmQuitPopup>(root.transform, "QuitPopup");
+        popup.CloseMenu();
+        Child(refs._pauseMenu.gameObject, "Quit").AddComponent<Button>().onClick.AddListener(popup.OpenMenu);
+        Child(popup.gameObject, "Quit").AddComponent<Button>().onClick.AddListener(popup.QuitGame);
+        Child(popup.gameObject, "Cancel").AddComponent<Button>().onClick.AddListener(popup.CloseMenu);
+
         ui.Init();
         ui.isFirstUpdatePostLoad = true;
         return ui;

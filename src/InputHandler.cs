@@ -21,10 +21,10 @@ public class InputHandler : MonoBehaviour
 	public void Update()
 	{
 		UIManager manager = UIManager.instance;
-		// Cancel closes only the focused menu, one per press.
+		// Cancel closes only the focused menu, one per press; a carousel tab takes the carousel with it.
 		if (uiCancelDown && manager.focusedMenu != null)
 		{
-			manager.focusedMenu.CloseMenuUI();
+			manager.focusedMenu.CloseMenuUI(closeCarouselUI: true);
 		}
 		else if (input.GetButtonDown(RewiredConsts.Action.Pause) && !manager.hasOpenMenu)
 		{

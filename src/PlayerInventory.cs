@@ -86,6 +86,7 @@ public class PlayerInventory : MonoBehaviour
         }
 
         playerInventory.inventoryResources[resId] = have + amount;
+        InventoryChanged();
         return true;
     }
 
@@ -102,6 +103,13 @@ public class PlayerInventory : MonoBehaviour
             playerInventory.inventoryResources.Remove(resId);
         else
             playerInventory.inventoryResources[resId] = have - amount;
+        InventoryChanged();
         return true;
+    }
+
+    // Open menus are told, so they show the new counts.
+    static void InventoryChanged()
+    {
+        UIManager.instance?.UpdatePlayerInventoryEvent.Invoke();
     }
 }

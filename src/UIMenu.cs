@@ -46,7 +46,7 @@ public class UIMenu : MonoBehaviour
 		OnOpen();
 	}
 
-	public void CloseMenuUI(bool closeCarouselUI = true)
+	public void CloseMenuUI(bool closeCarouselUI = false)
 	{
 		if (!_menuOpen)
 		{

@@ -47,12 +47,19 @@ public static class TestScene
         Step();
     }
 
-    // One frame with the key down; it is let go after the frame.
-    public static void PressKey(KeyCode key)
+    // Frames with the key held down; it is let go after the last.
+    public static void PressKey(KeyCode key, int frames = 1)
     {
         Input.SetKey(key, true);
-        Step();
+        for (int i = 0; i < frames; i++)
+            Step();
         Input.SetKey(key, false);
+    }
+
+    // The owner's part of the given name, found among its children.
+    public static T Part<T>(Component owner, string name) where T : Component
+    {
+        return owner.GetComponentsInChildren<T>(true).First(part => part.name == name);
     }
 
     public static int Id(string resourceName)

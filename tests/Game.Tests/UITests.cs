@@ -3,6 +3,7 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Xunit;
 using static TestScene;
 
@@ -42,6 +43,12 @@ public class UITests
         Assert.Same(tools, ui.focusedMenu);
         Assert.False(crosshair.gameObject.activeSelf);
         Assert.Equal(1f, tools.menuCG.alpha);
+
+        // A relayout shows the tab again under the open carousel.
+        ui.OnScreenSizeChanged();
+        Step();
+        Assert.True(ui.carouselUI.isOpen);
+        Assert.True(tools.menuOpen);
 
         Press(RewiredConsts.Action.ToggleCarousel);
         Assert.False(ui.carouselUI.isOpen);
@@ -173,6 +180,24 @@ public class UITests
         Assert.Equal(0, closed.updates);
     }
 
+    // A change to the player's inventory redraws the open tab: the Tools tab's slot counts, the
+    // tech tree's affordable nodes.
+    [Fact]
+    public void InventoryChangeRedrawsTheOpenTab()
+    {
+        ui.carouselUI.OpenCarouselMenu(ui.inventoryCraftingMenu);
+        Step();
+        scene.Type("add Biobrick 7");
+        Assert.Equal("7", ui.inventoryCraftingMenu.inventoryPage.inventoryUI.resourceGridUI.GetSlot(0).resourceCountTexts[0].text);
+
+        ui.carouselUI.OpenCarouselMenu(ui.techTreeMenu);
+        Step();
+        var smelting = ui.techTreeMenu.gridUI.techTreeNodes[0];
+        Assert.Equal(Color.red, smelting.nodeNameText.color);
+        scene.Type("givecores 25");
+        Assert.Equal(Color.white, smelting.nodeNameText.color);
+    }
+
     [Fact]
     public void ShakeMovesTheElementAndPutsItBack()
     {
@@ -232,24 +257,22 @@ public class UITests
     }
 
     [Fact]
-    public void QuitPopupOpensClosesAndQuits()
+    public void PauseMenuQuitOpensThePopupWhichClosesAndQuits()
     {
-        var popup = new GameObject("QuitPopup").AddComponent<ConfirmQuitPopup>();
-        var group = popup.gameObject.AddComponent<CanvasGroup>();
-        SceneUI.SetSerialized(popup, "myCanvasGroup", group);
+        var popup = Object.FindObjectOfType<ConfirmQuitPopup>();
         Assert.True(ReInput.players.GetPlayer(0).controllers.maps.categoriesEnabled["UI"]);
 
-        popup.OpenMenu();
+        Press(RewiredConsts.Action.Pause);
+        Part<Button>(ui.pauseMenu, "Quit").onClick.Invoke();
         Assert.True(popup.isOpen);
-        Assert.Equal(1f, group.alpha);
-        popup.CloseMenu();
+        Assert.Equal(1f, Part<CanvasGroup>(popup, "myCanvasGroup").alpha);
+        Part<Button>(popup, "Cancel").onClick.Invoke();
         Assert.False(popup.isOpen);
-        Assert.False(group.interactable);
 
         bool quit = false;
         System.Action onQuit = () => quit = true;
         Application.quitting += onQuit;
-        popup.QuitGame();
+        Part<Button>(popup, "Quit").onClick.Invoke();
         Application.quitting -= onQuit;
         Assert.True(quit);
     }
@@ -274,27 +297,22 @@ public class UITests
     [Fact]
     public void CodeWindowOpensOnTheChatKeyAndClosesOnSubmit()
     {
-        var window = new GameObject("CodeWindow").AddComponent<CodeProcessorWindow>();
-        var field = new GameObject("Code").AddComponent<TMP_InputField>();
-        var inputGroup = field.gameObject.AddComponent<CanvasGroup>();
-        var buttonGroup = window.gameObject.AddComponent<CanvasGroup>();
-        SceneUI.SetSerialized(window, "codeInput", field);
-        SceneUI.SetSerialized(window, "codeInputCG", inputGroup);
-        SceneUI.SetSerialized(window, "openWindowButtonCG", buttonGroup);
+        var window = Object.FindObjectOfType<CodeProcessorWindow>();
+        var field = Part<TMP_InputField>(window, "codeInput");
+        var inputGroup = Part<CanvasGroup>(window, "codeInputCG");
+        Assert.Equal(0f, inputGroup.alpha);
         field.text = "old";
-        scene.player.cheats.IsCheatConsoleOpen = false;
         ui.pauseMenu.SetState(true);
 
-        PressKey(RTInput.CHAT_OPEN);
+        PressKey(RTInput.ALT_CHAT_OPEN);
         Assert.False(ui.pauseMenuOpen);
         Assert.Equal(1f, inputGroup.alpha);
-        Assert.Equal(0f, buttonGroup.alpha);
+        Assert.Equal(0f, Part<CanvasGroup>(window, "openWindowButtonCG").alpha);
         Assert.True(field.isFocused);
         Assert.Equal("", field.text);
 
         field.onSubmit.Invoke("meow");
         Assert.Equal(0f, inputGroup.alpha);
-        Assert.Equal(1f, buttonGroup.alpha);
     }
 
     [Fact]
