@@ -37,6 +37,9 @@ public static class InventoryScreens
         chestMenu.pauseMenuUI = inventoryMenu;
         chestMenu.playerInventoryUI = Side(chestMenu.transform, "PlayerSide", slotPrefab, InventoryGridUI.InventoryIndices.Player, GlobalSettings.playerInventoryRowDims);
         chestMenu.otherInventoryUI = Side(chestMenu.transform, "ChestSide", slotPrefab, InventoryGridUI.InventoryIndices.Furnace, new Vector2Int(8, 2));
+        chestMenu.storageLimitSetButton.onClick.AddListener(chestMenu.StorageLimitSetCommand);
+        chestMenu.storageLimitCancelButton.onClick.AddListener(chestMenu.StorageLimitCancelCommand);
+        chestMenu.storageLimitClearButton.onClick.AddListener(chestMenu.StorageLimitClearCommand);
         // The player's side takes the input first.
         chestMenu.playerInventoryUI.GetComponent<CarouselUI>().RevealAll();
 

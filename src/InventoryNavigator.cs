@@ -132,7 +132,7 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
 
             // Tab hands navigation to the chest side. Both carousels are toggled so only the
             // target side's UI stays visible.
-            if (Input.GetKey(KeyCode.Tab))
+            if (Input.GetKeyDown(KeyCode.Tab))
             {
                 playerInventoryUI.SetSelectedIndex(-1, highlight: false);
                 controllerNavTransferParentController.SetInputPrompts(this, transferTargetUI: otherInventoryUI);
@@ -180,7 +180,7 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
             }
 
             // allow user to shift and navigate back to player's inventory
-            if (Input.GetKey(KeyCode.Tab))
+            if (Input.GetKeyDown(KeyCode.Tab))
             {
                 otherInventoryUI.resourceGridUI.SetSelectedIndex(-1, highlight: false);
                 controllerNavTransferParentController.SetInputPrompts(this, transferTargetUI: playerInventoryUI);
@@ -330,6 +330,7 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
         otherInventoryUI.SetMaxSelectable(showSelectableCount: true);
 
         canUseSlotLimits = machine.GetInventory().capacityUpgradable;
+        Set();
 
         LayoutRebuilder.ForceRebuildLayoutImmediate(playerInventoryUI.resourceGridUI.GetComponentInParent<RectTransform>());
         LayoutRebuilder.ForceRebuildLayoutImmediate(otherInventoryUI.resourceGridUI.GetComponentInParent<RectTransform>());

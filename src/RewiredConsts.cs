@@ -18,6 +18,6 @@ public static class RewiredConsts
 		public const int ToggleCarousel = 30;
 		public const int NextTab = 31;
 		public const int PreviousTab = 32;
-		public const int MoveBetweenStorageNav = 30;
+		public const int MoveBetweenStorageNav = 33;
 	}
 }

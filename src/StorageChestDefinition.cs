@@ -32,7 +32,7 @@ public class StorageChestDefinition : MachineDefinition<ChestInstance, StorageCh
     public override void InitInstance(ref ChestInstance newInstance)
     {
         var size = inventorySizes != null && inventorySizes.Count > 0 ? inventorySizes[0] : invSizeOutput;
-        // A chest's slot count can be limited from its screen.
-        newInstance.commonInfo.inventories = new[] { new Inventory(size.x * size.y, maxStackSize) { capacityUpgradable = true } };
+        // A chest's slot count can be limited from its screen; a new one can use all its slots.
+        newInstance.commonInfo.inventories = new[] { new Inventory(size.x * size.y, maxStackSize) { capacityUpgradable = true, storageLimit = size.x * size.y } };
     }
 }

@@ -28,11 +28,6 @@ public class InventoryUITests : ConsoleTest
         input.SetAxis(RewiredConsts.Action.LeftStickY, 0f);
     }
 
-    static T Part<T>(Component owner, string name) where T : Component
-    {
-        return owner.GetComponentsInChildren<T>(true).First(part => part.name == name);
-    }
-
     static string CountText(InventoryGridUI grid, int slot)
     {
         return grid.GetSlot(slot).resourceCountTexts[0].text;
@@ -168,15 +163,24 @@ public class InventoryUITests : ConsoleTest
     {
         Run("add IronOre 5");
         var chestRef = OpenChest();
-        Assert.True(UIManager.instance.IsMenuOpen(chest));
+        var playerNav = chest.playerInventoryUI.resourceGridUI.container;
 
-        chest.playerInventoryUI.resourceGridUI.container.SelectItem(0);
+        // The storage nav button moves the selection between the sides; the screen stays open.
+        playerNav.SelectItem(0);
+        Press(RewiredConsts.Action.MoveBetweenStorageNav);
+        Assert.True(UIManager.instance.IsMenuOpen(chest));
+        Assert.Equal(-1, playerNav.currentSelectedItemIndex);
+        Assert.Equal(0, chest.otherInventoryUI.resourceGridUI.container.currentSelectedItemIndex);
+        Press(RewiredConsts.Action.MoveBetweenStorageNav);
+        Assert.Equal(0, playerNav.currentSelectedItemIndex);
+
         Press(RewiredConsts.Action.Throw);
         Assert.Equal(5, GameState.grabbedResource.count);
         Assert.Equal(0, Count("IronOre"));
         Assert.Equal("", CountText(chest.playerInventoryUI.resourceGridUI, 0));
 
-        PressKey(KeyCode.Tab);
+        // Tab held for two frames switches sides once.
+        PressKey(KeyCode.Tab, frames: 2);
         Assert.True(chest.otherInventoryUI.GetComponent<CarouselUI>().IsOpen());
         chest.otherInventoryUI.resourceGridUI.container.SelectItem(0);
         Press(RewiredConsts.Action.Throw1);
@@ -201,7 +205,7 @@ public class InventoryUITests : ConsoleTest
         // One back out of the chest and into the player's inventory.
         Press(RewiredConsts.Action.Throw1);
         Assert.Equal(4, ChestCount(chestRef, "IronOre"));
-        PressKey(KeyCode.Tab);
+        PressKey(KeyCode.Tab, frames: 2);
         chest.playerInventoryUI.resourceGridUI.container.SelectItem(0);
         Press(RewiredConsts.Action.Throw);
         Assert.Equal(1, Count("IronOre"));
@@ -247,10 +251,13 @@ public class InventoryUITests : ConsoleTest
         var chestRef = OpenChest();
         var inventory = chestRef.GetInventory();
         var grid = chest.otherInventoryUI.resourceGridUI;
+        // A new chest can use every slot.
+        Assert.All(grid.resourceSlots, slot => Assert.Equal(0f, slot.slotLimitedMask.alpha));
         PressKey(KeyCode.Tab);
 
-        chest.StorageLimitSetCommand();
-        Input.mouseScrollDelta = new Vector2(0f, 3f);
+        // The wheel takes the limit down from the slot count to 3.
+        chest.storageLimitSetButton.onClick.Invoke();
+        Input.mouseScrollDelta = new Vector2(0f, 3 - inventory.NumSlots);
         Step();
         Input.mouseScrollDelta = Vector2.zero;
         Assert.Equal($"0 / <color=#00ff00>3</color> (Max: {inventory.NumSlots})", chest.limitText.text);
@@ -260,19 +267,21 @@ public class InventoryUITests : ConsoleTest
         Assert.True(inventory.hasSetLimit);
         Assert.Equal(3, inventory.storageLimit);
         Assert.Equal("0 / 3 (max)", chest.limitText.text);
+        Assert.Equal(1f, grid.GetSlot(3).slotLimitedMask.alpha);
+        Assert.Equal("Increase Max Slots", chest.limitStorageBP.key);
 
         Assert.True(inventory.TryAdd(TestScene.Id("IronOre"), true, 400, out int remainder));
         Assert.Equal(100, remainder);
 
-        chest.StorageLimitSetCommand();
+        chest.storageLimitSetButton.onClick.Invoke();
         Input.mouseScrollDelta = new Vector2(0f, 2f);
         Step();
         Input.mouseScrollDelta = Vector2.zero;
-        chest.StorageLimitCancelCommand();
+        chest.storageLimitCancelButton.onClick.Invoke();
         Assert.Equal(3, inventory.storageLimit);
         Assert.False(chest.settingLimit);
 
-        chest.StorageLimitClearCommand();
+        chest.storageLimitClearButton.onClick.Invoke();
         Assert.False(inventory.hasSetLimit);
         Assert.Equal(0f, grid.GetSlot(3).slotLimitedMask.alpha);
         Assert.Equal("Limit Storage", chest.limitStorageBP.key);
