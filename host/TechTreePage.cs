@@ -4,6 +4,7 @@ using System;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class TechTreePage
 {
@@ -24,10 +25,18 @@ public static class TechTreePage
         page.menuPriority = 1;
         page.coreTypesToDisplay.AddRange(new[] { ResearchCoreDefinition.CoreType.Red, ResearchCoreDefinition.CoreType.Green, ResearchCoreDefinition.CoreType.Blue, ResearchCoreDefinition.CoreType.Magenta });
         page.corePrefab = Widget<CoreNeedCard>(prefabs, "CoreCard");
+        SceneUI.SetSerialized(page.corePrefab, "defaultTextColor", Color.white);
+        SceneUI.SetSerialized(page.corePrefab, "negativeTextColor", Color.red);
         page.tierUIPrefab = Widget<TechTreeTierUI>(prefabs, "Tier", "heroTechMouseInteraction");
         page.tierUIPrefab.xfm = page.tierUIPrefab.gameObject.AddComponent<RectTransform>();
         page.categoryButtonPrefab = Widget<TechTreeCategoryButton>(prefabs, "CategoryButton");
-        page.quickScrollButtonPrefab = Widget<TechTreeQuickScrollButton>(prefabs, "QuickScrollButton");
+        var quickScroll = page.quickScrollButtonPrefab = Widget<TechTreeQuickScrollButton>(prefabs, "QuickScrollButton");
+        quickScroll.unknownOutlineColor = quickScroll.unknownTextColor = new Color(0.5f, 0.5f, 0.5f);
+        quickScroll.unknownInteriorColor = new Color(0.1f, 0.1f, 0.1f);
+        quickScroll.hoveredOutlineColor = quickScroll.hoveredTextColor = quickScroll.validTextColor = Color.white;
+        quickScroll.hoveredInteriorColor = new Color(0.25f, 0.25f, 0.25f);
+        quickScroll.selectedOutlineColor = quickScroll.selectedTextColor = Color.cyan;
+        quickScroll.selectedInteriorColor = new Color(0f, 0.3f, 0.3f);
         page.productionTerminalGroupPrefab = Widget<TechTreePTGroup>(prefabs, "PTGroup").gameObject;
 
         var sidebar = page.sidebarUI = Widget<TechTreeSidebar>(page.transform, "Sidebar", "unlockCoreReq");
@@ -35,7 +44,11 @@ public static class TechTreePage
         InRow(sidebar.unlockCoreReq.transform);
         InRow(sidebar.powerRequired.transform);
         for (int i = 0; i < 3; i++)
-            sidebar.instancedUnlockList.Add(Widget<UnlockSidebarInfo>(sidebar.transform, "UnlockRow" + i));
+        {
+            var row = Widget<UnlockSidebarInfo>(sidebar.transform, "UnlockRow" + i);
+            row.ingredients = new[] { Ingredient(row.transform, "Ingredient0"), Ingredient(row.transform, "Ingredient1") };
+            sidebar.instancedUnlockList.Add(row);
+        }
 
         var grid = page.gridUI = Widget<TechTreeGrid>(page.transform, "Grid");
         grid._tierHeight = 240f;
@@ -107,6 +120,13 @@ public static class TechTreePage
         for (int i = 0; i < parts.Length; i++)
             parts.SetValue(element == typeof(GameObject) ? WorldTools.Child(parent, name + i) : WorldTools.Child(parent, name + i).AddComponent(element), i);
         return type.IsArray ? parts : Activator.CreateInstance(type, parts);
+    }
+
+    // A recipe row's ingredient: a container holding its icon, name and count.
+    static UnlockSidebarInfo.UnlockIngredient Ingredient(Transform row, string name)
+    {
+        var container = WorldTools.Child(row, name).transform;
+        return new UnlockSidebarInfo.UnlockIngredient { Container = container.gameObject, Icon = WorldTools.Child<Image>(container, "Icon"), Name = WorldTools.Child<TextMeshProUGUI>(container, "Name"), Count = WorldTools.Child<TextMeshProUGUI>(container, "Count") };
     }
 
     static void InRow(Transform part)

@@ -56,6 +56,8 @@ public class TechTreeTests : ConsoleTest
 
         Press(smelting, 0f);
         Assert.Equal("Smelting", page.sidebarUI.unlockName.text);
+        // The card shows the shortage in the negative colour.
+        Assert.Equal(Color.red, TestScene.Part<TextMeshProUGUI>(page.activeCoreCards[0], "amountText").color);
         Assert.Equal(new[] { "Iron Ingot", "Copper Ingot", "Smelter" }, page.sidebarUI.instancedUnlockList.Select(row => row.unlockUpgradeTitle.text));
         Assert.False(page.sidebarUI.dependenciesText.gameObject.activeSelf);
         Press(page.gridUI.techTreeNodes[1], 0f);
@@ -84,6 +86,21 @@ public class TechTreeTests : ConsoleTest
         carousel.OpenCarouselMenu(page);
         EngineLoop.Step(GameScene.FrameTime);
         Assert.All(page.gridUI.techTreeNodes, node => Assert.Equal(Color.green, node.nodeNameText.color));
+        // A thresher recipe's row shows its input.
+        Press(page.gridUI.techTreeNodes[3], 0f);
+        var row = page.sidebarUI.instancedUnlockList[0];
+        Assert.Equal("Plant Matter", row.unlockUpgradeTitle.text);
+        Assert.True(row.ingredients[0].Container.activeSelf);
+        Assert.False(row.ingredients[1].Container.activeSelf);
+        Assert.Equal("Shiverthorn", row.ingredients[0].Name.text);
+        Assert.Equal("1", row.ingredients[0].Count.text);
+
+        // A quick-scroll button shows it is selected.
+        var buttons = page.cachedQuickScrollButtons;
+        buttons[0].OnClick();
+        Assert.Equal(Color.cyan, buttons[0].outline.color);
+        Assert.NotEqual(buttons[0].outline.color, buttons[1].outline.color);
+        Assert.NotEqual(default, buttons[1].productionTerminalName.color);
     }
 
     [Fact]
