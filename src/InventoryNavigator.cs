@@ -355,10 +355,9 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
         playerInventoryUI.resourceGridUI.enableHighlightSelector = false;
         otherInventoryUI.resourceGridUI.enableHighlightSelector = false;
 
-        // Clearing the flag first and then applying keeps whatever limit was being edited when the
-        // menu closes.
-        settingLimit = false;
-        StopSettingLimit(true);
+        // A limit still being edited when the menu closes is kept.
+        if (settingLimit)
+            StopSettingLimit(true);
 
         GameState.isWithdrawingFromStorage = false;
     }

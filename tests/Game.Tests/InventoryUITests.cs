@@ -285,6 +285,16 @@ public class InventoryUITests : ConsoleTest
         Assert.False(inventory.hasSetLimit);
         Assert.Equal(0f, grid.GetSlot(3).slotLimitedMask.alpha);
         Assert.Equal("Limit Storage", chest.limitStorageBP.key);
+
+        // Closing keeps the clear, and an untouched second chest keeps its own limit.
+        chest.CloseMenuUI();
+        Assert.False(inventory.hasSetLimit);
+        var second = Build(Def<StorageChestDefinition>("Container"), 4);
+        chest.Open(new MachineInstanceRef<ChestInstance> { genericRef = second });
+        Step();
+        chest.CloseMenuUI();
+        Assert.False(second.GetInventory().hasSetLimit);
+        Assert.Equal(second.GetInventory().NumSlots, second.GetInventory().storageLimit);
     }
 
     // G3
