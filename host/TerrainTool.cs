@@ -94,6 +94,15 @@ public static class TerrainTool
         tunnel.blackHoleOnDestroy = WorldTools.Child<ParticleSystem>(tool.tipPt, "BlackHoleOnDestroy");
         tunnel.blackHoleTarget = tool.tipPt;
         tunnel.blackHoleAudio = WorldTools.Child<StudioEventEmitter>(tool.tipPt, "BlackHoleAudio");
+        // The molten rock drawn on each face of a voxel the beam paints.
+        var moltenRock = tunnel.moltenRockPrefab = WorldTools.Prefab<RFX1_ParticleGravityPoint>("MoltenRock");
+        moltenRock.rb = moltenRock.gameObject.AddComponent<Rigidbody>();
+        moltenRock.emitterPoint = WorldTools.Child<Transform>(moltenRock.transform, "Emitter");
+        moltenRock.destinationPoint = WorldTools.Child<Transform>(moltenRock.transform, "Destination");
+        moltenRock.glowParticle = WorldTools.Child<ParticleSystem>(moltenRock.transform, "Glow");
+        moltenRock.swirlParticle = WorldTools.Child<ParticleSystem>(moltenRock.transform, "Swirl");
+        moltenRock.rockParticle = WorldTools.Child<ParticleSystem>(moltenRock.transform, "Rock");
+        moltenRock.dirtParticle = WorldTools.Child<ParticleSystem>(moltenRock.transform, "Dirt");
 
         // In hand and switched on, as the equipment switch hands a tool over.
         player.equipment.current = tool;

@@ -218,15 +218,15 @@ public partial class TerrainManipulator : Equipment
 
         if (!_isInventoryMode)
         {
-            // Walks the modes from last to first, keeping the current mode, falling back to a
-            // lower one when it is locked, or moving to an unlocked higher one; at index 0 it ends
-            // on Add.
+            // Walks the modes from last to first, keeping the current mode while it is unlocked,
+            // falling back to a lower one when it is locked, or moving to an unlocked higher one; at
+            // index 0 it ends on Add.
             for (var i = _modes.Length - 1; i >= 0; i--)
             {
-                if (_modes[i].type == _currentMode)
+                if (_modes[i].type == _currentMode && IsModeUnlocked(_currentMode))
                     break;
 
-                if (!IsModeUnlocked(_currentMode) && _modes[i].type <= _currentMode)
+                if (!IsModeUnlocked(_currentMode) && _modes[i].type < _currentMode)
                 {
                     _currentMode = _modes[i].type;
                     break;
@@ -293,8 +293,9 @@ public partial class TerrainManipulator : Equipment
                     }
                 }
 
-                // A listener is added on every refresh.
-                MapMultiTapControllerInput.Instance.onStateChange.AddListener(state => SetCurrentMode(state));
+                // One listener: the one a refresh or an earlier change added goes first.
+                MapMultiTapControllerInput.Instance.onStateChange.RemoveListener(SetCurrentMode);
+                MapMultiTapControllerInput.Instance.onStateChange.AddListener(SetCurrentMode);
             }
             else
                 PlayerHotbar.Instance.UpdateStats();
@@ -314,9 +315,10 @@ public partial class TerrainManipulator : Equipment
         {
             if (_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE))
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().GetEnumerator();
-                // A new enumerator's Current is the default Mode until MoveNext, and Reset throws
-                // on LINQ enumerators.
+                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().Concat(((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse()).GetEnumerator();
+                // The modes go round twice, so the step after the last is the first; the search
+                // starts on the first mode, not on the default Current.
+                modesEnumerator.MoveNext();
                 while (modesEnumerator.Current != CurrentModeType)
                     modesEnumerator.MoveNext();
 
@@ -324,7 +326,8 @@ public partial class TerrainManipulator : Equipment
             }
             else
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).GetEnumerator();
+                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Concat(_modes.Select(m => m.type)).GetEnumerator();
+                modesEnumerator.MoveNext();
                 while (modesEnumerator.Current != CurrentModeType)
                     modesEnumerator.MoveNext();
 
@@ -365,9 +368,11 @@ public partial class TerrainManipulator : Equipment
 
         if ((Beam.Utility.Controller.IsController && ControllerSettingsManager.Instance.settings.equipmentControlMode == EquipmentControlMode.ONE_BUTTON) && HasLocal)
         {
-            // These listeners are added on every frame in one-button controller mode.
+            // In one-button controller mode each frame puts the listeners back once, not again.
+            MapMultiTapControllerInput.Instance.buttons[0].onAction.RemoveListener(Use);
             MapMultiTapControllerInput.Instance.buttons[0].onAction.AddListener(Use);
 
+            MapMultiTapControllerInput.Instance.buttons[1].onAction.RemoveListener(StopUsing);
             MapMultiTapControllerInput.Instance.buttons[1].onAction.AddListener(StopUsing);
         }
 
@@ -614,7 +619,8 @@ public partial class TerrainManipulator : Equipment
                     }
                 }
 
-                MapMultiTapControllerInput.Instance.onStateChange.AddListener(state => SetCurrentMode(state));
+                MapMultiTapControllerInput.Instance.onStateChange.RemoveListener(SetCurrentMode);
+                MapMultiTapControllerInput.Instance.onStateChange.AddListener(SetCurrentMode);
             }
         }
         else
@@ -678,7 +684,7 @@ public partial class TerrainManipulator : Equipment
             TerrainManipulatorMode.DimensionOption sizeOption;
 
             // Steps one size forward, or backward while the alternate button is held, wrapping to
-            // the other end until a different option is found.
+            // the other end until a different option is found; a single option stays.
             do
             {
                 indexIntoSizeOptions = index + (_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE) ? -1 : 1);
@@ -686,7 +692,7 @@ public partial class TerrainManipulator : Equipment
                 sizeOption ??= sizeOptions.ElementAtOrDefault(_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE) ? sizeOptions.Count - 1 : 0);
                 index = indexIntoSizeOptions;
             }
-            while (sizeOption == null || sizeOption == currentOption);
+            while ((sizeOption == null || sizeOption == currentOption) && sizeOptions.Count > 1);
 
             currentManipulatorMode.SetCurrentDimensions(sizeOption.dimensions);
 
@@ -724,7 +730,8 @@ public partial class TerrainManipulator : Equipment
                     }
                 }
 
-                MapMultiTapControllerInput.Instance.onStateChange.AddListener(state => SetCurrentMode(state));
+                MapMultiTapControllerInput.Instance.onStateChange.RemoveListener(SetCurrentMode);
+                MapMultiTapControllerInput.Instance.onStateChange.AddListener(SetCurrentMode);
             }
 
             return true;

@@ -486,7 +486,7 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
         if (viewportAimPoint.IsBetween(0f, 1f))
         {
             Vector3Int floorSnappedDepthInt = snappedDepth.FloorToInt();
-            Vector3Int snappedDepthInt = (floorSnappedDepthInt.TruncDiv(BlockCubeManager.BLOCKS_PER_TERRAIN_UNIT, true, false) + Vector3Int.one / 2) * BlockCubeManager.BLOCKS_PER_TERRAIN_UNIT;
+            Vector3Int snappedDepthInt = ((floorSnappedDepthInt.TruncDiv(BlockCubeManager.BLOCKS_PER_TERRAIN_UNIT, true, false) + Vector3.one / 2) * BlockCubeManager.BLOCKS_PER_TERRAIN_UNIT).FloorToInt();
 
             intMin = (snappedDepthInt - _baseMin).FloorToInt() + snappedAimTarget.FloorToInt();
             intMax = (intMin + _baseMax + Vector3Int.one).FloorToInt() - Vector3Int.one;
@@ -683,17 +683,18 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
             if (viewportAimPoint.IsBetween(0f, 1f))
             {
                 drill.tipPt.forward = (drill.tipPt.TransformPoint(beamBezier.handles[1]) - drill.tipPt.position).normalized;
-                // Projection onto the plane happens only when the tip direction is the same as on
-                // the previous frame. A changed direction just updates the stored one.
+                // Projection onto the plane (the normal's axis and the free axes, each about the
+                // locked point) happens only when the tip direction is the same as on the previous
+                // frame. A changed direction just updates the stored one.
                 if (lastAimDirectionWhenLocked != drill.tipPt.forward)
                 {
                     lastAimDirectionWhenLocked = drill.tipPt.forward;
                 }
                 else
                 {
-                    centerPt = Vector3.Scale((centerPt - lockedPt), lockedPlane.Abs()) + (Vector3.one - lockedPlane.Abs()) + lockedPt;
-                    intMin = Vector3Int.Scale((intMin.ToVector3() - lockedPt).ToVector3Int(), lockedPlane.Abs().ToVector3Int()) + ((Vector3.one - lockedPlane.Abs()) + lockedPt).ToVector3Int();
-                    intMax = Vector3Int.Scale((intMax.ToVector3() - lockedPt).ToVector3Int(), lockedPlane.Abs().ToVector3Int()) + ((Vector3.one - lockedPlane.Abs()) + lockedPt).ToVector3Int();
+                    centerPt = Vector3.Scale((centerPt - lockedPt), lockedPlane.Abs()) + Vector3.Scale(Vector3.one - lockedPlane.Abs(), centerPt - lockedPt) + lockedPt;
+                    intMin = Vector3Int.Scale((intMin.ToVector3() - lockedPt).ToVector3Int(), lockedPlane.Abs().ToVector3Int()) + (Vector3.Scale(Vector3.one - lockedPlane.Abs(), intMin.ToVector3() - lockedPt) + lockedPt).ToVector3Int();
+                    intMax = Vector3Int.Scale((intMax.ToVector3() - lockedPt).ToVector3Int(), lockedPlane.Abs().ToVector3Int()) + (Vector3.Scale(Vector3.one - lockedPlane.Abs(), intMax.ToVector3() - lockedPt) + lockedPt).ToVector3Int();
                 }
             }
 
@@ -710,7 +711,7 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
                         Profiler.BeginSample("HashSet");
                         // Both timers are set to 5 on the first frame only, and only for power
                         // storage machines when the config separates energy use from successes.
-                        if (_terrainManipulator.currentMachine.machine is PowerStorageMachine && lockPlaneConfiguration.separateEnergyUsageFromSuccesses)
+                        if (_terrainManipulator.currentMachine?.machine is PowerStorageMachine && lockPlaneConfiguration.separateEnergyUsageFromSuccesses)
                         {
                             if (notFirstFrame == false)
                             {
@@ -718,10 +719,6 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
                                 _terrainManipulator.miningEnergyTimer = 5f;
                             }
                         }
-
-                        // This clears the voxels gathered by the paint step above. The first-frame
-                        // effect below therefore receives an empty list.
-                        lastAffectedVoxels.Clear();
 
                         Profiler.EndSample();
 

@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Fox.Flow;
 using UnityEngine;
+using UnityEngine.Events;
 using Voxeland5;
 using Xunit;
 using Mode = TerrainManipulator.Mode;
@@ -109,6 +114,50 @@ public class TerrainManipulatorTests
         Assert.Equal(start - 64, Solid());
     }
 
+    // With one size to choose from, Special keeps it and the frame goes on.
+    [Fact]
+    public void SpecialWithOneSizeKeepsIt()
+    {
+        Step();
+        tool.SetCurrentMode(Mode.Subtract);
+        tool.subtractMode.dimensionsOptions.RemoveAll(option => option.dimensions != new Vector3Int(2, 2, 2));
+        Assert.True(Task.Run(() => PressWith(Player.ACTION_SPECIAL)).Wait(5000));
+        Assert.Equal(new Vector3Int(2, 2, 2), tool.subtractMode.currentDimensions);
+    }
+
+    // The tool's own listeners on the gamepad overlay.
+    int Listeners(UnityEventBase e)
+    {
+        var listeners = (List<System.Delegate>)typeof(UnityEventBase).GetField("m_Listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(e);
+        return listeners.Count(listener => listener.Target == tool);
+    }
+
+    // On a gamepad the overlay's buttons and its mode choice reach the tool once, however many
+    // frames, refreshes and size and mode changes went by.
+    [Fact]
+    public void GamepadOverlayReachesTheToolOnce()
+    {
+        Beam.Utility.Controller.IsController = true;
+        try
+        {
+            Step();
+            Step();
+            tool.Refresh();
+            tool.SetCurrentMode(Mode.Subtract);
+            PressWith(Player.ACTION_SPECIAL);
+            var overlay = MapMultiTapControllerInput.Instance;
+            overlay.onStateChange.Invoke(Mode.Fill);
+            Assert.Equal(Mode.Fill, tool.currentMode);
+            Assert.Equal(1, Listeners(overlay.buttons[0].onAction));
+            Assert.Equal(1, Listeners(overlay.buttons[1].onAction));
+            Assert.Equal(1, Listeners(overlay.onStateChange));
+        }
+        finally
+        {
+            Beam.Utility.Controller.IsController = false;
+        }
+    }
+
     [Fact]
     public void ChangeModeCyclesBothWaysAndSkipsNothingButLockedModes()
     {
@@ -127,6 +176,27 @@ public class TerrainManipulatorTests
         Statics.PlayerStats.resources.Clear();
         PressKey(KeyCode.Alpha3);
         Assert.Equal(Mode.Add, tool.currentMode);
+    }
+
+    [Fact]
+    public void RefreshStepsRoundAndLeavesALockedMode()
+    {
+        // Refresh goes up to the highest unlocked mode and takes a change-mode press from there,
+        // round to the first; in the inventory it keeps the mode and steps on from Add.
+        input.SetButton(Player.ACTION_MOLE_CHANGE_MODE, true);
+        tool.Refresh();
+        Assert.Equal(Mode.Add, tool.currentMode);
+        tool._isInventoryMode = true;
+        tool.Refresh();
+        Assert.Equal(Mode.Subtract, tool.currentMode);
+        input.SetButton(Player.ACTION_MOLE_CHANGE_MODE, false);
+        tool._isInventoryMode = false;
+
+        // A locked current mode gives way to the one below.
+        BaseTerrainManipulatorData.instance.terrainMaterialUpgrades.Find(upgrade => upgrade.type == Mode.SlopedTunnel).resource = null;
+        tool._currentMode = Mode.SlopedTunnel;
+        tool.Refresh();
+        Assert.Equal(Mode.Fill, tool.currentMode);
     }
 
     // On the wall ahead: flatten fills 4 before it and clears 4 above the aimed row; fill fills the
@@ -241,6 +311,11 @@ public class TerrainManipulatorTests
     [Fact]
     public void TunnelModeDigsItsBoxOnTheFirstFrameOfUse()
     {
+        // No machine takes the dug material; the beam paints what it meets on layer 11.
+        tool.currentMachine = null;
+        var painted = new GameObject("Painted") { layer = 11 };
+        painted.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
+        painted.transform.position = new Vector3(0f, 1.6f, 204f);
         var start = Solid();
         tool.TurnOn();
         PressKey(KeyCode.Alpha4);
@@ -254,6 +329,9 @@ public class TerrainManipulatorTests
         Assert.Equal(0, terrain.GetBlock(new Vector3Int(5, 5, 209)));
         Assert.StartsWith("Tunnel Mode", tunnel.actionUIText);
         Assert.Contains(Unlocks.ExtractMode, PlayerController.main.unlockHandler.unlocked);
+        // The painted voxel gets molten rock on its three faces out of the box.
+        Assert.Equal(new Vector3Int(0, 1, 204), Assert.Single(tunnel.lastAffectedVoxels));
+        Assert.Equal(3, tunnel.surfaceVoxelEffectInstances.Count);
         Step();
         Assert.Equal(start - 64, Solid());
         Assert.Equal(100f - 5f * 0.2f, tool.energy, 3);
@@ -263,6 +341,40 @@ public class TerrainManipulatorTests
         Step();
         Assert.Equal(0f, tool.energy);
         Assert.False(tunnel.beamLoop.isPlaying);
+    }
+
+    // Looking in at height 0.1 the aim stays in the cell's band: a steady aim keeps the box, and a
+    // new use from 6 to the left, aimed the same way, digs the box there.
+    [Fact]
+    public void SteadyTunnelAimKeepsItsBox()
+    {
+        scene.player.transform.position = new Vector3(0f, -1.5f, 200f);
+        var start = Solid();
+        tool.SetCurrentMode(Mode.Tunnel);
+        Step();
+        Step();
+        Assert.Equal(9, tool.tunnelMode.numTargetVoxels);
+        Aim(Vector3.back);
+        scene.player.transform.position = new Vector3(-6f, -1.5f, 200f);
+        Aim(Vector3.forward);
+        Assert.Equal(start - 128, Solid());
+    }
+
+    // Locked to a downward plane 12 below, vertical aim takes the box from the centre of the
+    // depth's cell (2, -26, 230) and the aimed cell's centre (2, -2, 206).
+    [Fact]
+    public void LockedVerticalAimCentresTheDepthCell()
+    {
+        var tunnel = tool.tunnelMode;
+        tool.currentLockMode = TerrainManipulator.AimLockMode.Lock;
+        scene.player.transform.rotation = Quaternion.LookRotation(new Vector3(0f, -1f, 1f));
+        Step(0.001f);
+        tunnel.lockedPlane = Vector3.down;
+        tunnel.lockedMin = new Vector3Int(0, -12, 0);
+        tunnel.viewportAimPoint = 5f;
+        tunnel.GetCenterPoint(out var min, out _);
+        Assert.Equal(0.25f, tunnel.viewportAimPoint);
+        Assert.Equal(new Vector3Int(4, -28, 436), min);
     }
 
     [Fact]
