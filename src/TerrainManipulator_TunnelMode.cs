@@ -683,9 +683,9 @@ public class TerrainManipulator_TunnelMode : TerrainManipulatorMode
             if (viewportAimPoint.IsBetween(0f, 1f))
             {
                 drill.tipPt.forward = (drill.tipPt.TransformPoint(beamBezier.handles[1]) - drill.tipPt.position).normalized;
-                // Projection onto the plane (the normal's axis and the free axes, each about the
-                // locked point) happens only when the tip direction is the same as on the previous
-                // frame. A changed direction just updates the stored one.
+                // When the tip direction is the same as on the previous frame, the box is rebuilt
+                // from its offsets to the locked point, along the plane's normal and in the plane.
+                // A changed direction just updates the stored one.
                 if (lastAimDirectionWhenLocked != drill.tipPt.forward)
                 {
                     lastAimDirectionWhenLocked = drill.tipPt.forward;
