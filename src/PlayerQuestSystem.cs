@@ -476,6 +476,12 @@ public class PlayerQuestSystem : MonoBehaviour
 
     public void LateUpdate()
     {
+        // LateStart is still waiting on quest data or achievements and has not made the trackers.
+        if (questProgressionDependencies == null)
+        {
+            return;
+        }
+
         // questCheckIntervalInFrames is 1, so the counter stays at 0 and checks run every frame.
         // With a larger interval, the per-frame trackers would keep gathering events across the
         // skipped frames, because they are only cleared after an evaluation.
@@ -1533,9 +1539,9 @@ public class PlayerQuestSystem : MonoBehaviour
     {
         if(resourceDepositedCount.TryGetValue(type, out HashSet<ResourceAmountPair> resourceList))
         {
-            // Each deposit adds a pair with amount 1. The amount check below looks at single
-            // pairs, not at a total.
-            resourceList.Add(new ResourceAmountPair(resourceId, 1));
+            // Each deposit adds one to the resource's pair, so the amount check below reads the total.
+            var pair = resourceList.FirstOrDefault(p => p.resourceId == resourceId);
+            if (pair != null) pair.Increment(); else resourceList.Add(new ResourceAmountPair(resourceId, 1));
         }
         else
         {
@@ -2023,7 +2029,7 @@ public class PlayerQuestSystem : MonoBehaviour
         _highlightScrollRect.gameObject.SetActive(false);
 
         // Calculate angle from the real target
-        if(highlightTarget is RectTransform)
+        if(highlightTarget.transform is RectTransform)
         {
             // Offset angle of the target past ±3 units on x. At x = 6 it is asin(1 - 3/6) = 30°.
             // Anything within ±3, or on the side the flags don't allow, gives 0.
@@ -2127,7 +2133,7 @@ public class PlayerQuestSystem : MonoBehaviour
         }
         
         // We need to keep the right order of quests to restore the biggest repeat times (and others)
-        _shownQuests = questSave.shownQuests.Where(id => DatabaseRemap.RemapOldId(id, out id)).Where(_questsToIds.ContainsKey).Select(ii => _questsToIds[ii]).ToList();
+        _shownQuests = questSave.shownQuests.Select(id => DatabaseRemap.RemapOldId(id, out int newId) ? newId : -1).Where(_questsToIds.ContainsKey).Select(ii => _questsToIds[ii]).ToList();
 
 
 

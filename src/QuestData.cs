@@ -186,8 +186,7 @@ public class QuestData : UniqueIdScriptableObject
                 continue;
             }
 
-            // Only reached when a non-logical condition exists, so a list of only false logicals
-            // still returns true.
+            // A list of only logical conditions is judged by the return below.
             if (containsLogicalCondition && !foundTrueLogical) {
                 return false;
             }
@@ -197,7 +196,7 @@ public class QuestData : UniqueIdScriptableObject
             }
         }
 
-        return true;
+        return !containsLogicalCondition || foundTrueLogical;
     }
 
     /// <summary>
@@ -232,7 +231,7 @@ public class QuestData : UniqueIdScriptableObject
             }
         }
 
-        return true;
+        return !containsLogicalCondition || foundTrueLogical;
     }
 
     /// <summary>

@@ -126,10 +126,9 @@ public class TriggerZoneUpdater
                         }
                     }
 
-                    // Callbacks can unregister zones and shrink the list. This bound stops an
-                    // out-of-range write, but after a removal the copy may be written to a shifted
-                    // slot.
-                    if (i < zones.Count) {
+                    // Callbacks can unregister zones and shrink the list, so the copy is written
+                    // back only while its zone still holds this slot.
+                    if (i < zones.Count && zones[i].targetZone == zone) {
                         zones[i] = entry;
                     }
                 }

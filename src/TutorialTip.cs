@@ -28,6 +28,7 @@ public class TutorialTip : MonoBehaviour
 
     public bool isVisible = false;
     public float startTime = -1.0f;
+    public float animStartTime;
 
     public List<Vector3> originalPositions;
     public List<Vector3> offsetPositions;
@@ -113,23 +114,24 @@ public class TutorialTip : MonoBehaviour
 
     public void SetAnimState(bool visible) {
         isVisible = visible;
+        animStartTime = Time.unscaledTime;
 
         StopAllCoroutines();
     }
 
     /// <summary>
-    /// Each group starts fadeAnimStaggerTime after the previous one. Example: with a stagger of
-    /// 0.25 and a duration of 1, group 2 has startTime 0.5 and endTime 1.5.
+    /// Each group fades in or out fadeAnimStaggerTime after the previous one, counted from the last
+    /// change of visibility. Example: with a stagger of 0.25 and a duration of 1, group 2 has
+    /// startTime 0.5 and endTime 1.5.
     /// </summary>
     public void UpdateUI() {
-        if (isVisible) {
-            for (int i = 0; i < groups.Count; ++i) {
-                var startTime = fadeAnimStaggerTime * i;
-                var endTime = startTime + fadeAnimDuration;
+        for (int i = 0; i < groups.Count; ++i) {
+            var startTime = fadeAnimStaggerTime * i;
+            var endTime = startTime + fadeAnimDuration;
 
-                var t = (Time.unscaledTime - endTime) / fadeAnimDuration;
-                SetGroupValue(t, i);
-            }
+            // 1 (hidden) at startTime down to 0 (shown) at endTime.
+            var t = (endTime - (Time.unscaledTime - animStartTime)) / fadeAnimDuration;
+            SetGroupValue(isVisible ? t : 1 - t, i);
         }
     }
 

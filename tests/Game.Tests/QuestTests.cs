@@ -83,6 +83,20 @@ public class QuestTests
         Assert.Equal(new[] { 1 }, loaded.activeQuestIds);
         Assert.Equal(new[] { 2 }, loaded.unstartedQuestData);
         Assert.Equal("Smelt Iron", Assert.Single(loaded.shownQuests).title);
+
+        // A shown quest saved under an id that has moved since is found under its new id.
+        save.shownQuests = new List<int> { 7 };
+        DatabaseRemap.oldToNew[7] = 0;
+        try
+        {
+            var remapped = TestScene.Load().questSystem;
+            remapped.LoadQuestState(save);
+            Assert.Equal("Gather Iron Ore", Assert.Single(remapped.shownQuests).title);
+        }
+        finally
+        {
+            DatabaseRemap.oldToNew.Clear();
+        }
     }
 
     // C3: a timer counts its duration from the status of its quest that wakes it, and stays dormant,
@@ -139,6 +153,26 @@ public class QuestTests
         Assert.Equal(or, list[3].Evaluate(list));
         Assert.Equal(notA, list[4].Evaluate(list));
         Assert.Equal(((a ? 1 : 0) + (b ? 1 : 0)) / 2f, list[2].Progress(list));
+    }
+
+    class FalseLogical : LogicalCondition
+    {
+        public override string name => "False Logical";
+        public override bool showProgressBar => false;
+        public override bool Evaluate(List<ProgressionCondition> otherConditions) { return false; }
+        public override float Progress(List<ProgressionCondition> otherConditions) { return 0f; }
+    }
+
+    // Logical conditions are an OR group: with none of them true, start and end are not met.
+    [Fact]
+    public void OnlyFalseLogicalConditionsAreNotMet()
+    {
+        var canary = Quest("Find the Canary Key");
+        canary.startConditions.Clear();
+        canary.startConditions.Add(new FalseLogical());
+        canary.endConditions.Clear();
+        canary.endConditions.Add(new FalseLogical());
+        Assert.False(canary.EvaluateStartCondition() || canary.EvaluateEndCondition());
     }
 
     [Fact]
@@ -249,6 +283,18 @@ public class QuestTests
         Assert.Equal(2, Quests.GetMachinesBuiltOverLifetime(Smelter));
     }
 
+    // Each deposit of a resource into a machine type adds to one count.
+    [Fact]
+    public void DepositsOfOneResourceAddUp()
+    {
+        var iron = ResourceInfo.Get(TestScene.Id("IronOre"));
+        var condition = new DepositResourceCondition { machine = MachineTypeEnum.SMELTER, resourceInfo = iron, amount = 2 };
+        Quests.IncrementResourceDepositedCount(MachineTypeEnum.SMELTER, iron.uniqueId);
+        Assert.False(condition.Evaluate(null));
+        Quests.IncrementResourceDepositedCount(MachineTypeEnum.SMELTER, iron.uniqueId);
+        Assert.True(condition.Evaluate(null));
+    }
+
     // Erasing machines never meets a build count.
     [Fact]
     public void EraseDoesNotMeetABuildCount()
@@ -298,6 +344,24 @@ public class QuestTests
         Assert.False(cave.zone.playerInZone);
     }
 
+    class ClosingZone : TriggerZone
+    {
+        public override void OnPlayerEnter() { gameObject.SetActive(false); }
+    }
+
+    // A zone that closes itself on entry leaves the zones after it registered.
+    [Fact]
+    public void ZoneClosingOnEnterKeepsTheNextZone()
+    {
+        var closing = new GameObject("Closing").AddComponent<ClosingZone>();
+        closing.boxColliderCoords.backBottomLeft = new Vector3Int(-6, -2, -6);
+        closing.boxColliderCoords.frontTopRight = new Vector3Int(6, 6, 6);
+        var next = new GameObject("Next").AddComponent<PlayerTriggerZone>();
+        Step(2);
+        Assert.DoesNotContain(TriggerZoneUpdater.zones, entry => entry.targetZone == closing);
+        Assert.Contains(TriggerZoneUpdater.zones, entry => entry.targetZone == next);
+    }
+
     [Theory]
     [InlineData(0f, 0f, 0f, true)]
     [InlineData(4f, 4f, 4f, true)]
@@ -306,6 +370,29 @@ public class QuestTests
     public void ZoneBoundsAreInclusive(float x, float y, float z, bool inside)
     {
         Assert.Equal(inside, TriggerZoneUpdater.PlayerWithinBounds(new Vector3(x, y, z), Vector3.zero, new Vector3(4f, 4f, 4f)));
+    }
+
+    // A tip fades in over the second after it shows and out over the second after it hides.
+    [Fact]
+    public void TipFadesInAndOutAfterEachChange()
+    {
+        var tip = new GameObject("Tip").AddComponent<TutorialTip>();
+        var panel = new GameObject("Panel").AddComponent<CanvasGroup>();
+        panel.alpha = 0f;
+        tip.groups = new List<CanvasGroup> { panel };
+        Step(2, 1f);
+        Assert.True(tip.isVisible);
+        Step(2, 0.5f);
+        Assert.Equal(0.5f, panel.alpha);
+        Step(2, 0.5f);
+        Assert.Equal(1f, panel.alpha);
+
+        tip.useQuestActive = true;
+        Step(3, 0.5f);
+        Assert.False(tip.isVisible);
+        Assert.Equal(0.5f, panel.alpha);
+        Step(1, 0.5f);
+        Assert.Equal(0f, panel.alpha);
     }
 
     // C5: the scene's tips show in their zones while their quest is current and go when it completes,
@@ -334,6 +421,12 @@ public class QuestTests
         Quests._highlightedQuest = 0;
         Step();
         Assert.Same(QuestIconDatabase.instance._highlightList[0], Quests._highlightedElement);
+        // A canvas group is placed by its rect transform: off to the side it shows the edge indicator.
+        var tracker = (RectTransform)Quests._highlightedElement;
+        tracker.position = new Vector3(10f, 0f, 2f);
+        tracker.sizeDelta = new Vector2(100f, 100f);
+        Quests.HighlightUIElement(tracker.gameObject.AddComponent<CanvasGroup>());
+        Assert.True(Quests._highlightScrollRect.gameObject.activeSelf);
         Assert.True(Quests.IsQuestActive(Quest("Smelt Iron")));
 
         var defines = TutorialDefines.instance;
