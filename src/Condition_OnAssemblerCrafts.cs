@@ -13,9 +13,9 @@ public class OnAssemblerCrafts : ProgressionCondition
     public int targetAmount;
 
     /// <summary>
-    /// The label reads targetResource.name without the null guard that the other members have.
+    /// The label shows null while no target resource is set, as the other members guard it.
     /// </summary>
-    public override string name => $"On assembla craft target {targetResource.name} X{targetAmount}";
+    public override string name => $"On assembla craft target {(targetResource == null ? NullUtil.UnityNullString : targetResource.name)} X{targetAmount}";
 
     public override bool showProgressBar => true;
 

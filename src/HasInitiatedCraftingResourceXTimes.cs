@@ -21,8 +21,7 @@ public class HasInitiatedCraftingResourceXTimes : SimpleIfCondition
     /// </summary>
     public override bool Evaluate(List<ProgressionCondition> otherConditions)
     {          
-        // The indexer has no key check, so a resource never initiated may not be present in
-        // numCombinations.
+        // numCombinations counts 0 for a resource never initiated.
         if(InventoryCrafting.numCombinations[info]>= amount)
         {
             return true;

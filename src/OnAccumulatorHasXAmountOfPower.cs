@@ -27,11 +27,10 @@ public class OnAccumulatorHasXAmountOfPower : ProgressionCondition
         // added.
         EnergyAccumulator.accumulators.ForEachBreakable((ref AccumulatorInstance activeInstance, out bool earlyOut) =>
         {
-            // This stops at the first accumulator not in the world and skips all after it, whereas
-            // Progress skips only that one. So the two can disagree about the same state.
+            // An accumulator not in the world is skipped, as in Progress.
             if (!activeInstance.accumulator.InWorld)
             {
-                earlyOut = true;
+                earlyOut = false;
                 return;
             }
 

@@ -33,18 +33,16 @@ public class OnHvcDistance : ProgressionCondition
             foreach (var cable in allCables)
             {
 				bool earlyOut = false;
-                // This is a ref, so the swap below writes into the stored instance and persists
-                // after this call.
-                ref HighVoltageCableInstance activeInstance =
-                    ref HighVoltageCableController.Instance.GetInstance(cable.cableId);
+                // A copy, so the swap below leaves the stored cable as it is.
+                HighVoltageCableInstance activeInstance =
+                    HighVoltageCableController.Instance.GetInstance(cable.cableId);
                 zone.WithinZone(activeInstance.startPos, activeInstance.endPos, out bool startPosIn, out bool endPosIn);
 
                 // Both ends are inside: walk the pole points from endPos and add each segment.
                 if (startPosIn && endPosIn) // Completely on, count through whole cable
                 {
                     var pos = activeInstance.endPos;
-                    // Uses poleCount-1 segments. Progress uses maxPoleCount, so the two can
-                    // disagree.
+                    // Uses poleCount-1 segments, as Progress does.
                     for (int i = 0; i < activeInstance.poleCount - 1; i++)
                     {
                         var p = HighVoltageCableController.Instance.GetPowerNodePointIndex(activeInstance.cableId, i);
@@ -132,14 +130,14 @@ public class OnHvcDistance : ProgressionCondition
             foreach (var cable in allCables)
             {
 				bool earlyOut = false;
-                ref HighVoltageCableInstance activeInstance =
-                    ref HighVoltageCableController.Instance.GetInstance(cable.cableId);
+                HighVoltageCableInstance activeInstance =
+                    HighVoltageCableController.Instance.GetInstance(cable.cableId);
                 zone.WithinZone(activeInstance.startPos, activeInstance.endPos, out bool startPosIn, out bool endPosIn);
 
                 if (startPosIn && endPosIn) // Completely on, count through whole cable
                 {
                     var pos = activeInstance.endPos;
-                    for (int i = 0; i < activeInstance.maxPoleCount - 1; i++)
+                    for (int i = 0; i < activeInstance.poleCount - 1; i++)
                     {
                         var p = HighVoltageCableController.Instance.GetPowerNodePointIndex(activeInstance.cableId, i);
                         totalDistance += Vector3.Distance(pos, p.position);
@@ -148,8 +146,7 @@ public class OnHvcDistance : ProgressionCondition
                 }
                 else if (startPosIn || endPosIn) // Boundary crossing, count until we leave zone
                 {
-                    // Same swap as in Evaluate. Because of the ref, it mutates the stored instance
-                    // too.
+                    // Same swap as in Evaluate, on the copy.
                     if (!endPosIn)
                     {
                         // Swap so the last position is guaranteed inside the event zone
@@ -164,7 +161,7 @@ public class OnHvcDistance : ProgressionCondition
                     // At this point we are guaranteed to have cable ending position inside trap event zone - unless we early out due to all distance points being within trap zone!
 
                     var pos = activeInstance.endPos;
-                    for (int i = 0; i < activeInstance.maxPoleCount - 1; i++)
+                    for (int i = 0; i < activeInstance.poleCount - 1; i++)
                     {
                         var p = HighVoltageCableController.Instance.GetPowerNodePointIndex(activeInstance.cableId, i);
                         totalDistance += Vector3.Distance(pos, p.position);

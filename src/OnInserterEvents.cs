@@ -81,14 +81,13 @@ public class OnInserterGiveToType : SimpleIfCondition
         // If we specified a give to, we need to check all inserters to se if any of them are giving to the type of machine we want
 		if (givesTo != MachineTypeEnum.None)
         {
-		    // With a type set, any inserter targeting that type passes, whatever resource it
-		    // holds.
+		    // With a type set, an inserter holding the resource and targeting that type passes.
 		    var controller = InserterEventController.Instance;
             foreach (var e in controller.GetInserterEvents())
             {
                 foreach (var target in e.obj.MyInserterTargets)
                 {
-                    if (target.obj.type == givesTo)
+                    if (target.obj.type == givesTo && e.obj.heldResourceId == targetResource.uniqueIDHash)
                     {
                         return true;
                     }
@@ -172,13 +171,16 @@ public class OnInserterTake : SimpleIfCondition
     [SerializeField]  public ResourceInfo targetResource;
 
     /// <summary>
-    /// takeFrom is not consulted. Only the held resource decides the result.
+    /// Passes if any inserter event holds the target resource, and, when takeFrom is set, targets a
+    /// machine with that BuilderInfo.
     /// </summary>
     public override bool Evaluate(List<ProgressionCondition> otherConditions)
     {
         var controller = InserterEventController.Instance;
         foreach (var e in controller.GetInserterEvents())
         {
+            if (takeFrom != null && !e.obj.MyInserterTargets.Any(target => target.obj.info == takeFrom)) continue;
+
             if (e.obj.heldResourceId == targetResource.uniqueIDHash)
                 return true;
         }
@@ -207,8 +209,8 @@ public class OnInserterTakeFromType : SimpleIfCondition
 
     public override bool Evaluate(List<ProgressionCondition> otherConditions)
     {
-		// With a type set, a matching target type alone passes and the resource is ignored. With
-		// None, only the held resource counts.
+		// With a type set, the held resource and a matching target type pass. With None, only the
+		// held resource counts.
 		if (takeFrom != MachineTypeEnum.None)
         {
 		    var controller = InserterEventController.Instance;
@@ -216,7 +218,7 @@ public class OnInserterTakeFromType : SimpleIfCondition
             {
                 foreach (var target in e.obj.MyInserterTargets)
                 {
-                    if (target.obj.type == takeFrom)
+                    if (target.obj.type == takeFrom && e.obj.heldResourceId == targetResource.uniqueIDHash)
                     {
                         return true;
                     }

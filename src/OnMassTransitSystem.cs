@@ -17,12 +17,11 @@ public class OnMassTransitSystem : SimpleIfCondition
 
         foreach (var c in chunks) {
             ProgressionHelper.GetLiftIndicesOnChunk(c, out var liftIndices);
-            // The depot grid is indexed by the loop counter l, not by the values stored in
-            // liftIndices.
+            // The depot grid is indexed by the lift indices stored on the chunk.
             for (int l = 0; l < liftIndices.Count; l++) {
                 bool massTransitSystemOperational = false;
-                if (StaticLibrary.TransitDepotInstanceGrid[l] != null)
-                    StaticLibrary.TransitDepotInstanceGrid[l].IsMassTransitSystemOperational(out massTransitSystemOperational);
+                if (StaticLibrary.TransitDepotInstanceGrid[liftIndices[l]] != null)
+                    StaticLibrary.TransitDepotInstanceGrid[liftIndices[l]].IsMassTransitSystemOperational(out massTransitSystemOperational);
 
                 if (massTransitSystemOperational)
                     return true;

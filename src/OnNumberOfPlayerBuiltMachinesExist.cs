@@ -30,7 +30,7 @@ public class OnNumberOfPlayerBuiltMachinesExist : ProgressionCondition
         // Latched: later erases cannot undo a completed condition.
         if (isCompleted) return;
 
-        if(eventCount >= amount)
+        if(PlacedTypeCount() >= amount)
         {
             isCompleted = true;
         }
@@ -40,7 +40,7 @@ public class OnNumberOfPlayerBuiltMachinesExist : ProgressionCondition
     {
         if (isCompleted) return;
 
-        if (eventCount >= amount)
+        if (PlacedTypeCount() >= amount)
         {
             isCompleted = true;
         }
@@ -55,11 +55,23 @@ public class OnNumberOfPlayerBuiltMachinesExist : ProgressionCondition
     public override int progressMax => amount;
 
     /// <summary>
-    /// The bar shows the live placed-machine count, not the count captured when the condition
-    /// completed.
+    /// The bar shows the live count of placed machines of the type, not the count captured when
+    /// the condition completed.
     /// </summary>
     public override float Progress(List<ProgressionCondition> otherConditions)
     {
-        return ObjectPlacedEventController.PlacedMachineCount;
+        return PlacedTypeCount();
+    }
+
+    // Placed player-built machines of the configured type.
+    private int PlacedTypeCount()
+    {
+        int count = 0;
+        foreach (BuilderInfo info in BuilderMenuManager.instance.allBuilderInfos)
+        {
+            if (info.machineType == type)
+                count += ObjectPlacedEventController.GetPlacedTargetMachineCount(info);
+        }
+        return count;
     }
 }

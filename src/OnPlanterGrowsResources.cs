@@ -34,9 +34,10 @@ public class OnPlanterGrowsResources : ProgressionCondition
 
                 var propDirty = false;
 
-                // Each matching planter runs the quest checks below, and then logs its production.
-                for (int i = 0; i < activePlanters.Count; i++) {
-                    var planter = activePlanters[i];
+                // Each matching planter of this cell runs the quest checks below, and then logs its
+                // production, so every planter is logged once.
+                for (int i = 0; i < list[g].Count; i++) {
+                    var planter = list[g][i];
                     if (planter == null)
                         continue;
 

@@ -21,8 +21,9 @@ public class OnScannedObjectGroup : ProgressionCondition
 
     public float percentPlayerScanned {
         get {
-            // The group field is not passed in, so the percentage covers all elements.
-            return ProgressionHelper.ReturnPercentAwarenessScanAmongAllElements(out int numScanned, out int numer, out int denom);
+            // The share of scanGroup's targets that the player has scanned; 0 for an empty group.
+            int denom = PlayerQuestSystem.instance.GetScanGroupMaxScans(scanGroup);
+            return denom == 0 ? 0f : (float)PlayerQuestSystem.instance.GetScanGroupPlayerScans(scanGroup) / denom;
         }
     }
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// World lookups for the quest conditions: the chunks around a place, what is in them, scan progress.
+// World lookups for the quest conditions: the chunks around a place, what is in them.
 public static class ProgressionHelper
 {
     // The chunk holding the position and the chunks next to it.
@@ -32,23 +32,5 @@ public static class ProgressionHelper
     public static void GetLiftIndicesOnChunk(RfTerrainChunk chunk, out List<int> liftIndices)
     {
         liftIndices = chunk.liftIndices;
-    }
-
-    // Scan targets the player has scanned, over all scan groups the quest system knows; 0 with none.
-    public static float ReturnPercentAwarenessScanAmongAllElements(out int numScanned, out int numer, out int denom)
-    {
-        numScanned = 0;
-        denom = 0;
-        var questSystem = PlayerQuestSystem.instance;
-        if (questSystem != null && questSystem._scanTargetsPerGroup != null)
-        {
-            foreach (var group in questSystem._scanTargetsPerGroup.Keys)
-            {
-                numScanned += questSystem.GetScanGroupPlayerScans(group);
-                denom += questSystem.GetScanGroupMaxScans(group);
-            }
-        }
-        numer = numScanned;
-        return denom == 0 ? 0f : (float)numer / denom;
     }
 }

@@ -269,6 +269,90 @@ public class QuestTests
         Assert.Equal(research.progressMax, research.ProgressAmount(null));
     }
 
+    // Each condition reads its own settings: resource, machine type, scan group, gate, accumulators
+    // in the world, the chunk's lift indices.
+    [Fact]
+    public void WorldConditionsReadTheirOwnSettings()
+    {
+        var iron = ResourceInfo.Get(TestScene.Id("IronOre"));
+        var copper = ResourceInfo.Get(TestScene.Id("CopperOre"));
+        var inserter = new InserterEventController.InserterEvent();
+        var target = new InserterEventController.InserterTarget();
+        target.obj.type = MachineTypeEnum.SMELTER;
+        target.obj.info = Smelter;
+        inserter.obj.MyInserterTargets.Add(target);
+        inserter.obj.heldResourceId = copper.uniqueIDHash;
+        InserterEventController.Instance.events.Add(inserter);
+        EnergyAccumulator.accumulators.instances.Add(new AccumulatorInstance());
+        EnergyAccumulator.accumulators.instances.Add(new AccumulatorInstance { accumulator = { InWorld = true, Charge = 10f } });
+        var chunk = new GameObject("Chunk").AddComponent<RfTerrainChunk>();
+        chunk.transform.position = new Vector3(1000f, 0f, 1000f);
+        chunk.liftIndices.Add(1);
+        StaticLibrary.TransitDepotInstanceGrid.Add(new TransitDepotInstance());
+        StaticLibrary.TransitDepotInstanceGrid.Add(new TransitDepotInstance { massTransitOperational = true });
+        try
+        {
+            Assert.False(new OnInserterGiveToType { givesTo = MachineTypeEnum.SMELTER, targetResource = iron }.Evaluate(null));
+            Assert.False(new OnInserterTakeFromType { takeFrom = MachineTypeEnum.SMELTER, targetResource = iron }.Evaluate(null));
+            inserter.obj.heldResourceId = iron.uniqueIDHash;
+            Assert.False(new OnInserterTake { takeFrom = Def<StorageChestDefinition>("Container"), targetResource = iron }.Evaluate(null));
+            Assert.True(new OnInserterTake { takeFrom = Smelter, targetResource = iron }.Evaluate(null));
+
+            Assert.True(new OnAccumulatorHasXAmountOfPower { amount = 10f }.Evaluate(null));
+            var source = new GameObject("Source").AddComponent<ProgressionSource>();
+            source.transform.position = chunk.transform.position;
+            Assert.True(new OnMassTransitSystem { parentProgressionSource = source }.Evaluate(null));
+        }
+        finally
+        {
+            InserterEventController.Instance.events.Clear();
+            EnergyAccumulator.accumulators.instances.Clear();
+            StaticLibrary.TransitDepotInstanceGrid.Clear();
+        }
+
+        var scanned = ScriptableObject.CreateInstance<ScanTargetGroup>();
+        Quests.RegisterScanTarget(new StreamableData { group = scanned, onPoI = true });
+        Quests.RegisterScanTarget(new StreamableData { group = ScriptableObject.CreateInstance<ScanTargetGroup>() });
+        Assert.True(new OnScannedObjectGroup { scanGroup = scanned, scanPercentage = 1f }.Evaluate(null));
+
+        var gate = ScriptableObject.CreateInstance<GatedDoorConfiguration>();
+        gate.resourcesNeeded.Add(copper);
+        gate.amountsNeeded.Add(3);
+        var filled = new OnResourceFilledIntoResourceGate { doorConfig = gate, resType = copper };
+        Assert.False(filled.Evaluate(null));
+        Assert.Equal(0f, filled.Progress(null));
+        scene.Type("add CopperOre 3");
+        Assert.True(filled.Evaluate(null));
+
+        Assert.Equal($"On assembla craft target {NullUtil.UnityNullString} X2", new OnAssemblerCrafts { targetAmount = 2 }.name);
+    }
+
+    // A cable with one end in a zone counts from that end over its placed poles only, and reading
+    // it leaves the cable as laid.
+    [Fact]
+    public void CableDistanceCountsThePlacedPolesAndKeepsTheCable()
+    {
+        var cables = HighVoltageCableController.Instance;
+        var zone = new HighVoltageCableController.CableZone();
+        zone.rect.max = new Vector3(10f, 10f, 10f);
+        cables.gameDataTriggerZones.triggerZones.Add(zone);
+        cables.cables.Add(new HighVoltageCableInstance { cableId = 1, startPos = new Vector3(5f, 0f, 5f), endPos = new Vector3(20f, 0f, 5f), poleCount = 2, maxPoleCount = 4 });
+        cables.polePoints[1] = new List<HighVoltageCableController.PowerNodePoint> { new HighVoltageCableController.PowerNodePoint { position = new Vector3(15f, 0f, 5f) } };
+        try
+        {
+            var condition = new OnHvcDistance { distanceAmount = 100f };
+            Assert.False(condition.Evaluate(null));
+            Assert.Equal(15f, condition.Progress(null));
+            Assert.Equal(new Vector3(5f, 0f, 5f), cables.cables[0].startPos);
+        }
+        finally
+        {
+            cables.gameDataTriggerZones.triggerZones.Clear();
+            cables.cables.Clear();
+            cables.polePoints.Clear();
+        }
+    }
+
     // The build counter wakes up on its quest's start and latches on the build events.
     [Fact]
     public void BuildCountLatchesOnTheMachinesBuildEvents()
@@ -295,16 +379,18 @@ public class QuestTests
         Assert.True(condition.Evaluate(null));
     }
 
-    // Erasing machines never meets a build count.
+    // Erasing machines never meets a build count, nor do machines of another type.
     [Fact]
     public void EraseDoesNotMeetABuildCount()
     {
-        var condition = new OnNumberOfPlayerBuiltMachinesExist { amount = 2 };
+        var condition = new OnNumberOfPlayerBuiltMachinesExist { type = MachineTypeEnum.SMELTER, amount = 2 };
         condition.WakeUp();
         var smelter = Build(Smelter, 0);
         smelter.list.GetSourceDef().EraseMachine(smelter.index);
         Assert.False(condition.Evaluate(null));
+        Build(Def<StorageChestDefinition>("Container"), 12);
         Build(Smelter, 0);
+        Assert.False(condition.Evaluate(null));
         Build(Smelter, 6);
         Assert.True(condition.Evaluate(null));
     }
