@@ -263,9 +263,8 @@ public struct CommonMachineInfo
         myGrid.center = srcGrid.center;
         // Count is read from src before the copy so the loop below uses the source's point count.
         int tryAddCount = srcGrid.allCarryingRelativePoints.Count;
-        // The target list is copied to an array first, so the points land in that array rather
-        // than in myGrid's list.
-        srcGrid.allCarryingRelativePoints.CopyTo(myGrid.allCarryingRelativePoints.ToArray(), 0);
+        // The target gets its own copy of the source's points.
+        myGrid.allCarryingRelativePoints = new List<Vector3Int>(srcGrid.allCarryingRelativePoints);
 
         myPower.input = srcPower.input;
         myPower.powerStored = srcPower.powerStored;

@@ -658,8 +658,10 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         var brightMat = (Material)AssetLinkMono.matList[sourceDef.myDef.myVisInfo.brightMat];
         for (int i = 0; i < sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild.Count; i++)
         {
+            // Each layer's mesh and material are added once, however often the lists refresh.
             foreach (var key in sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i].Keys)
-                sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Add((sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat));
+                if (!sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Contains((sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat)))
+                    sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Add((sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat));
         }
 
 
@@ -857,9 +859,11 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             return;
 
         // Keeps the old flags so each slot's active state carries over. Any slot beyond the old
-        // length becomes inactive. The old list is replaced without being disposed here.
+        // length becomes inactive. The old lists are disposed once replaced.
         var previousIsActive = IsActive;
 
+        if (InstancesBounds.IsCreated)
+            InstancesBounds.Dispose();
         InstancesBounds = new NativeList<InstanceAABB>(myArray.Length,Allocator.Persistent);
         IsActive = new NativeList<bool>(myArray.Length, Allocator.Persistent);
 
@@ -908,6 +912,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             IsActive.Add(previousIsActive.IsCreated && i < previousIsActive.Length && previousIsActive[i]);
 
         }
+        if (previousIsActive.IsCreated)
+            previousIsActive.Dispose();
 
         var jobData = new CalculateVisibilityJob()
         {
@@ -921,12 +927,16 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         };
 
         // Runs synchronously. The job writes into the shared CullingChunkHelpers.VisibleIndices,
-        // and that list is not cleared here.
+        // which is cleared first.
+        CullingChunkHelpers.VisibleIndices.Clear();
         jobData.Schedule(default).Complete();
 
-        // The diff is against _sortedIndices, not against the job's output. Rebuilt means "nothing
-        // new was added". A false result forces another visibility pass.
-        occlusionIndicesRebuilt = UpdateRangeListDataAndTrackChanges(LookupType.VisLookup, _sortedIndices);
+        // The diff is against the job's visible indices. Rebuilt means "nothing new was added". A
+        // false result forces another visibility pass.
+        var visibleIndices = new List<int>();
+        for (int i = 0; i < CullingChunkHelpers.VisibleIndices.Length; i++)
+            visibleIndices.Add(CullingChunkHelpers.VisibleIndices[i]);
+        occlusionIndicesRebuilt = UpdateRangeListDataAndTrackChanges(LookupType.VisLookup, visibleIndices);
 
         if (occlusionIndicesRebuilt == false)
             hasUpdatedVisibility = true;
@@ -1829,7 +1839,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         if (GetVerifiedTyped(index, out var inst) == false)
             return false;
 
-        return visualsList[myArray[index].myCommon.indexForVisuals].prefabObj.TryGetComponent(out outlineable);
+        var prefabObj = visualsList[myArray[index].myCommon.indexForVisuals].prefabObj;
+        return prefabObj != null && prefabObj.TryGetComponent(out outlineable);
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public BuilderInfo GetBuilderInfo(int index)
@@ -1847,9 +1858,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool VerifyIndex(int index, uint instanceId)
     {
-        // Checks the index against curCount and the instance's own validity. The instanceId
-        // argument is not compared.
-        return index < curCount && myArray[index].myCommon.ValidInstance();
+        // Checks the index against curCount, the instance's own validity and its instance id.
+        return index < curCount && myArray[index].myCommon.ValidInstance() && myArray[index].myCommon.instanceId == instanceId;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ref CommonMachineInfo GetCommonInfo(int index)
@@ -1907,8 +1917,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             ref var resources = ref GetInventoriesList(index);
 
             // Counts resources only in inventories that hold a resource type (myResIndex > -1).
-            // Inventory 0 must exist even when the array is empty.
-            var minimumCountOfGpui = (resources[0].myResIndex > -1 ? resources[0].curResCount : 0) +
+            var minimumCountOfGpui = ((resources.Length > 0 && resources[0].myResIndex > -1) ? resources[0].curResCount : 0) +
                                      ((resources.Length > 1 && resources[1].myResIndex > -1)
                                          ? resources[1].curResCount
                                          : 0);

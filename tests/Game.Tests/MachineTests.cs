@@ -183,8 +183,10 @@ public class MachineTests
         var def = Chest;
         ref var to = ref list.GetIndex(dst.index).myCommon;
         var from = list.GetIndex(src.index).myCommon;
+        from.myGrid.allCarryingRelativePoints = new List<Vector3Int> { new Vector3Int(0, 1, 0) };
         CommonMachineInfo.CopyBasicInfoFrom(ref def, ref to, ref to.myGrid, ref to.myPowerInfo, def, from, from.myGrid, from.myPowerInfo);
         Assert.Equal(dst.index, to.index);
+        Assert.Equal(from.myGrid.allCarryingRelativePoints, to.myGrid.allCarryingRelativePoints);
         Assert.Equal(7, list.GetInventory(dst.index, 0).curResCount);
     }
 
@@ -266,10 +268,53 @@ public class MachineTests
             Assert.Same(list.allGpuiForMachineType[0], Assert.Single(list.dynamicGpuiForMachineType));
             Assert.Empty(list.staticGpuiForMachineType);
             Assert.Equal((mesh, mats[0]), Assert.Single(layer[VisualsUpdateFrequency.OncePerSecond]));
+            list.RefreshListRefs();
+            Assert.Single(layer[VisualsUpdateFrequency.OncePerSecond]);
         }
         finally
         {
             AssetLinkMono.matList.Clear();
+        }
+    }
+
+    // A reference to a freed slot that another machine took is stale; a machine drawn without a
+    // prefab has no streamed instance; one without inventories still refreshes.
+    [Fact]
+    public void ListChecksHoldForStaleUndrawnAndEmptyMachines()
+    {
+        var list = Chest.GetTypedList();
+        var chest = Build(Chest, 0);
+        uint id = list.GetCommonInfo(chest.index).instanceId;
+        Assert.True(list.VerifyIndex(chest.index, id));
+        Chest.EraseMachine(chest.index);
+        var next = Build(Chest, 2);
+        Assert.Equal(chest.index, next.index);
+        Assert.False(list.VerifyIndex(next.index, id));
+
+        Assert.False(list.GetStreamedInstance(next.index, out _));
+        list.GetIndex(next.index).myCommon.resHolders = new Inventory[0];
+        list.RefreshInventoryState(next.index);
+    }
+
+    // Occlusion keeps the machines whose chunk is visible (the first two slots always count).
+    [Fact]
+    public void OcclusionDropsMachinesInHiddenChunks()
+    {
+        var list = Chest.GetTypedList();
+        Build(Chest, 0);
+        Build(Chest, 2);
+        var hidden = Build(Chest, 4);
+        var chunks = CullingChunkHelpers.IsChunkVisible;
+        CullingChunkHelpers.IsChunkVisible = new Unity.Collections.NativeArray<bool>(1, Unity.Collections.Allocator.Persistent);
+        try
+        {
+            list.ResetListOfNonOccludedMachines();
+            Assert.Equal(2, list.indicesVisibleNow.Count);
+            Assert.DoesNotContain(hidden.index, list.indicesVisibleNow);
+        }
+        finally
+        {
+            CullingChunkHelpers.IsChunkVisible = chunks;
         }
     }
 
