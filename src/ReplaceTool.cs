@@ -278,8 +278,9 @@ public class ReplaceTool : Equipment
                     MapMultiTapControllerInput.Instance.SetParent(_player.equipment.isOn ? _player.equipment.EquipmentBasePosition : _player.equipment.transform);
             }
 
-            // This adds a listener on every frame the tool updates outside an elevator, so the
-            // listener count grows over time.
+            // Put back each frame the tool updates outside an elevator; the one added before is
+            // taken off first, so the cancel handler is listening once.
+            MapMultiTapControllerInput.Instance.buttons[1].onAction.RemoveListener(CancelReplaceMode);
             MapMultiTapControllerInput.Instance.buttons[1].onAction.AddListener(CancelReplaceMode);
 
             // The camera and controller work above runs for every instance; state handling below
@@ -394,7 +395,7 @@ public class ReplaceTool : Equipment
                 // While the special button is held, every machine in the box between the starting
                 // voxel and the current look point that CanReplaceMachine accepts is highlighted
                 // red and added to the replace set.
-                if (IsHoldActive)
+                if (_player.inputEnabled && _player.input.GetButton(Player.ACTION_SPECIAL))
                 {
                     if(Machine != GenericMachineInstanceRef.NULL && _startingMachine.IsValid)
                         _boxBounds.Encapsulate(LookDetector.CurrentMachine.mrInstance.machine.transform.position);
@@ -456,11 +457,11 @@ public class ReplaceTool : Equipment
         if (!_player.inputEnabled)
             return;
 
-        // Pressing the special button enters box mode; releasing it performs the swap on the
-        // collected set and returns to NotOverMachine.
-        if (_player.input.GetButtonDown(Player.ACTION_SPECIAL))
+        // Pressing the special button over a machine with replacements enters box mode; releasing
+        // it in box mode performs the swap on the collected set and returns to NotOverMachine.
+        if (_player.input.GetButtonDown(Player.ACTION_SPECIAL) && State == EState.OverValidMachine_HasReplacements)
             State = EState.Active;
-        else if (_player.input.GetButtonUp(Player.ACTION_SPECIAL))
+        else if (_player.input.GetButtonUp(Player.ACTION_SPECIAL) && State == EState.Active)
         {
             PerformReplaceOperation();
             SetState(EState.NotOverMachine);

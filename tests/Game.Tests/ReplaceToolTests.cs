@@ -42,11 +42,10 @@ public class ReplaceToolTests
         return tool;
     }
 
-    // With both buttons held, looks over from the machine looked at to x and lets the special
-    // button go: the machines the box held.
+    // With the special button held, looks over from the machine looked at to x and lets it go:
+    // the machines the box held.
     HashSet<GenericMachineInstanceRef> BoxDragTo(ReplaceTool tool, float x)
     {
-        Buttons.SetButton(Player.ACTION_EQUIPMENT_ONE, true);
         Buttons.SetButton(Player.ACTION_SPECIAL, true);
         LookFrom(x);
         var box = tool._machinesToReplace.ToHashSet();
@@ -99,6 +98,9 @@ public class ReplaceToolTests
         Assert.Equal(1, PlayerInventory.Instance.playerInventory.GetResourceCount(TestScene.Id("IronIngot")));
         Assert.Equal(InventoryDisplay.CANNOT_USE, InventoryDisplay.instance.message);
         Assert.Equal("Missing: 2 / 3", Display.contentMissingLabel.text);
+        // The box starts at the machine looked at when the drag began.
+        LookFrom(6.5f);
+        Assert.Equal(new[] { second }.ToHashSet(), BoxDragTo(tool, 6.5f));
 
         PlayerInventory.Instance.AddResourceToInventory(TestScene.Id("IronIngot"), 9);
         LookFrom(0.5f);
@@ -115,7 +117,7 @@ public class ReplaceToolTests
     [Fact]
     public void CancelReturnsToTheToolbarUnlessTheEquipmentButtonIsHeld()
     {
-        HoldLookingAt(GenericMachineInstanceRef.NULL);
+        var tool = HoldLookingAt(GenericMachineInstanceRef.NULL);
         var toolbar = UIReferences.instance.toolbarUI.gameObject;
         // Hidden while the gamepad's multi-tap overlay has the focus.
         toolbar.SetActive(false);
@@ -130,6 +132,26 @@ public class ReplaceToolTests
         Step();
         cancel.Invoke();
         Assert.True(toolbar.activeSelf);
+        // However many frames went by, the tool listens once.
+        var listeners = (List<System.Delegate>)typeof(UnityEngine.Events.UnityEventBase).GetField("m_Listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cancel);
+        Assert.Single(listeners, listener => listener.Target == tool);
+    }
+
+    // Tapping the special button over nothing, or over a machine in no replace group, starts no
+    // box and swaps nothing; the tool goes on updating.
+    [Fact]
+    public void SpecialTapOverNothingOrAnUnreplaceableMachineDoesNothing()
+    {
+        foreach (var machine in new[] { GenericMachineInstanceRef.NULL, Build("Smelter", 0) })
+        {
+            var tool = HoldLookingAt(machine);
+            Buttons.SetButton(Player.ACTION_SPECIAL, true);
+            Step();
+            Assert.Equal((ReplaceTool.EState.NotOverMachine, Time.frameCount), (tool.State, tool._frameReplaced));
+            Buttons.SetButton(Player.ACTION_SPECIAL, false);
+            Step();
+            Assert.Equal(Time.frameCount, tool._frameReplaced);
+        }
     }
 
     [Fact]
