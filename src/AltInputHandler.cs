@@ -36,8 +36,8 @@ public class AltInputHandler : MonoBehaviour
         [Header("Character Input Values")]
         public Vector2 look;
         /// <summary>
-        /// Vector2 inputs are stored as Vector3 with z set to 0; entries are only ever added, so
-        /// the list grows with every look event.
+        /// Vector2 inputs are stored as Vector3 with the time they came in as z; inputs older than
+        /// the default smoothing time are dropped as new ones come in.
         /// </summary>
         public List<Vector3> smoothingBuffer = new List<Vector3>();
         public Vector2 mostRecentOutput;
@@ -49,7 +49,8 @@ public class AltInputHandler : MonoBehaviour
 
         public void ProcessLookInput(Vector2 newLookInput)
         {
-            this.smoothingBuffer.Add(newLookInput);
+            this.smoothingBuffer.Add(new Vector3(newLookInput.x, newLookInput.y, Time.unscaledTime));
+            this.smoothingBuffer.RemoveAll(input => input.z < Time.unscaledTime - 0.06666667f);
         }
 
         /// <summary>

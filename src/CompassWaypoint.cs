@@ -24,7 +24,8 @@ public class CompassWaypoint : MonoBehaviour
     {
         this.position = position;
         this.waypointName = waypointName;
-        // Without a sprite, none of the three elements is set, so their name text stays as it was.
+        // The name is always shown; without a sprite the elements keep the sprite they have.
+        mainElement.nameText.text = leftClone.nameText.text = rightClone.nameText.text = waypointName;
         If.IsNotNull(sprite, () => mainElement.Set(waypointName, sprite));
         If.IsNotNull(sprite, () => leftClone.Set(waypointName, sprite));
         If.IsNotNull(sprite, () => rightClone.Set(waypointName, sprite));

@@ -245,13 +245,15 @@ public class ConstructableCursorUI : MonoBehaviour
         float t = (Time.time - recipeNameShakeStartTime) / recipeNameShakeDuration;
         float curveT = t;
 
-        // Swings x around 0 by up to 5 units. The curve value times 50 sets the phase, so a curve
-        // going from 0 to 1 gives about eight oscillations.
-        recipeNameCG.transform.localPosition = new Vector3(Mathf.Sin(recipeNameShakeCurve.Evaluate(curveT) * 50) * 5, recipeNameCG.transform.localPosition.y, recipeNameCG.transform.localPosition.z);
+        // Swings x around its starting x by up to 5 units. The curve value times 50 sets the phase,
+        // so a curve going from 0 to 1 gives about eight oscillations.
+        recipeNameCG.transform.localPosition = new Vector3(originalRecipeNameMargin.x + Mathf.Sin(recipeNameShakeCurve.Evaluate(curveT) * 50) * 5, recipeNameCG.transform.localPosition.y, recipeNameCG.transform.localPosition.z);
 
-        // After the run ends, the next call starts a new shake if the message is still showing.
+        // After the run ends the label is back at its starting x, and the next call starts a new
+        // shake if the message is still showing.
         if (t >= 1f)
         {
+            recipeNameCG.transform.localPosition = new Vector3(originalRecipeNameMargin.x, recipeNameCG.transform.localPosition.y, recipeNameCG.transform.localPosition.z);
             animatingRecipeName = false;
         }
     }

@@ -78,11 +78,11 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
         CarouselUI playerCarouselUI = playerInventoryUI.GetComponent<CarouselUI>();
         CarouselUI otherCarouselUI = otherInventoryUI.GetComponent<CarouselUI>();
 
-        // In TwoClick_Stack mode a right click also counts as the stack action.
-        bool playerPressed = ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw) || (GlobalSettings.clickMode == ClickMode.TwoClick_Stack && InputUtil.rightClickDown);
-        // Single-item action. In TwoClick_Stack mode Throw counts as well, and a right click
-        // always triggers it, so one right click can set both flags.
-        bool playerPressed1 = ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw1) || (GlobalSettings.clickMode == ClickMode.TwoClick_Stack && ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw)) || InputUtil.rightClickDown;
+        // Stack action: Throw, or in TwoClick_Stack mode a right click instead.
+        bool playerPressed = (GlobalSettings.clickMode != ClickMode.TwoClick_Stack && ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw)) || (GlobalSettings.clickMode == ClickMode.TwoClick_Stack && InputUtil.rightClickDown);
+        // Single-item action: Throw1, and a right click, or in TwoClick_Stack mode Throw instead of
+        // the right click, so one press sets only one of the two flags.
+        bool playerPressed1 = ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw1) || (GlobalSettings.clickMode == ClickMode.TwoClick_Stack && ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Throw)) || (GlobalSettings.clickMode != ClickMode.TwoClick_Stack && InputUtil.rightClickDown);
 
         // player
         if (playerCarouselUI.IsOpen())
@@ -100,11 +100,11 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
             playerInventoryUI.SetSelectedIndex(adjustedSlot, highlight: false);
 
             // press this to select all resources of one *type* in tf
-            if (!controllerButtonPrompts.handIconMask.activeSelf && InputUtil.GetAction(RewiredConsts.Action.Throw))
+            if (adjustedSlot >= 0 && !controllerButtonPrompts.handIconMask.activeSelf && InputUtil.GetAction(RewiredConsts.Action.Throw))
             {
                 controllerButtonPrompts.handIconMask.SetActive(true);
-                // Grabs every resource of the selected slot's type. adjustedSlot indexes resources
-                // directly, so it must lie inside the array.
+                // Grabs every resource of the selected slot's type; with no slot selected there is
+                // nothing to grab.
                 GameState.grabbedResource = playerInventoryUI.machine.GetInventory().GetResourceOfType(playerInventoryUI.machine.GetInventory().resources[adjustedSlot].type);
             }
 
@@ -154,7 +154,7 @@ public class InventoryNavigator : MachineMenuWithInventoryUI<ChestInstance>
             // Select Nothing By Default
             otherInventoryUI.resourceGridUI.SetSelectedIndex(adjustedSlot, highlight: false);
 
-            if (!controllerButtonPrompts.handIconMask.activeSelf && InputUtil.GetAction(RewiredConsts.Action.Throw))  // press this to select all resources of one *type* in chest
+            if (adjustedSlot >= 0 && !controllerButtonPrompts.handIconMask.activeSelf && InputUtil.GetAction(RewiredConsts.Action.Throw))  // press this to select all resources of one *type* in chest
             {
                 controllerButtonPrompts.handIconMask.SetActive(true);
                 GameState.grabbedResource = machine.GetInventory().GetResourceOfType(machine.GetInventory().resources[adjustedSlot].type);

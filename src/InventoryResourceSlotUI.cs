@@ -84,7 +84,7 @@ public class InventoryResourceSlotUI : MouseInteraction
             _resourceQuantity = quantity;
 
             // A crossed-out slot shows only the X. Icons, counts and masks keep their previous
-            // look.
+            // look; the next normal Set hides the X again.
             if (xedOut)
             {
                 xCanvasGroup.alpha = 1f;
@@ -105,6 +105,7 @@ public class InventoryResourceSlotUI : MouseInteraction
             // Alpha management
             coloredMask.alpha = 1f;
             grayedOutMask.alpha = 0f;
+            xCanvasGroup.alpha = 0f;
         }
         else
         {

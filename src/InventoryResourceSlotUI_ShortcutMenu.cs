@@ -75,6 +75,7 @@ public class InventoryResourceSlotUI_ShortcutMenu : InventoryResourceSlotUI
             // Alpha management
             coloredMask.alpha = 1f;
             grayedOutMask.alpha = 0f;
+            xCanvasGroup.alpha = 0f;
         }
         else
         {

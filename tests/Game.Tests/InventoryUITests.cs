@@ -216,6 +216,35 @@ public class InventoryUITests : ConsoleTest
         Assert.False(GameState.isWithdrawingFromStorage);
     }
 
+    // G2: with no slot selected, Throw puts the hand's stack into the inventory; in two-click mode
+    // a right click moves the slot's stack and nothing else.
+    [Fact]
+    public void ChestScreenThrowWithNoSlotAndTwoClickRightClick()
+    {
+        Run("add IronOre 5");
+        OpenChest();
+        var playerNav = chest.playerInventoryUI.resourceGridUI.container;
+        playerNav.SelectItem(-1);
+        chest.controllerButtonPrompts.handIconMask.SetActive(false);
+        GameState.grabbedResource = new ResourceStack(TestScene.Id("CopperOre"), 3);
+        Press(RewiredConsts.Action.Throw);
+        Assert.Equal(3, Count("CopperOre"));
+        Assert.False(GameState.IsHoldingResource());
+
+        GlobalSettings.clickMode = ClickMode.TwoClick_Stack;
+        try
+        {
+            playerNav.SelectItem(0);
+            PressKey(KeyCode.Mouse1);
+            Assert.Equal(5, GameState.grabbedResource.count);
+            Assert.Equal(0, Count("IronOre"));
+        }
+        finally
+        {
+            GlobalSettings.clickMode = ClickMode.OneClick;
+        }
+    }
+
     // G2: a click picks up a slot's stack or one of it with nothing in hand, and puts down the
     // hand's stack or one of it otherwise; the player's carry limit takes all or nothing.
     [Theory]
@@ -310,6 +339,8 @@ public class InventoryUITests : ConsoleTest
         slot.Set(iron, 3, xedOut: true);
         Assert.Equal(1f, slot.xCanvasGroup.alpha);
         Assert.Same(iron, slot.resourceType);
+        slot.Set(iron, 3);
+        Assert.Equal(0f, slot.xCanvasGroup.alpha);
         slot.Clear();
         Assert.Null(slot.resourceType);
         Assert.Equal(0f, slot.xCanvasGroup.alpha);
@@ -318,7 +349,9 @@ public class InventoryUITests : ConsoleTest
         // shortcut's key.
         var shortcut = TechTreePage.Widget<InventoryResourceSlotUI_ShortcutMenu>(chest.playerInventoryUI.transform, "Shortcut", "resourceIcons", "selectedMasks", "resourceCountTexts", "toolbarIndexMasks", "toolbarIndexTexts");
         shortcut._rect = shortcut.gameObject.AddComponent<RectTransform>();
+        shortcut.Set(iron, 0, xedOut: true);
         shortcut.Set(iron, 0, false, toolbarIndex: 4);
+        Assert.Equal(0f, shortcut.xCanvasGroup.alpha);
         Assert.Equal("0", shortcut.resourceCountTexts[0].text);
         Assert.Equal("4", shortcut.toolbarIndexTexts[0].text);
         GameState.shortcutIndex = 2;
@@ -355,6 +388,19 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal("Smelter", Part<TextMeshProUGUI>(cursor, "recipeName").text);
         Assert.Equal("Smelter", variant.text);
         Assert.NotEqual(Color.red, variant.color);
+
+        // The craft-more shake swings the recipe name about its own place and leaves it there.
+        var recipeName = Part<CanvasGroup>(cursor, "RecipeNameGroup").transform;
+        recipeName.localPosition = new Vector3(20f, 0f, 0f);
+        cursor.Start();
+        typeof(ConstructableCursorUI).GetField("recipeNameShakeCurve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(cursor, new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+        crafter.showingCraftMoreMsg = true;
+        Step(0.4f);
+        Step(0.4f);
+        Assert.InRange(recipeName.localPosition.x, 15f, 25f);
+        Step(0.4f);
+        Assert.Equal(20f, recipeName.localPosition.x);
+        crafter.showingCraftMoreMsg = false;
 
         var row = TechTreePage.Widget<ConstructableResourceSlotUI>(cursor.transform, "CostRow");
         row.Set(smelter, 3);

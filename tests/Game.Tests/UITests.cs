@@ -229,6 +229,10 @@ public class UITests
 
         Assert.Equal("Beacon", waypoint.mainElement.nameText.text);
         Assert.Equal("Beacon", waypoint.rightClone.nameText.text);
+        // Without a sprite the name is shown all the same.
+        var unmarked = Object.Instantiate(compass.compassWaypointPrefab, compass.waypointContainerTransform);
+        unmarked.Init(eye, "Rock");
+        Assert.Equal("Rock", unmarked.leftClone.nameText.text);
         Assert.Equal(Vector3.forward, waypoint.direction);
         Step(1.5f);
         Assert.True(waypoint != null);
@@ -334,7 +338,11 @@ public class UITests
         var alt = scene.player.altPlayerInput;
         Assert.True(alt.isUsingMouse);
         alt.playerInput.PerformAction("Look", new Vector2(3f, -1f));
-        Assert.Equal(new Vector3(3f, -1f, 0f), Assert.Single(alt.lookInput.smoothingBuffer));
+        Assert.Equal(new Vector3(3f, -1f, Time.unscaledTime), Assert.Single(alt.lookInput.smoothingBuffer));
+        // Inputs older than the smoothing time are dropped.
+        Step(0.1f);
+        alt.playerInput.PerformAction("Look", new Vector2(1f, 0f));
+        Assert.Equal(new Vector2(1f, 0f), (Vector2)Assert.Single(alt.lookInput.smoothingBuffer));
     }
 
     [Theory]
