@@ -66,7 +66,7 @@ public class Scanner : Equipment
     /// In bypass mode the whole ore group counts; otherwise the single scannable must have been
     /// scanned.
     /// </summary>
-    public bool hasScannableTarget => ECProgress.IsScannedBypass ? ECProgress.IsScanningInProgress(targetScannable.oreGroup) : ECProgress.HasScanned(targetScannable);
+    public bool hasScannableTarget => ECProgress.IsScannedBypass ? ECProgress.HasScannedOreGroup(targetScannable.oreGroup) : ECProgress.HasScanned(targetScannable);
 
     public override bool isActive => isOn || State == EState.PreUse || State == EState.InUse;
 
@@ -295,7 +295,8 @@ public class Scanner : Equipment
     public void TurnOff()
     {
         _isOn = false;
-        State = EState.PreUse;
+        // Idle, which isActive does not count, so the scanner turned off is no longer active.
+        State = EState.Idle;
 
         if(scannerActive.IsPlaying())
             scannerActive.Stop();

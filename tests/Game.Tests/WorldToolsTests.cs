@@ -114,6 +114,31 @@ public class WorldToolsTests
         scanner._range = 5f;
         Look(Vector3.right);
         Assert.False(scanner.CheckForScannable(out _, out _));
+
+        scanner.TurnOff();
+        Assert.False(scanner.isActive);
+    }
+
+    // In bypass mode the target counts once its ore group is scanned, not while it is scanning.
+    [Fact]
+    public void BypassScanCountsTheScannedOreGroup()
+    {
+        var scanner = Equip<Scanner>();
+        scanner.TurnOn();
+        ECProgress.IsScannedBypass = true;
+        try
+        {
+            Look(Vector3.right);
+            Press();
+            Step(1f);
+            Assert.False(scanner.hasScannableTarget);
+            Step(1f);
+            Assert.True(scanner.hasScannableTarget);
+        }
+        finally
+        {
+            ECProgress.IsScannedBypass = false;
+        }
     }
 
     [Fact]
