@@ -135,8 +135,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
 
 
     /// <summary>
-    /// Holds slot indices in a stable order. RunFunctionOnAllActiveInOrder iterates it, CopyTo
-    /// syncs visuals from it, and the occlusion rebuild diffs against it.
+    /// Holds slot indices in a stable order. RunFunctionOnAllActiveInOrder iterates it and CopyTo
+    /// syncs visuals from it.
     /// </summary>
     public readonly List<int> _sortedIndices = new();
     public List<int> indicesOnMap = new();
@@ -659,9 +659,10 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         for (int i = 0; i < sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild.Count; i++)
         {
             // Each layer's mesh and material are added once, however often the lists refresh.
+            var meshAndMat = (sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat);
             foreach (var key in sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i].Keys)
-                if (!sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Contains((sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat)))
-                    sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Add((sourceDef.myDef.gpuiInfo.gpuiRuntimeMesh[i], i < 2 ? defaultMat : brightMat));
+                if (!sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Contains(meshAndMat))
+                    sourceDef.myDef.gpuiInfo.gpuiRuntimeToBuild[i][key].Add(meshAndMat);
         }
 
 
