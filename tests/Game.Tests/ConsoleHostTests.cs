@@ -2,7 +2,7 @@ using CommandTerminal;
 using UnityEngine;
 using Xunit;
 
-// B1: the dev console as the start drives it: typed lines, unknown commands, cheat bundles, history.
+// The dev console as the start drives it: typed lines, unknown commands, cheat bundles, history.
 public class ConsoleHostTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using CommandTerminal;
 using Xunit;
 
-// B2: help, search and the listers, and the autocomplete methods the console's Tab calls.
+// Help, search and the listers, and the autocomplete methods the console's Tab calls.
 public class HelpAndListCommandTests : ConsoleTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// H3 item data: recipe fragment scan rules, ingredient entries, the crafting method comparer.
+// Item data: recipe fragment scan rules, ingredient entries, the crafting method comparer.
 public class ItemDataTests : ConsoleTest
 {
     [Fact]

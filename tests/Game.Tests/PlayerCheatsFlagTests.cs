@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// B11: the free camera (with its raycast teleport), scroll rects and static-object subscriptions.
+// The free camera (with its raycast teleport), scroll rects and static-object subscriptions.
 public class PlayerCheatsFlagTests
 {
     readonly GameScene scene = TestScene.Load();

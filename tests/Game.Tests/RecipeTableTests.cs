@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// A2: the recipe tables and lookups GameDefines builds from the game data, and the rules they rest on.
+// The recipe tables and lookups GameDefines builds from the game data, and the rules they rest on.
 public class RecipeTableTests
 {
     readonly GameDefines defines = TestScene.Load().gameDefines;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// A1: the start builds the scene and runs the game's own start-up; quitting ends it cleanly.
+// The start builds the scene and runs the game's own start-up; quitting ends it cleanly.
 public class StartTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-// B4 alltech, scanall, upgrade; B5 autosave_speed, hud, setlang, cs; B6 key_item.
+// The commands alltech, scanall, upgrade; autosave_speed, hud, setlang, cs; key_item.
 public class TechAndSettingsCommandTests : ConsoleTest
 {
     [Fact]

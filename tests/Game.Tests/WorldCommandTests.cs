@@ -2,8 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// B7 tp and tplist; B8 copylog, openlog, opensave; B9 song_skip, audio_event, playback;
-// B10 mp_disconnect, mp_showplayers.
+// The commands tp and tplist; copylog, openlog, opensave; song_skip, audio_event, playback;
+// mp_disconnect, mp_showplayers.
 public class WorldCommandTests : ConsoleTest
 {
     Vector3 PlayerPosition => scene.player.transform.position;
