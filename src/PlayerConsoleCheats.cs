@@ -282,7 +282,7 @@ public partial class PlayerConsoleCheats
 	public static void KeyItem (CommandArg[] args)
 	{
 		var terminal = Terminal.Shell;
-		var tts = TechTreeState.Instance.GetKeyItemDatabases ();
+		var keyItems = TechTreeState.Instance.GetKeyItemDatabases ();
 		KeyItemData res = null;
 
 		// Try get Key Item by ID or by name
@@ -290,7 +290,7 @@ public partial class PlayerConsoleCheats
 			res = TechTreeState.Instance.GetKeyItemById (id);
 		else // By name
 		{
-			foreach (var item in tts)
+			foreach (var item in keyItems)
 			{
 				if (item.name.Equals (args[0].String, IC_COMPARE))
 				{
@@ -301,7 +301,7 @@ public partial class PlayerConsoleCheats
 			// "KEYITEM_CNRY_KEY" => "CNRY_KEY" (or any other prefix/postfix)
 			if (res == null)
 			{
-				foreach (var item in tts)
+				foreach (var item in keyItems)
 				{
 					// The fallback is case-sensitive and strips only an upper-case "KEYITEM_"
 					// prefix from the argument before the substring test.
@@ -335,10 +335,10 @@ public partial class PlayerConsoleCheats
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void KeyItem_Autocomplete (string term, List<string> results)
 	{
-		var tts = TechTreeState.Instance.GetKeyItemDatabases ();
+		var keyItems = TechTreeState.Instance.GetKeyItemDatabases ();
 
 		// Search for all matching substrings
-		foreach (var item in tts)
+		foreach (var item in keyItems)
 		{
 			if (item.name.IndexOf (term, IC_COMPARE) >= 0)
 				results.Add (item.name);
@@ -424,8 +424,8 @@ public partial class PlayerConsoleCheats
 		var searchTerms = new List<string> ();
 		var terminal = Terminal.Shell;
 
-		foreach (var found in args)
-			searchTerms.Add (found.String);
+		foreach (var arg in args)
+			searchTerms.Add (arg.String);
 
 		var str = "";
 
@@ -1122,11 +1122,11 @@ public partial class PlayerConsoleCheats
 		var inv = PlayerInventory.Instance.playerInventory;
 
 		// Get a copy of the keys
-		var res_dict = new List<int> (inv.inventoryResources.Keys);
-		terminal.Log ("Count: {0}", res_dict.Count);
+		var resIds = new List<int> (inv.inventoryResources.Keys);
+		terminal.Log ("Count: {0}", resIds.Count);
 		// Take all the resources.
 
-		foreach (var res in res_dict)
+		foreach (var res in resIds)
 		{
 			if (inv.inventoryResources.TryGetValue (res, out var count))
 			{
@@ -1371,7 +1371,7 @@ public partial class PlayerConsoleCheats
 			_ = ResourceInfo.allResources;
 		}
 
-		var message = Terminal.Shell;
+		var terminal = Terminal.Shell;
 		// Width comes from " - id - name", not from the callback output, so longer callback lines
 		// are not trimmed and shorter ones are padded to that width.
 		var max_length = 0; // Longest entry, so all objects are padded to the same width
@@ -1389,17 +1389,17 @@ public partial class PlayerConsoleCheats
 		_builder.Append ("\n");
 		// Count reflects the list passed in, read after the special-case filling above.
 		_builder.AppendFormat ("Listing done! Found a total of: {0}", objects.Count);
-		message.Log (TerminalLogType.ShellMessage, _builder.ToString ());
+		terminal.Log (TerminalLogType.ShellMessage, _builder.ToString ());
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static void AutocompleteFromEnum<T>(string searchTerm, List<string> results) where T : System.Enum
 	{
 		// Search for all matching substrings
-		foreach (var res2 in System.Enum.GetValues(typeof(T)))
+		foreach (var value in System.Enum.GetValues(typeof(T)))
 		{
-			if (res2.ToString().IndexOf (searchTerm, IC_COMPARE) >= 0)
-				results.Add (res2.ToString ());
+			if (value.ToString().IndexOf (searchTerm, IC_COMPARE) >= 0)
+				results.Add (value.ToString ());
 		}
 
 		results.Sort ();
