@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// C1-C5: the quest line of src/Resources run by the scene's quest system through the console and the
+// The quest line of src/Resources run by the scene's quest system through the console and the
 // frame loop; the condition rules (logic, belts, counts, build events, trigger boxes), trigger zones,
 // the quest marker, tutorial tips and the tutorial defines.
 public class QuestTests
@@ -26,7 +26,6 @@ public class QuestTests
 
     static BuilderInfo Smelter => Def<BuilderInfo>("Smelter");
 
-    // C1
     [Fact]
     public void StartUpLoadsTheLineBuildsDependenciesAndResetStartsItAgain()
     {
@@ -47,7 +46,6 @@ public class QuestTests
         Assert.True(Quests.IsQuestActive(gather));
     }
 
-    // C2
     [Fact]
     public void ConsoleAddCompletesAQuestOnceAndStartsItsDependent()
     {
@@ -99,7 +97,7 @@ public class QuestTests
         }
     }
 
-    // C3: a timer counts its duration from the status of its quest that wakes it, and stays dormant,
+    // A timer counts its duration from the status of its quest that wakes it, and stays dormant,
     // so unmet, before.
     [Fact]
     public void QuestTimersCountFromTheStatusThatWakesThem()
@@ -133,7 +131,7 @@ public class QuestTests
         Assert.True(Quests.IsQuestCompleted(gather));
     }
 
-    // C3: And, Or and Not read their operands' progress by index.
+    // And, Or and Not read their operands' progress by index.
     [Theory]
     [InlineData(true, true, true, true, false)]
     [InlineData(true, false, false, true, false)]
@@ -407,7 +405,7 @@ public class QuestTests
         Assert.False(Quests.HasBuiltMachineWithinTriggerBox(Smelter, "SmelterBay"));
     }
 
-    // C4: the player starts in the scene's start cave.
+    // The player starts in the scene's start cave.
     [Fact]
     public void StartCaveSeesThePlayerLeaveAndEnter()
     {
@@ -481,7 +479,7 @@ public class QuestTests
         Assert.Equal(0f, panel.alpha);
     }
 
-    // C5: the scene's tips show in their zones while their quest is current and go when it completes,
+    // The scene's tips show in their zones while their quest is current and go when it completes,
     // the signals' markers follow the current quest, and highlighting the shown quest points at the
     // quest tracker.
     [Fact]
