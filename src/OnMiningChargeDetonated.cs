@@ -26,7 +26,6 @@ public class OnMiningChargeDetonated : ProgressionCondition
 
     public override float Progress(List<ProgressionCondition> otherConditions)
     {
-        float pushAmt = ProgressionExperienceManager.instance.GetWorldScore(ProgressionTrackingValue.NumberOfCaveEntrancesBroken);
-        return pushAmt;
+        return ProgressionExperienceManager.instance.GetWorldScore(ProgressionTrackingValue.NumberOfCaveEntrancesBroken);
     }
 }

@@ -33,8 +33,7 @@ public class OnResourceFilledIntoResourceGate : ProgressionCondition
     {
         PlayerInfo info = PlayerInfo.FindLocalPlayerInfo();
         // The indexer is used directly, with no ContainsKey check before it.
-        int count = info.resources[resType];
-        return count;
+        return info.resources[resType];
     }
 
     public override bool showProgressBar => true;

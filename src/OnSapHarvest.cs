@@ -30,7 +30,6 @@ public class OnSapHarvest : ProgressionCondition
             return 0f;
         }
 
-        int amt = info.resources[ProgressionTreeInstance.tempInfos.sapResourceInfo];
-        return amt;
+        return info.resources[ProgressionTreeInstance.tempInfos.sapResourceInfo];
     }
 }
