@@ -1990,7 +1990,7 @@ public class PlayerQuestSystem : MonoBehaviour
             rectTransform = (RectTransform)highlightTarget.transform;
         } else if (highlightTarget.transform is Transform)
         {
-            var trans = (Transform)highlightTarget.transform;
+            var trans = highlightTarget.transform;
             var dir = trans.position - _highlightCanvas.worldCamera.transform.position;
             dir = _highlightCanvas.worldCamera.transform.InverseTransformDirection(dir);
             // Direction flags use a 0.1 dead zone in camera space, so targets almost straight
