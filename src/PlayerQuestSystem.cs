@@ -1792,7 +1792,7 @@ public class PlayerQuestSystem : MonoBehaviour
         if(closestHighlight == null)  // If the quest is already fulfilled, it does not have a highlight, so it is completable
         {
             // Unless the game can be complete with some steps failed
-            if (QuestStatusAction.shouldOppenuh)
+            if (QuestStatusAction.shouldOpenMenu)
             {
                 // Points at the first menu, in enum order, that has not been opened yet.
                 foreach (var type in (QuestStatusAction.QuestMenus[])System.Enum.GetValues(typeof(QuestStatusAction.QuestMenus)))

@@ -54,7 +54,7 @@ public class QuestStatusAction : MonoBehaviour
     public static QuestStatusAction instance;
 
     // When set, a highlighted quest with no target points at the first menu not opened yet.
-    public static bool shouldOppenuh;
+    public static bool shouldOpenMenu;
 
     public CarouselMenu _powerPanel;
     public CarouselMenu _researchPanel;
