@@ -20,10 +20,10 @@ public class HasSelectedInToolbar : SimpleIfCondition
         // fails.
         PlayerEquipment.TryGetTransferableInSlot(out ushort heldTransferable);
         // The held id indexes the lookup table directly, so it must be in range for that table.
-        ResourceInfo info2 = GlobalFunctions.lookupTransferableInfo[heldTransferable];
+        ResourceInfo heldInfo = GlobalFunctions.lookupTransferableInfo[heldTransferable];
         // Compares asset references, so the exact ResourceInfo asset held must be the one set
         // here.
-        if (info2 == info){return true;}
+        if (heldInfo == info){return true;}
         else{return false;}
     }
 }
