@@ -63,13 +63,13 @@ public class OnTransitCableDistance : ProgressionCondition
         // than once.
         for (int i = 0; i < 4; i++) {
             var hLookup = BuiltElementHierarchy.instance.GetHierarchyLookupForIndex((BuiltElementHierarchyBank)i);
-            var travel = hLookup.ElementsNearPoint(query, chunk.transform.position, listBe);
+            var queryResult = hLookup.ElementsNearPoint(query, chunk.transform.position, listBe);
 
             if (terragenChunk != null) {
                 badChunk |= CoreUtils.RefreshAdjacentChunks(terragenChunk, chunk.chunkSize + 3f, out _, out _);
             }
             
-            if (travel == PickupableElementQueryResult.Successful) {
+            if (queryResult == PickupableElementQueryResult.Successful) {
                 for (int e = 0; e < listBe.Count; e++) {
                     if (!listBe[e].IsStateActive()) continue;
 
