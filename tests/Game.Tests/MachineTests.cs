@@ -8,7 +8,7 @@ using static TestScene;
 
 using SmelterPower = MachineInstanceList<SmelterInstance, SmelterDefinition>.PowerGroup.PowerManager;
 
-// D1-D5: machines built, ticked, counted, powered, saved and erased through the definitions'
+// Machines built, ticked, counted, powered, saved and erased through the definitions'
 // build and erase calls with the scene's machine manager ticking the lists; the list rules, the
 // builder, snap, face and port tables, visuals records, axle links and hologram variations.
 public class MachineTests
@@ -19,7 +19,6 @@ public class MachineTests
 
     static SmelterDefinition Smelter => Def<SmelterDefinition>("Smelter");
 
-    // D1
     [Fact]
     public void BuildTickPowerSaveAndEraseTwoTypes()
     {
@@ -133,7 +132,6 @@ public class MachineTests
         Assert.True(Build(mk2, 5).IsValidInstance());
     }
 
-    // D2
     [Theory]
     [InlineData(BuilderInfo.BuildMode.Default, BuilderInfo.BuilderType.DrillBuilder, "DrillOverlapBuilder")]
     [InlineData(BuilderInfo.BuildMode.HorizontalLineForcedZ, BuilderInfo.BuilderType.DrillBuilder, "HorizontalLineBuilder")]
@@ -212,7 +210,6 @@ public class MachineTests
 
 
 
-    // D3
     [Fact]
     public void VisualRecordFollowsTheInstance()
     {
@@ -318,7 +315,6 @@ public class MachineTests
         }
     }
 
-    // D4
     [Fact]
     public void AxleLinksOnlyLiveConnectorMachines()
     {
@@ -344,7 +340,7 @@ public class MachineTests
     }
 }
 
-// D2, D4, D5 tables and rules that need no scene: capability flags, snap box, face and port
+// Tables and rules that need no scene: capability flags, snap box, face and port
 // geometry, baked matrices, axle efficiency, hologram variations.
 public class MachineTableTests
 {
