@@ -351,9 +351,8 @@ public abstract class BuilderInfo : ResourceInfo
 
 	public abstract MachineTypeEnum GetInstanceType();
 
-	// The quest labels' names for the machine: its display name and its kind.
+	// The quest labels' name for the machine: its display name.
 	public string PrefabFriendlyName() => displayName;
-	public MachineTypeEnum animal => GetInstanceType();
 	public abstract void RotateBy(GenericMachineInstanceRef instanceRef, int amount);
 	public abstract bool CanChangeVariant(GenericMachineInstanceRef instanceRef);
 

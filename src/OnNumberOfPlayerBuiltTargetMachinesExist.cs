@@ -12,7 +12,7 @@ public class OnNumberOfPlayerBuiltTargetMachinesExist : ProgressionCondition
         get
         {
             if(machine == null) return $"On Build <size=30>{amount}</size> Machines";
-            return $"On Build <size=30>{amount}</size> [{machine.animal.ToString()}] '{machine.PrefabFriendlyName()}'";
+            return $"On Build <size=30>{amount}</size> [{machine.machineType.ToString()}] '{machine.PrefabFriendlyName()}'";
         }
     }
 
