@@ -583,9 +583,9 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     {
         for (int i = 0; i < myArray.Length; i++)
         {
-            var minBuildTime = IsValidIndex(i);
+            var isValid = IsValidIndex(i);
             // Skips empty slots and instances without valid ports.
-            if (minBuildTime == false || myArray[i].myCommon.ValidPorts() == false)
+            if (isValid == false || myArray[i].myCommon.ValidPorts() == false)
                 continue;
 
             ref var inst = ref myArray[i];
@@ -776,16 +776,16 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     {
         // Collider changes are limited to a zone around the selected machine. When
         // GS.specificInstances is set, its first entry is used as the focus instead.
-        var b = SelectionManager.GetMachineByRef(GS.CurLocalPlayerSelect);
+        var focusMachine = SelectionManager.GetMachineByRef(GS.CurLocalPlayerSelect);
         if (GS.specificInstances != null)
-            b = GS.specificInstances[0];
+            focusMachine = GS.specificInstances[0];
 
         var affectedZone = default(BoundsInt);
-        var affectsZone = (b.GetIsValidIndex() && b.TypeEnum == typeEnum && b.GetIsPreRefactored() == false);
+        var affectsZone = (focusMachine.GetIsValidIndex() && focusMachine.TypeEnum == typeEnum && focusMachine.GetIsPreRefactored() == false);
         if (affectsZone)
         {
-            var c = b.myCommon;
-            var t = b.TypeEnum;
+            var c = focusMachine.myCommon;
+            var t = focusMachine.TypeEnum;
             affectedZone = GridSpreadHelpers.CalculateCurrentCellBoundsInt(t,ref c);
             // Grows the focus cell bounds by 3 cells on every side. A 2×2×2 box at (10,0,10)
             // becomes 8×8×8 at (7,-3,7).
@@ -795,10 +795,10 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
 
         for (int i = 0; i < myArray.Length; i++)
         {
-            var minBuildTime = IsValidIndex(i);
+            var isValid = IsValidIndex(i);
             // Skips empty slots, instances without valid colliders, and slots already queued for a
             // rebuild.
-            if (minBuildTime == false || myArray[i].myCommon.ValidCollider() == false || needRebuiltCollision.Contains(i))
+            if (isValid == false || myArray[i].myCommon.ValidCollider() == false || needRebuiltCollision.Contains(i))
                 continue;
 
             ref var inst = ref myArray[i];
@@ -876,7 +876,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
 
             ref var cmInfo = ref curInst.myCommon;
 
-            ref var visDataIndex = ref visualsList[cmInfo.indexForVisuals];
+            ref var visData = ref visualsList[cmInfo.indexForVisuals];
             var cGridInfo = cmInfo.myGrid;
 
             var cMachineContentAABB = new InstanceAABB();
@@ -903,7 +903,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
                 var voxelPos = cGridInfo.voxelPos;
                 cMachineContentAABB.SetMinAndMax(voxelPos.x * size, (voxelPos.x + sizeX) * size, cGridInfo.zMinInPlot, cGridInfo.zMaxInPlot, voxelPos.z * size, (voxelPos.z + sizeZ) * size);
             }
-            cMachineContentAABB.ShiftByOrigin(visDataIndex.worldSpaceCenter);
+            cMachineContentAABB.ShiftByOrigin(visData.worldSpaceCenter);
 
             cMachineContentAABB.SetArea(cMachineContentAABB.ExtentsArea);
 
@@ -1288,7 +1288,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void PrepoolVisuals(int indexAmongMyType, int maxToPreAllocate, int maxStepSize = -1)
     {
-        var prefab = visualsPools[indexAmongMyType];
+        var pool = visualsPools[indexAmongMyType];
 
         // A positive maxStepSize sets a time budget in milliseconds. Creation stops after the
         // first instance that pushes elapsed time past the budget, so at least one instance is
@@ -1297,19 +1297,19 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         var startTime = useTimeToCreate == false ? 0 : Time.realtimeSinceStartup;
 
 
-        while (prefab.Count < maxToPreAllocate)
+        while (pool.Count < maxToPreAllocate)
         {
             var curVis = sourceDef.CreateInstanceOfVisuals(GPUI_Manager.MachineVisualsForPreWarm);
 
-            var prevVis = curVis as MachineVisuals<T, V>;
+            var visuals = curVis as MachineVisuals<T, V>;
             // Stops if the definition produces visuals of another type, which prevents an endless
             // loop.
-            if (prevVis == null)
+            if (visuals == null)
                 break;
 
             curVis.gameObject.SetActive(false);
 
-            prefab.Push(prevVis);
+            pool.Push(visuals);
 
             var currTime = Time.realtimeSinceStartup;
 
@@ -1489,11 +1489,11 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
                         {
                             gpuiArraysToUse[k] = new List<Vector4>();
 
-                            Vector3 intArrayCalc = allGpuiForMachineType[j].prototypes[k].protoTypes[0].transform.localScale;
+                            Vector3 protoScale = allGpuiForMachineType[j].prototypes[k].protoTypes[0].transform.localScale;
 
                             for (int cp = 0; cp < GPUI_Manager.maxPerBatchedArray; cp++)
                             {
-                                gpuiArraysToUse[k].Add(new(Mathf.RoundToInt(intArrayCalc.x), Mathf.RoundToInt(intArrayCalc.y), Mathf.RoundToInt(intArrayCalc.z), float.MinValue));
+                                gpuiArraysToUse[k].Add(new(Mathf.RoundToInt(protoScale.x), Mathf.RoundToInt(protoScale.y), Mathf.RoundToInt(protoScale.z), float.MinValue));
                                 gpuiRotationArrays[k].Add(new Matrix4x4());
                             }
                         }
