@@ -923,8 +923,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             CurrentlyVisibleIndices = CullingChunkHelpers.VisibleIndices,
             IsActive = IsActive.AsDeferredJobArray(),
             TotalCount = myArray.Length,
-            VoxelXNum = 1 + GridManager.MapMaxXPlusOne / 10,
-            VoxelZNum = 1 + GridManager.MapMaxZPlusOne / 10,
+            VoxelXNum = 1 + GridManager.MapMaxXPlusOne / InstanceAABB.CHUNK_SIZE,
+            VoxelZNum = 1 + GridManager.MapMaxZPlusOne / InstanceAABB.CHUNK_SIZE,
         };
 
         // Runs synchronously. The job writes into the shared CullingChunkHelpers.VisibleIndices,
