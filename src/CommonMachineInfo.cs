@@ -368,24 +368,24 @@ public struct DebugMachineInstance
     public void Set(IUntypedMachineInstance newInstance, IMachineDefinition def) {
         switch (def.typeIndex.CastToMachineIdValue()) {
             case MachineIdValue.Smelter:
-                var newInstance2 = (SmelterInstance)newInstance;
-                Set(ref newInstance2);
+                var smelter = (SmelterInstance)newInstance;
+                Set(ref smelter);
                 break;
             case MachineIdValue.Storage_Chest:
-                var newInstance1 = (ChestInstance)newInstance;
-                Set(ref newInstance1);
+                var chest = (ChestInstance)newInstance;
+                Set(ref chest);
                 break;
             case MachineIdValue.Assembler:
-                var newInstance3 = (AssemblerInstance)newInstance;
-                Set(ref newInstance3);
+                var assembler = (AssemblerInstance)newInstance;
+                Set(ref assembler);
                 break;
             case MachineIdValue.FarmPlot:
-                var newInstance4 = (FloorInstance)newInstance;
-                Set(ref newInstance4);
+                var floor = (FloorInstance)newInstance;
+                Set(ref floor);
                 break;
             case MachineIdValue.FarmableSpot:
-                var newInstance5 = (PlanterInstance)newInstance;
-                Set(ref newInstance5);
+                var planter = (PlanterInstance)newInstance;
+                Set(ref planter);
                 break;
         }
     }
