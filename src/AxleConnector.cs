@@ -171,7 +171,7 @@ public class AxleConnector {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ConnectionGroup Clone() {
-            var copy = new ConnectionGroup {
+            return new ConnectionGroup {
                 torqueDemand = torqueDemand,
                 torqueProduction = torqueProduction,
                 numberOfPowerConverters = numberOfPowerConverters,
@@ -179,7 +179,6 @@ public class AxleConnector {
                 connectedMachines = connectedMachines == null ? null : new List<GenericMachineInstanceRef>(connectedMachines),
                 connectionsRatio = connectionsRatio,
             };
-            return copy;
         }
     }
     public struct ConnectionInfo {
