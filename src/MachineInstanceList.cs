@@ -230,13 +230,13 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void InitSharedLists(ref List<int> tmpList1, ref List<int> tmpList2, ref List<int> tmpList3)
+    public void InitSharedLists(ref List<int> sharedCollisionList, ref List<int> sharedMapList, ref List<int> sharedVisibleList)
     {
         // These three lists are replaced by shared ones supplied by the caller. Any list instance
         // created by a field initializer is then dropped.
-        indicesWithCollision = tmpList1;
-        indicesOnMap = tmpList2;
-        indicesVisibleNow = tmpList3;
+        indicesWithCollision = sharedCollisionList;
+        indicesOnMap = sharedMapList;
+        indicesVisibleNow = sharedVisibleList;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
