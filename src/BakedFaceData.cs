@@ -113,8 +113,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput4 = SnappingBoxBaker.trianglesCollection;
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput4, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.trianglesCollection;
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
@@ -126,8 +126,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput4 = SnappingBoxBaker.trianglesCollection;
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput4, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.trianglesCollection;
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
@@ -139,8 +139,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput4 = SnappingBoxBaker.trianglesCollection;
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput4, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.trianglesCollection;
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
@@ -152,8 +152,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput4 = SnappingBoxBaker.trianglesCollection;
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput4, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.trianglesCollection;
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
@@ -165,8 +165,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput2 = SnappingBoxBaker.TrianglesForCollection(SnapBoxRemoveEdge.Left);
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput2, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.TrianglesForCollection(SnapBoxRemoveEdge.Left);
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
@@ -187,8 +187,8 @@ public partial struct BakedSnapBoxData
                 if (CoreGeom.RayMeshIntersection(rayOrigin, ray, usingVertices, trianglesOutput, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
-                var trianglesOutput2 = SnappingBoxBaker.TrianglesForCollection(SnapBoxRemoveEdge.InvertedBack);
-                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, trianglesOutput2, boxBottomCenter, out hitPos, out normalDir)) {
+                var boxTriangles = SnappingBoxBaker.TrianglesForCollection(SnapBoxRemoveEdge.InvertedBack);
+                if (CoreGeom.RayMeshIntersection(rayOrigin, ray, vertices, boxTriangles, boxBottomCenter, out hitPos, out normalDir)) {
                     return true;
                 };
                 break;
