@@ -5,7 +5,7 @@ using Xunit;
 
 using Shape = ConveyorInstance.BeltShape;
 
-// E1-E3: belt chains placed through the belt builder and the build call, items carried along
+// Belt chains placed through the belt builder and the build call, items carried along
 // them and taken off, hubs, deconstruct, save and load, ghost belts, holograms and build effect.
 public class ConveyorTests : ConsoleTest
 {
@@ -40,7 +40,7 @@ public class ConveyorTests : ConsoleTest
             EngineLoop.Step(dt);
     }
 
-    // E1, E2: the player places a chain with a turn; an item put on its start comes off its end
+    // The player places a chain with a turn; an item put on its start comes off its end
     // after the frames its length at belt speed takes.
     [Fact]
     public void PlacedChainCarriesAnItemToItsEnd()
@@ -79,7 +79,7 @@ public class ConveyorTests : ConsoleTest
         Assert.Equal(0, last.curResCount);
     }
 
-    // E2: items keep the minimum gap, across belts too; a full belt takes no more.
+    // Items keep the minimum gap, across belts too; a full belt takes no more.
     [Fact]
     public void ItemsKeepTheirSpacingAndAFullChainRefusesMore()
     {
@@ -106,7 +106,7 @@ public class ConveyorTests : ConsoleTest
         Assert.Equal(2, ConveyorInstance.PeekResourcesToTake(ref first)[0].count);
     }
 
-    // E2: a flat belt turns toward the belt feeding it: from the right of its way out it turns
+    // A flat belt turns toward the belt feeding it: from the right of its way out it turns
     // clockwise, from the left counterclockwise, from behind it stays straight.
     [Theory]
     [InlineData(1, 0, 270, Shape.Clockwise)]
@@ -123,7 +123,7 @@ public class ConveyorTests : ConsoleTest
         Assert.Equal(belt.commonInfo.myGenericRef, BeltAt(feederX, 0, feederZ).mainOutputRef.machineRef);
     }
 
-    // E1, E2: a chain placed to a higher end climbs on ramps, a vertical belt lifts to a belt
+    // A chain placed to a higher end climbs on ramps, a vertical belt lifts to a belt
     // beside its top; both link to the next belt and carry items up.
     [Fact]
     public void RampsAndVerticalBeltsLinkAcrossLevels()
@@ -158,7 +158,7 @@ public class ConveyorTests : ConsoleTest
         Assert.Equal(1, BeltAt(1, 2, 5).curResCount);
     }
 
-    // E2: a belt fed from two sides becomes a hub (with auto hubs on); it takes from its two
+    // A belt fed from two sides becomes a hub (with auto hubs on); it takes from its two
     // inputs in turn and gives to its one output.
     [Fact]
     public void HubTakesFromItsInputsInTurn()
@@ -183,7 +183,7 @@ public class ConveyorTests : ConsoleTest
         Assert.NotEqual(types[1], types[2]);
     }
 
-    // E2: erasing a belt gives its items to the player and unlinks the belt before it.
+    // Erasing a belt gives its items to the player and unlinks the belt before it.
     [Fact]
     public void DeconstructReturnsTheItemsAndUnlinks()
     {
@@ -198,7 +198,7 @@ public class ConveyorTests : ConsoleTest
         Assert.False(BeltAt(0, 0, 0).canUseOutputRef);
     }
 
-    // E2: a save keeps each belt's shape and items; loading it in a new world links them again.
+    // A save keeps each belt's shape and items; loading it in a new world links them again.
     [Fact]
     public void SaveAndLoadKeepShapesAndItems()
     {
@@ -218,7 +218,7 @@ public class ConveyorTests : ConsoleTest
         Assert.Equal(ConveyorInstance.BeltAt(Def, new Vector3Int(1, 0, 0)), turn.mainInputRef.machineRef);
     }
 
-    // E1: the placement keeps to the player's belts and to free voxels; cancel drops the chain.
+    // The placement keeps to the player's belts and to free voxels; cancel drops the chain.
     [Fact]
     public void PlacementNeedsBeltsAndFreeVoxelsAndCancels()
     {
@@ -240,7 +240,7 @@ public class ConveyorTests : ConsoleTest
         Assert.False(builder.OnCancel());
     }
 
-    // E1: the chain as a network build, built from that data once; other players' ghost belts
+    // The chain as a network build, built from that data once; other players' ghost belts
     // come and go by their id.
     [Fact]
     public void NetworkBuildInfoAndGhostBelts()
@@ -267,7 +267,7 @@ public class ConveyorTests : ConsoleTest
         Assert.False(builder.networkVisuals.ContainsKey("p2"));
     }
 
-    // E3: a belt hologram shows its shape's visuals where it stands; the build effect plays this
+    // A belt hologram shows its shape's visuals where it stands; the build effect plays this
     // belt's slice of the chain and ends with the preview; items on belts get drawn positions.
     [Fact]
     public void HologramBuildEffectAndItemVisuals()
