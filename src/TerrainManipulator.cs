@@ -315,7 +315,7 @@ public partial class TerrainManipulator : Equipment
         {
             if (_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE))
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().Concat(((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse()).GetEnumerator();
+                var modesEnumerator = _modes.Select(m => m.type).Reverse().Concat(_modes.Select(m => m.type).Reverse()).GetEnumerator();
                 // The modes go round twice, so the step after the last is the first; the search
                 // starts on the first mode, not on the default Current.
                 modesEnumerator.MoveNext();
@@ -326,7 +326,7 @@ public partial class TerrainManipulator : Equipment
             }
             else
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Concat(_modes.Select(m => m.type)).GetEnumerator();
+                var modesEnumerator = _modes.Select(m => m.type).Concat(_modes.Select(m => m.type)).GetEnumerator();
                 modesEnumerator.MoveNext();
                 while (modesEnumerator.Current != CurrentModeType)
                     modesEnumerator.MoveNext();
@@ -633,11 +633,11 @@ public partial class TerrainManipulator : Equipment
                 var option = newMode switch
                 {
                     Mode.Add => addMode.options.CurrentOption,
-                    Mode.Subtract => (Option<NamedSprite>)subtractMode.options.CurrentOption,
-                    Mode.Flatten => (Option<NamedSprite>)flattenMode.options.CurrentOption,
-                    Mode.Tunnel => (Option<NamedSprite>)tunnelMode.options.CurrentOption,
-                    Mode.SlopedTunnel => (Option<NamedSprite>)slopedTunnelMode.options.CurrentOption,
-                    _ => (Option<NamedSprite>)fillMode.options.CurrentOption
+                    Mode.Subtract => subtractMode.options.CurrentOption,
+                    Mode.Flatten => flattenMode.options.CurrentOption,
+                    Mode.Tunnel => tunnelMode.options.CurrentOption,
+                    Mode.SlopedTunnel => slopedTunnelMode.options.CurrentOption,
+                    _ => fillMode.options.CurrentOption
                 };
 
                 var state = MapMultiTapControllerInput.Instance.buttons[2].stateData;
@@ -741,7 +741,7 @@ public partial class TerrainManipulator : Equipment
             if (_player.input.GetButton(Player.ACTION_MOLE_DOWN_ALTERNATE))
             {
                 // Skips past the current mode, going round once, so MoveNext lands on the next one.
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse().Concat(((IEnumerable<Mode>)_modes.Select(m => m.type)).Reverse()).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
+                var modesEnumerator = _modes.Select(m => m.type).Reverse().Concat(_modes.Select(m => m.type).Reverse()).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
                 if (!modesEnumerator.MoveNext())
                     modesEnumerator.Reset();
 
@@ -749,7 +749,7 @@ public partial class TerrainManipulator : Equipment
             }
             else
             {
-                var modesEnumerator = ((IEnumerable<Mode>)_modes.Select(m => m.type)).Concat(_modes.Select(m => m.type)).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
+                var modesEnumerator = _modes.Select(m => m.type).Concat(_modes.Select(m => m.type)).SkipWhile(mode => mode != CurrentModeType).Skip(1).GetEnumerator();
                 if (!modesEnumerator.MoveNext())
                     modesEnumerator.Reset();
 
