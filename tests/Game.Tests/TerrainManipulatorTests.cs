@@ -9,8 +9,8 @@ using Voxeland5;
 using Xunit;
 using Mode = TerrainManipulator.Mode;
 
-// F1 terrain manipulator (on/off, modes, sizes, heat); F2 tunnel mode dig; F3 options menu and
-// gauge; F4 low-poly settings of the voxel terrain.
+// The terrain manipulator (on/off, modes, sizes, heat); tunnel mode dig; options menu and
+// gauge; low-poly settings of the voxel terrain.
 public class TerrainManipulatorTests
 {
     readonly GameScene scene = TestScene.Load();
