@@ -1,7 +1,7 @@
 using Xunit;
 
-// B3: add, clear_inventory, fill_inventory, givecores, takecores and toolbars_clear change the
-// player's inventory and toolbar.
+// The commands add, clear_inventory, fill_inventory, givecores, takecores and toolbars_clear
+// change the player's inventory and toolbar.
 public class InventoryCommandTests : ConsoleTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestScene;
 
-// G1-G5: the inventory page in the carousel's inventory tab, the chest screen, the slot widgets,
+// The inventory page in the carousel's inventory tab, the chest screen, the slot widgets,
 // the build cursor label and cost rows, core cards, the crafting queue HUD, the craft reminder and
 // the pickup streaks, in the program's scene.
 public class InventoryUITests : ConsoleTest
@@ -52,7 +52,6 @@ public class InventoryUITests : ConsoleTest
         return chestRef.GetInventory().GetTotalAmtOf(new ResourceStack(TestScene.Id(resourceName), 1));
     }
 
-    // G1
     [Fact]
     public void InventoryPageShowsTheAddedResourcesAndTheHoveredOne()
     {
@@ -88,7 +87,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal("E", page.buildPrompt.key);
     }
 
-    // G1: the preview texture is made once; the image widens for screens taller than 16:9.
+    // The preview texture is made once; the image widens for screens taller than 16:9.
     [Theory]
     [InlineData(1080, 15360f)]
     [InlineData(1200, 17066.666f)]
@@ -113,7 +112,7 @@ public class InventoryUITests : ConsoleTest
         }
     }
 
-    // G1: the left stick steps along a row and between rows; west of the first slot hands over.
+    // The left stick steps along a row and between rows; west of the first slot hands over.
     [Fact]
     public void StickMovesTheSelectionOverTheGrid()
     {
@@ -157,7 +156,6 @@ public class InventoryUITests : ConsoleTest
         }
     }
 
-    // G2
     [Fact]
     public void ChestScreenMovesStacksAndSingleItemsBothWays()
     {
@@ -216,7 +214,7 @@ public class InventoryUITests : ConsoleTest
         Assert.False(GameState.isWithdrawingFromStorage);
     }
 
-    // G2: with no slot selected, Throw puts the hand's stack into the inventory; in two-click mode
+    // With no slot selected, Throw puts the hand's stack into the inventory; in two-click mode
     // a right click moves the slot's stack and nothing else.
     [Fact]
     public void ChestScreenThrowWithNoSlotAndTwoClickRightClick()
@@ -245,7 +243,7 @@ public class InventoryUITests : ConsoleTest
         }
     }
 
-    // G2: a click picks up a slot's stack or one of it with nothing in hand, and puts down the
+    // A click picks up a slot's stack or one of it with nothing in hand, and puts down the
     // hand's stack or one of it otherwise; the player's carry limit takes all or nothing.
     [Theory]
     [InlineData(true, 7, 0)]
@@ -272,7 +270,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(chestRef.GetInventory().NumSlots * 100, ChestCount(chestRef, "IronOre"));
     }
 
-    // G2: the limit is set with the wheel and applied, cancelled, and cleared; a limited chest
+    // The limit is set with the wheel and applied, cancelled, and cleared; a limited chest
     // fills only the slots under the limit.
     [Fact]
     public void ChestSlotLimitSetAppliedCancelledAndCleared()
@@ -326,7 +324,6 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(second.GetInventory().NumSlots, second.GetInventory().storageLimit);
     }
 
-    // G3
     [Fact]
     public void SlotWidgetsDrawTheirResource()
     {
@@ -362,7 +359,6 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(0f, shortcut.selectedMasks[0].alpha);
     }
 
-    // G4
     [Fact]
     public void BuildCursorLabelShowsWarningsAndVariantAndCostRowsTheirResource()
     {
@@ -411,7 +407,6 @@ public class InventoryUITests : ConsoleTest
         Assert.False(row.gameObject.activeSelf);
     }
 
-    // G5
     [Fact]
     public void CraftingQueueHudShowsQueuedCraftsAndTheOverflow()
     {
@@ -436,7 +431,6 @@ public class InventoryUITests : ConsoleTest
         Assert.False(queue.Enqueue(recipe, 0));
     }
 
-    // G5
     [Fact]
     public void CoreCardsShowAmounts()
     {
@@ -448,7 +442,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(0f, Part<CanvasGroup>(card, "redCore").alpha);
     }
 
-    // G5: the amount is shown in the negative colour when nothing is researched yet, or when it is
+    // The amount is shown in the negative colour when nothing is researched yet, or when it is
     // below zero and that is asked for.
     [Theory]
     [InlineData(5, 0, false, true)]
@@ -465,7 +459,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(available.ToString(), Part<TextMeshProUGUI>(card, "amountText").text);
     }
 
-    // G5: the groups slide in one after another, and hiding sends them straight out.
+    // The groups slide in one after another, and hiding sends them straight out.
     [Fact]
     public void CraftReminderFadesInStaggeredAndHides()
     {
@@ -490,7 +484,7 @@ public class InventoryUITests : ConsoleTest
         Assert.Equal(0f, groups[1].alpha);
     }
 
-    // G5: repeated pickups add to one streak until it runs out; the status shows one of its groups.
+    // Repeated pickups add to one streak until it runs out; the status shows one of its groups.
     [Fact]
     public void PickupStreaksAndActiveStatus()
     {
