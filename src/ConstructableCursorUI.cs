@@ -243,11 +243,10 @@ public class ConstructableCursorUI : MonoBehaviour
         // Overwrites the serialized duration on every call, so each shake lasts 0.75 s.
         recipeNameShakeDuration = 0.75f;
         float t = (Time.time - recipeNameShakeStartTime) / recipeNameShakeDuration;
-        float curveT = t;
 
         // Swings x around its starting x by up to 5 units. The curve value times 50 sets the phase,
         // so a curve going from 0 to 1 gives about eight oscillations.
-        recipeNameCG.transform.localPosition = new Vector3(originalRecipeNameMargin.x + Mathf.Sin(recipeNameShakeCurve.Evaluate(curveT) * 50) * 5, recipeNameCG.transform.localPosition.y, recipeNameCG.transform.localPosition.z);
+        recipeNameCG.transform.localPosition = new Vector3(originalRecipeNameMargin.x + Mathf.Sin(recipeNameShakeCurve.Evaluate(t) * 50) * 5, recipeNameCG.transform.localPosition.y, recipeNameCG.transform.localPosition.z);
 
         // After the run ends the label is back at its starting x, and the next call starts a new
         // shake if the message is still showing.

@@ -86,7 +86,7 @@ public class InventoryGridUI : BaseResourceGridUI
 
     public InventoryResourceSlotUI GetSlot(int index)
     {
-        return resourceSlots[index] as InventoryResourceSlotUI;
+        return resourceSlots[index];
     }
 
     public int GetAdjustedIndex(int index)
