@@ -44,13 +44,13 @@ public class RecipeFragment : ScanTarget
         {
             // If you already know the info, you can scan it for a lot faster.
 
-            Unlock pl = unlock;
+            Unlock fragmentUnlock = unlock;
             // With no unlock, the fixed no-unlock duration is used. An already known unlock caps
             // the scan time at one second.
-            if (pl == null)
+            if (fragmentUnlock == null)
                 return scanDurationWithNoUnlock;
             else
-                return pl.alreadyUnlocked ? Mathf.Min(base.scanDuration, 1) : base.scanDuration;
+                return fragmentUnlock.alreadyUnlocked ? Mathf.Min(base.scanDuration, 1) : base.scanDuration;
         }
     }
 
