@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// H1 tech tree page and the unlock rules it shows; H2 friends list entry.
+// The tech tree page and the unlock rules it shows; the friends list entry.
 public class TechTreeTests : ConsoleTest
 {
     static Unlock Find(string name)
