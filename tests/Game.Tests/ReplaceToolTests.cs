@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// J1 cycle options, J2 hover state and summary, J3 box replace, J4 cancel, J5 group matching and
-// display names; J11 the replace cursor and its option tiles.
+// Cycling the options, the hover state and summary, box replace, cancel, group matching and
+// display names; the replace cursor and its option tiles.
 public class ReplaceToolTests
 {
     readonly GameScene scene = TestScene.Load();
