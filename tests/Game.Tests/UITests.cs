@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestScene;
 
-// I1-I5: the UI framework in the program's scene: the UIManager's menu stack, pause, machine
+// The UI framework in the program's scene: the UIManager's menu stack, pause, machine
 // menus, the carousel, the compass, the quit popup, credits, the code window, player audio and
 // input helpers.
 public class UITests
