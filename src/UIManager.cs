@@ -291,8 +291,8 @@ public class UIManager : MonoBehaviour
 				uiMenus[i].LateUpdateUIMenu();
 			}
 		}
-		int count2 = carouselMenus.Count;
-		for (int j = 0; j < count2; j++)
+		int carouselMenuCount = carouselMenus.Count;
+		for (int j = 0; j < carouselMenuCount; j++)
 		{
 			if (IsMenuOpen(carouselMenus[j]))
 			{
@@ -426,16 +426,16 @@ public class UIManager : MonoBehaviour
 		{
 			item.enabled = active;
 		}
-		foreach (Canvas nonMenuCanvase in nonMenuCanvases)
+		foreach (Canvas nonMenuCanvas in nonMenuCanvases)
 		{
-			if (nonMenuCanvase != null)
+			if (nonMenuCanvas != null)
 			{
-				nonMenuCanvase.enabled = !isOpen;
+				nonMenuCanvas.enabled = !isOpen;
 			}
 		}
-		foreach (RectTransform item2 in topLevelRects)
+		foreach (RectTransform topLevelRect in topLevelRects)
 		{
-			item2.gameObject.SetActive(!isOpen);
+			topLevelRect.gameObject.SetActive(!isOpen);
 		}
 		if (isOpen)
 		{
@@ -554,9 +554,9 @@ public class UIManager : MonoBehaviour
 		}
 		if (closeCarousel)
 		{
-			foreach (CarouselMenu item2 in carouselMenus)
+			foreach (CarouselMenu carouselMenu in carouselMenus)
 			{
-				item2.CloseMenuUI();
+				carouselMenu.CloseMenuUI();
 			}
 		}
 		UpdateFocusedMenu();
