@@ -212,8 +212,7 @@ public class CarouselUI : MonoBehaviour
 	public int GetMenuIndex(UIMenu menu)
 	{
 		// Find index based on name hash
-		int index = carouselMenus.FindIndex(0, carouselMenus.Count, x => x.menuTitleHash == menu.menuName);
-		return index;
+		return carouselMenus.FindIndex(0, carouselMenus.Count, x => x.menuTitleHash == menu.menuName);
 	}
 
 	public void SetMenuIndex(int index)
