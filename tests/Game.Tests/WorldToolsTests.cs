@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// K1 prop streaming; K2 scanner; K3 shovel, stilts, sonar map, resource radar, ore deposit ping;
-// K4 deferred collider component installer.
+// Prop streaming; the scanner; the shovel, stilts, sonar map, resource radar and ore deposit ping;
+// the deferred collider component installer.
 public class WorldToolsTests
 {
     readonly GameScene scene = TestScene.Load();
