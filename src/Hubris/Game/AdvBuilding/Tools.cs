@@ -7,6 +7,6 @@ namespace Hubris.Game.AdvBuilding
     {
         public static readonly Vector3Int SingleVector = new Vector3Int(1, 1, 1);
 
-        public static readonly Vector3Int CubeVector = new Vector3Int(4, 4, 4);
+        public static readonly Vector3Int CubeVector = Vector3Int.one * BlockCubeManager.BLOCKS_PER_TERRAIN_UNIT;
     }
 }
