@@ -1,43 +1,11 @@
 // Stand-in for UnityEngine.InputSystem (Unity Input System): player input state a caller sets; no devices.
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine.InputSystem
 {
-    public class InputActionMap
-    {
-        public InputActionMap(string name = null)
-        {
-            this.name = name;
-        }
-
-        public string name { get; }
-    }
-
-    public class InputActionAsset : ScriptableObject
-    {
-        readonly List<InputActionMap> maps = new List<InputActionMap>();
-
-        public InputActionMap AddActionMap(string name)
-        {
-            var map = new InputActionMap(name);
-            maps.Add(map);
-            return map;
-        }
-
-        // src's name for the lookup (Unity's is FindActionMap); null when no map has that name.
-        public InputActionMap GetActionMap(string name)
-        {
-            return maps.Find(m => m.name == name);
-        }
-    }
-
     public class PlayerInput : MonoBehaviour
     {
         public string currentControlScheme { get; set; }
-        public InputActionAsset actions { get; set; }
-        // src's name for the active map (Unity's is currentActionMap).
-        public InputActionMap CurrentActionMap { get; set; }
 
         // Stand-in only: an action performed with a value. As with the "Send Messages" behaviour,
         // every script on the object gets the message "On<action>" with the value.
